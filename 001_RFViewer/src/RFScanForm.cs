@@ -9,8 +9,6 @@ using System.Runtime.Serialization.Formatters;
 using System.Runtime.Serialization.Formatters.Binary;
 
 using Shared;
-using Shared.Daq;
-using Shared.Instrument;
 using Shared.Utils;
 using Shared.FarField;
 

@@ -1,4 +1,3 @@
-using RFViewer.Forms.ModalessDialogs;
 using Shared;
 using System;
 using System.ComponentModel;

@@ -15,36 +15,36 @@ namespace Shared
         public abstract bool Ping();
 
         // Program Flash Area
-        public abstract void SendProgramFlashRequest(List<byte[]> data);
+        public virtual void SendProgramFlashRequest(List<byte[]> data) => throw new System.NotSupportedException();
         /// <summary>
         /// Sends one hex record to be written at the given address; the result reports whether
         /// sending succeeded.
         /// </summary>
-        public abstract bool SendProgramFlashRequest(byte[] hexRecord, uint address);
+        public virtual bool SendProgramFlashRequest(byte[] hexRecord, uint address) => throw new System.NotSupportedException();
         public abstract bool ReceiveProgramFlashRequest();
 
         // Read Flash Area
-        public abstract bool SendReadFlashRequest(uint address, byte size);
+        public virtual bool SendReadFlashRequest(uint address, byte size) => throw new System.NotSupportedException();
         /// <summary>
         /// Fills flashData through the ref parameter with the data read back after
         /// SendReadFlashRequest.
         /// </summary>
-        public abstract bool ReceiveReadFlashRequest(ref byte[] flashData);
+        public virtual bool ReceiveReadFlashRequest(ref byte[] flashData) => throw new System.NotSupportedException();
 
         // Program Complete
-        public abstract bool SendProgramCompleteRequest();
-        public abstract bool ReceiveProgramCompleteRequest();
+        public virtual bool SendProgramCompleteRequest() => throw new System.NotSupportedException();
+        public virtual bool ReceiveProgramCompleteRequest() => throw new System.NotSupportedException();
 
         // Read CRC
-        public abstract void SendReadCrcRequest(uint startAddress, uint lebngth, uint crc);
+        public virtual void SendReadCrcRequest(uint startAddress, uint lebngth, uint crc) => throw new System.NotSupportedException();
         /// <summary>
         /// Reply to SendReadCrcRequest is returned through the ref array.
         /// </summary>
-        public abstract bool ReceiveReadCrcRequest(ref byte[] data);
+        public virtual bool ReceiveReadCrcRequest(ref byte[] data) => throw new System.NotSupportedException();
 
         public abstract bool SendEraseFlashRequest();
         public abstract bool ReceiveEraseFlashRequest();
-        public abstract bool SignFlash();
+        public virtual bool SignFlash() => throw new System.NotSupportedException();
         public abstract bool StartApplication();
         public abstract bool GetBootloaderVersion(ref byte[] response);
         /// <summary>

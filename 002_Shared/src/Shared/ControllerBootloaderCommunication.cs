@@ -637,7 +637,7 @@ namespace Shared
                                 if (index > Crc.CRC32_SIZE)
                                 {
                                     // The trailing CRC is read little-endian, matching SetCrc.
-                                    uint crc = data[index - Crc.CRC32_SIZE] & 0xFF;
+                                    uint crc = (uint)(data[index - Crc.CRC32_SIZE] & 0xFF);
                                     crc |= (uint)(data[index - Crc.CRC32_SIZE + 1] << 8 & 0xFF00);
                                     crc |= (uint)(data[index - Crc.CRC32_SIZE + 2] << 16 & 0xFF0000);
                                     crc |= (uint)(data[index - Crc.CRC32_SIZE + 3] << 24 & 0xFF000000);

@@ -479,9 +479,8 @@ namespace Shared
             var configFileNameB = Path.Combine(path, DaqConfigurationFile.ConfigurationFileNameB);
             var configFileNameBk = Path.Combine(path, DaqConfigurationFile.ConfigurationFileNameBK);
 
-            // This is a sibling folder named "0" next to the config folder. It needs a backslash
-            // in the path, or Substring throws.
-            var pathName = path.Substring(0, path.LastIndexOf("\\"))+"\\0";
+            // The default configuration folder (EID 0), read when no scanner is connected.
+            var pathName = EMPaths.ApplicationDataConfigFolder(0, "", false);
 
             if (!File.Exists(configurationFileName) || update)
             {
@@ -513,7 +512,7 @@ namespace Shared
                                 if (Directory.Exists(pathName))
                                 {
                                     // The archive is extracted twice: once into the config folder
-                                    // and once into the freshly recreated "0" folder.
+                                    // and once into the freshly recreated default folder.
                                     Directory.Delete(pathName, true);
                                 }
                                 Directory.CreateDirectory(pathName);
@@ -527,7 +526,7 @@ namespace Shared
                             {
                                 // Every file in the config folder, including the zip, is copied
                                 // over the same name in the shared AppData config folder.
-                                var localName = appDataPath + "\\" + System.IO.Path.GetFileName(configFile);
+                                var localName = Path.Combine(appDataPath, System.IO.Path.GetFileName(configFile));
                                 File.Delete(localName);
                                 File.Copy(configFile, localName);
                             }

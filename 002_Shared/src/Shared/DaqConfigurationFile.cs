@@ -67,7 +67,7 @@ namespace Shared
             public int RecordSize => MeasuremntTypeaCount * MeasuremntsCount;
         }
 
-        public static DaqConfigurationFile GetDaqConfigurationFile(uint eid)
+        public static DaqConfigurationFile GetDaqConfigurationFile(uint eid = 0)
         {
             DaqConfigurationFile configurationFile;
             // One instance per unit ID, created on first request and kept for the life of the

@@ -6,7 +6,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Globalization;
 using System.Drawing;
-using SharedControls.Controls.ChartView;
+using static SharedControls.Controls.ChartView;
 using Shared.Utils;
 using Shared.FarField;
 using Shared.FFT;
@@ -29,7 +29,10 @@ namespace Shared
 
         public class ResultsEventArgs : EventArgs
         {
-            public enum ResultsEventType { NearFieldProgress, NearFieldBegin, NearFieldCompleted, NearFieldUpdated, FarFieldProgress, FarFieldBegin, FarFieldCompleted, FarFieldUpdated }
+            public enum ResultsEventType { NearFieldProgress, NearFieldBegin, NearFieldCompleted, NearFieldUpdated, FarFieldProgress, FarFieldBegin, FarFieldCompleted, FarFieldUpdated,
+                TakingMeasurement = FarFieldBegin, UpdatedFarFieldResult = FarFieldUpdated, FarFieldTransformationUpdated = FarFieldUpdated,
+                UpdatedNearFieldResult = NearFieldUpdated, RecalculateScanResults = NearFieldUpdated, TakingNearFieldMeasurement = NearFieldBegin, ScanStarted = NearFieldBegin,
+                DaqProbePulsesReadCommand = 8, DaqProbePulsesUpdateCommand, DaqTriggerConfigureCommand, DaqProbePulsesConfigureCommand, UpdatedS11Result, TakingFarFieldMeasurement, TakingS11Measurement }
             public ResultsEventType EventType { get; set; }
         };
 

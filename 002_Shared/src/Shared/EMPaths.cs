@@ -12,7 +12,7 @@ namespace Shared
             return Path.Combine(directory, fileName);
         }
 
-        public static string ApplicationDataConfigFolder(uint eid, string fileName, bool createDirectory)
+        public static string ApplicationDataConfigFolder(uint eid, string fileName, bool createDirectory = true)
         {
             string directory = Directory.GetParent(Application.UserAppDataPath).FullName;
             string folder = "RFS_"+eid.ToString().PadLeft(7, '0');
@@ -24,6 +24,11 @@ namespace Shared
             }
 
             return Path.Combine(configPath, fileName);
+        }
+
+        public static string ApplicationDataConfigFolder()
+        {
+            return Directory.GetParent(Application.UserAppDataPath).FullName;
         }
 
         public static string ApplicationDataConfigParametersFolder(string fileName, bool createDirectory)

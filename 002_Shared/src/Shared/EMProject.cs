@@ -6,7 +6,7 @@ using System.IO;
 using System.Xml;
 using Shared.FarField;
 using Shared.Utils;
-using SharedControls.Controls.ChartView;
+using static SharedControls.Controls.ChartView;
 
 namespace Shared
 {
@@ -483,7 +483,7 @@ namespace Shared
         /// Requires Set to have been called first. The target gets ID -1 and a "Copy of" name; the
         /// caller assigns the real ID, for example through AddScan.
         /// </summary>
-        public static bool Get(ref Scan targetScan, bool includeResults)
+        public static bool Get(ref Scan targetScan, bool includeResults = true)
         {
             targetScan.TypeOfScan = _clipboardScan.TypeOfScan;
             targetScan.ID = -1;

@@ -25,7 +25,13 @@ namespace Shared
             Spatial = 6,
             Spectral = 7,
             SpectralSpatial = 8,
-            VNAPowerProfile = 9
+            VNAPowerProfile = 9,
+            Golden = 10,
+            OTACharacterisation = 11,
+            OTASensitivity = 12,
+            OTAMultinode = 13,
+            NearField = FixedFrequency,
+            FarField = SweepFrequency
         }
 
         // these enumarations need to match the index of comboBox.selected value in ScanView.cs, defined for backward compatibility in Project.cs
@@ -33,7 +39,8 @@ namespace Shared
         {
             UseStoredProfile = 0,
             NoPowerMeter = 1,
-            UsePowerMeter = 2
+            UsePowerMeter = 2,
+            UserVNAPowerProfile = UseStoredProfile
         }
 
         public enum SeparationUnit : int
@@ -374,7 +381,7 @@ namespace Shared
         /// constructor
         /// </summary>
         /// <param name="id">visual identifier for this scan</param>
-        public Scan(int id)
+        public Scan(int id = 0)
         {
             _type = ScanType.None;
             _id = id;		                                        // 0 invalid, > 0 identifies scan

@@ -22,7 +22,17 @@ namespace Shared
             ScanBegin,
             ScanCompleted,
             ScanResultsCleared,
-            ScanResultsUpdated
+            ScanResultsUpdated,
+            Completed = ScanCompleted,
+            ResultAdded = ScanResultsUpdated,
+            ResultsCleared = ScanResultsCleared,
+            StateUpdate = ScanResultsUpdated,
+            Logger = ScanProgress,
+            ScanError = ScanResultsCleared,
+            Results = ScanResultsUpdated,
+            Message = ScanResultsCleared,
+            Failed = ScanBegin,
+            ResultsComplete = ScanProgress
         }
         /// <summary>
         /// Row, Column, Value and State only describe a cell for progress and update events. The

@@ -19,7 +19,8 @@ namespace Shared
             EMProbe = 200, 
             EMScannerIM = 500,
             RFScanner = 1000,
-            RFScannerX = 1001
+            RFScannerX = 1001,
+            None = 0
         }
 
         ScannerType _id;

@@ -5,7 +5,7 @@ namespace Shared
     public static class Trace
     {
         // Trace Level Control Security
-        public enum TraceLevel { DEBUG = 0, LEVEL1 = 1, RELEASE = 2}
+        public enum TraceLevel { DEBUG = 0, LEVEL1 = 1, RELEASE = 2, info = LEVEL1, Info = LEVEL1 }
 
         public static TraceLevel CurrentTracerLevel;
 
@@ -33,7 +33,7 @@ namespace Shared
             CurrentTracerLevel = TraceLevel.RELEASE;
         }
 
-        public static void Log(string message, TraceLevel traceLevel, bool flash = true)
+        public static void Log(string message, TraceLevel traceLevel = TraceLevel.RELEASE, bool flash = true)
         {
             if (_startLogging && message!=null)
             {

@@ -606,7 +606,7 @@ namespace SharedControls
             SolidBrush solidBrush = graphicCellRectangle.ValueBrush as SolidBrush;
             if (solidBrush != null && graphicCellRectangle.Properties.Value!= null)
             {
-                solidBrush.Color = colorPalette.ColorForValue(((float)graphicCellRectangle.Properties.Value * 10), topValue, rangeValue);
+                solidBrush.Color = colorPalette.ColorForValue(((float)graphicCellRectangle.Properties.Value.Value * 10), topValue, rangeValue);
             }
             // The value brush is applied even when the value is null, in which case it keeps its
             // last colour.

@@ -283,7 +283,10 @@ namespace SharedControls
             /// <summary>
             /// 直角坐标
             /// </summary>
-            Cartesian
+            Cartesian,
+            LinearRealEvenXEvenY = Polar,
+            NearField = Cartesian,
+            RF3D = Cartesian
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace SharedControls
                 DrawString(s, font, new SolidBrush(Color.White), PointF.Empty);
 
                 GL.Enable(EnableCap.Blend);
-                GL.BlendFunc(BlendingFactor.SrcAlpha, BlendingFactor.OneMinusSrcAlpha);
+                GL.BlendFunc(BlendingFactorSrc.SrcAlpha, BlendingFactorDest.OneMinusSrcAlpha);
 
                 GL.Enable(EnableCap.Texture2D);
                 // Reading TextureID uploads the dirty region first, so the bitmap must be fully

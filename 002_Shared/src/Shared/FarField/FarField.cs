@@ -9,7 +9,7 @@ namespace Shared.FarField
     /// </summary>
     public static class FarField
     {
-        public enum TransformationType { PlaneDecomposition, SourceReconstruction };
+        public enum TransformationType { PlaneDecomposition, SourceReconstruction, PlaneWave = PlaneDecomposition, SpatialResolution = SourceReconstruction };
 
         /// <summary>
         /// A nonzero result from nffOpen counts as success here, while every other engine call

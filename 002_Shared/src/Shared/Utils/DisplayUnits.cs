@@ -19,7 +19,12 @@ namespace Shared.Utils
         	dBuA_m,
             A_m,
             Degrees,
-            dBuV
+            dBuV,
+            dB,
+            dBm,
+            uSperM,
+            dBuAm = dBuA_m,
+            Deg = Degrees
         }
 
         private static readonly string[] UnitStr =
@@ -27,7 +32,10 @@ namespace Shared.Utils
             "dBuA/m",
             "A/m",
             "          °",
-            "dBuV"
+            "dBuV",
+            "dB",
+            "dBm",
+            "uS/m"
         };
 
         public static string UnitString(Units units)

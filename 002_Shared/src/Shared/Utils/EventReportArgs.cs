@@ -130,7 +130,8 @@ namespace Shared.Utils
             /// <summary>
             /// Progress event type
             /// </summary>
-            Progress
+            Progress,
+            Status = State
         };
     }
 }

@@ -50,7 +50,7 @@ namespace Shared.Utils
 
         }
 
-        public UnitInfo(uint eid, string infoString, bool setMagicNumber=false)
+        public UnitInfo(uint eid = 0, string infoString = "", bool setMagicNumber=false)
         {
             // Without setMagicNumber the block is built with a magic number of 0, so Valid is
             // false.

@@ -19,7 +19,8 @@ namespace SharedControls.Controls
             Polar,
             Cartesian,
             PolarCartesianPolar,
-            PolarCartesianCartesian
+            PolarCartesianCartesian,
+            Line = Cartesian
 
         }
         #endregion

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.IO;
 using System.Threading;
 using Shared;
-using Shared.DaqCommunication;
+using static Shared.DaqCommunication;
 using Shared.Utils;
 namespace SharedControls.Forms
 {
@@ -22,7 +22,8 @@ namespace SharedControls.Forms
 			ReadingFromRFS,
 			WriteToRFS,
 			WritingToRFS,
-			AutoReadFromRFS
+			AutoReadFromRFS,
+			DOWNLOAD_DAQ_CONFIG = AutoReadFromRFS
 		}
 		private string _configurationFileName;
 		private readonly Daq _daq;

@@ -222,7 +222,7 @@ namespace SharedControls.Utils
             return false;
         }
 
-        public bool AddHeading(string text, int heading, int alignment = 0)
+        public bool AddHeading(string text, int Level, int alignment = 0)
         {
             if(_document != null)
             {
@@ -232,11 +232,11 @@ namespace SharedControls.Utils
                     Paragraph paragraph = _document.Content.Paragraphs.Add(ref nothing);
                     // Values below 1 are raised to 1; values above the built-in heading levels
                     // make the style name unknown, which fails in the catch.
-                    if (heading < 1)
+                    if (Level < 1)
                     {
-                        heading = 1;
+                        Level = 1;
                     }
-                    object styleHeading = string.Format("Heading {0}", heading);
+                    object styleHeading = string.Format("Heading {0}", Level);
                     paragraph.Range.set_Style(ref styleHeading);
                     paragraph.Range.Text = text;
                     paragraph.Alignment = (WdParagraphAlignment)alignment;
