@@ -80,11 +80,19 @@ namespace RFViewer.Tests
 
         public void Dispose()
         {
-            if (!Main.IsDisposed)
+            // Dialogs still open are dismissed first, as a user would before closing the program.
+            for (int i = 0; i < 20 && _thread.IsAlive; i++)
             {
-                Main.BeginInvoke(new Action(Main.Close));
+                foreach (Form form in OpenForms.Where(f => f != Main && f.Visible && f.Modal))
+                {
+                    form.BeginInvoke(new Action(form.Close));
+                }
+                if (!Main.IsDisposed)
+                {
+                    Main.BeginInvoke(new Action(Main.Close));
+                }
+                _thread.Join(1000);
             }
-            _thread.Join(30000);
         }
     }
 }

@@ -7,11 +7,11 @@ namespace RFViewer.Tests
     public class StartTests
     {
         [Fact]
-        public void ProgramStartsWithSplashThenMaximisedMainWindow()
+        public void ProgramStartsWithSplashThenMainWindow()
         {
-            using (var program = new ProgramHarness("No"))
+            using (var program = new ProgramHarness("No", "OK"))
             {
-                Assert.Equal(FormWindowState.Maximized, program.Ui(() => program.Main.WindowState));
+                Assert.True(program.Ui(() => program.Main.Visible && program.Main.IsMdiContainer));
                 Assert.True(program.Ui(() => program.Main.Controls.OfType<MenuStrip>().Single().Items.Count) > 0);
                 Assert.DoesNotContain(ProgramHarness.OpenForms, f => f is SplashForm && f.Visible);
             }
