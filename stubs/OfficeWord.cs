@@ -5,8 +5,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 
@@ -252,10 +254,19 @@ namespace Microsoft.Office.Interop.Word
             {
                 throw new InvalidOperationException("The clipboard holds no picture to paste.");
             }
-            using (var image = Clipboard.GetImage())
-            {
-                Text = $"[Picture {image.Width} x {image.Height}]";
-            }
+            var image = Clipboard.GetImage() ?? MonoClipboardImage();
+            Text = $"[Picture {image.Width} x {image.Height}]";
+        }
+
+        /// <summary>
+        /// Mono's X11 clipboard reports a picture but never hands one back (it serves no image
+        /// format), so under Mono the picture is read from the clipboard data its driver keeps.
+        /// </summary>
+        private static Image MonoClipboardImage()
+        {
+            var clipboard = typeof(Clipboard).Assembly.GetType("System.Windows.Forms.XplatUIX11")
+                .GetField("Clipboard", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            return (Image)clipboard.GetType().GetMethod("GetImage").Invoke(clipboard, null);
         }
 
         /// <summary>

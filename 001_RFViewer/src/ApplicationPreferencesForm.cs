@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace RFViewer
@@ -15,7 +16,8 @@ namespace RFViewer
 
 
             // Create the Trace Level options
-            foreach ( Shared.Trace.TraceLevel level in Enum.GetValues(typeof (Shared.Trace.TraceLevel)) )
+            // Distinct: the aliases (info, Info) share LEVEL1's value, and the index is saved as the level.
+            foreach ( Shared.Trace.TraceLevel level in Enum.GetValues(typeof (Shared.Trace.TraceLevel)).Cast<Shared.Trace.TraceLevel>().Distinct() )
             {
                 TraceLevel_comboBox.Items.Add(level);
             }
@@ -213,7 +215,10 @@ namespace RFViewer
                     var contents = File.ReadAllBytes( openFileDialog.FileName );
 
                     // check if the license is valid
-                    daq.License.SetLicenseFromFile(contents, false);
+                    if (!daq.License.SetLicenseFromFile(contents, true))
+                    {
+                        return;
+                    }
                     // The file is loaded into daq.License before this check and is written to the
                     // unit only if the EID matches. UInt32.Parse throws if the license EID is not
                     // a plain unsigned number.

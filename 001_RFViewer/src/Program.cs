@@ -38,6 +38,10 @@ namespace RFViewer
                     Shared.Trace.StartLogging((Shared.Trace.TraceLevel)logginglevel);
                 }
 
+                // The UI context is made here, before the splash thread, so that awaits in MainForm
+                // resume on this thread (Mono binds every such context to the first one's thread).
+                System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+
                 // Main blocks in CloseSplash until the splash thread has loaded both managers and
                 // closed the splash; only then is MainForm created.
                 SplashForm.ShowSplashScreen();

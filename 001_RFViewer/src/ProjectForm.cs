@@ -576,16 +576,14 @@ namespace RFViewer
                             // GetValues fills the locals by reference from the dialog.
                             form.GetValues(ref parameters, ref instrument, ref powerMeter, ref daq,ref scannerType);
                             Scan scan = project.AddNewScan(type, scanName, scanDescription, parameters, instrument, powerMeter, daq, scannerType);
-                            // These three setters run before the null check below; if AddNewScan
-                            // returns null, they dereference it first.
-                            scan.FarFieldTransformationType = _farFieldTransformationType;
-                            scan.DisplayUnits = _displayUnits;
-                            scan.AmplitudeFFTFilterFreq = _amplitudeFFTFilterFreq;
                             if (scan == null)
                             {
                                 MessageBox.Show("Error creating new scan object", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                                 return;
                             }
+                            scan.FarFieldTransformationType = _farFieldTransformationType;
+                            scan.DisplayUnits = _displayUnits;
+                            scan.AmplitudeFFTFilterFreq = _amplitudeFFTFilterFreq;
                             AddScanToTreeView(scan);
                             Modified = true;
                         }
@@ -1272,8 +1270,8 @@ namespace RFViewer
 
         /// <summary>
         /// Adds a child under the selected node: under the project root, or under a scan when the
-        /// new or parent scan is golden. It builds the view for the node type and selects the node.
-        /// Other combinations add nothing.
+        /// new or parent scan is golden or the new scan is read-only (an aggregate input). It builds
+        /// the view for the node type and selects the node. Other combinations add nothing.
         /// </summary>
         private void AddScanToTreeView(Scan scan)
         {
@@ -1286,7 +1284,7 @@ namespace RFViewer
                 selectedScanGolden = parentTreeViewNodeTag.NodeScan.TypeOfScan == Scan.ScanType.Golden;
             }
             // '|' with bools evaluates both sides; the result equals '||'.
-            if ((selectedScanGolden || scan.Golden) | selectedNodeIsProject)
+            if ((selectedScanGolden || scan.Golden || scan.ReadOnly) | selectedNodeIsProject)
             {
                 EMNodeType treeNodeType = scan.NodeType();
                 if (treeNodeType == EMNodeType.FixedFrequency || treeNodeType == EMNodeType.SweepFrequency 
@@ -1465,10 +1463,8 @@ namespace RFViewer
                                                         scan.AggregateScan1.ReadOnly = true;
                                                         scan.AggregateScan1.Name = scan.AggregateScan1.Name.Remove(0, 8); //Remove Copy off of "Copy of xxx"
                                                         scan.AggregateScan1.Name = "Data from " + scan.AggregateScan1.Name;
-                                                        // AddScanToTreeView adds nothing here: the selected
-                                                        // node is an aggregate and the input is not golden.
-                                                        // The Nodes.Count checks therefore depend on that
-                                                        // method's behaviour for read-only inputs.
+                                                        // The read-only input becomes a child node of the
+                                                        // aggregate, which the Nodes.Count checks count.
                                                         AddScanToTreeView(scan.AggregateScan1);
                                                     }
                                                     else
@@ -1959,15 +1955,14 @@ namespace RFViewer
         }
 
         /// <summary>
-        /// The form is created but never shown or disposed here; ReportGenerator is the method that
-        /// shows it.
+        /// Shows the project report when the project node is selected; a scan node opens nothing.
         /// </summary>
         public void ReportProject()
         {
             EMProject project = Project_treeView.SelectedNode.Tag as EMProject;
             if (project != null)
             {
-                new ReportGeneratorForm(this, project);
+                new ReportGeneratorForm(this, project).ShowDialog();
             }
         }
 

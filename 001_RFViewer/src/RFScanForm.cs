@@ -2028,6 +2028,11 @@ namespace RFViewer
                         contextMenuStrip.Items.Remove(Interpolation_ToolStripMenuItem);
                     }
 
+                    if (contextMenuStrip.Items.Contains(DefineCuts_ToolStripMenuItem))
+                    {
+                        contextMenuStrip.Items.Remove(DefineCuts_ToolStripMenuItem);
+                    }
+
                     if (!contextMenuStrip.Items.Contains(Properties_ToolStripMenuItem))
                     {
                         contextMenuStrip.Items.Add(Properties_ToolStripMenuItem);

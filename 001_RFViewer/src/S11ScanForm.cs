@@ -220,9 +220,9 @@ namespace RFViewer
 				switch (sea.EventType)
 				{
 					// Completed and Failed only mark the end of the run; the charts change only on
-					// Results.
+					// Results. Completion is passed on so the project unlocks its menus.
 					case ScanEventArgs.ScanEventType.Completed:
-						//Do nothing... wait for _scan to send us results
+						InstrumentUpdateEvent?.Invoke(this, e);
 						break;
 					case ScanEventArgs.ScanEventType.Failed:
 						//Do nothing... wait for _scan to send us results

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -18,7 +19,15 @@ namespace RFViewer.Tests
 
         public ProgramHarness(params string[] answers)
         {
-            _thread = new Thread(() => typeof(MainForm).Assembly.EntryPoint.Invoke(null, null));
+            _thread = new Thread(() =>
+            {
+                // Mono posts every await continuation to one control made on the first UI thread
+                // of the process, which ends with the first program run; rebind it to this one.
+                var control = new Control();
+                control.CreateControl();
+                typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, control);
+                typeof(MainForm).Assembly.EntryPoint.Invoke(null, null);
+            });
             _thread.SetApartmentState(ApartmentState.STA);
             _thread.IsBackground = true;
             _thread.Start();
@@ -83,9 +92,11 @@ namespace RFViewer.Tests
             // Dialogs still open are dismissed first, as a user would before closing the program.
             for (int i = 0; i < 20 && _thread.IsAlive; i++)
             {
-                foreach (Form form in OpenForms.Where(f => f != Main && f.Visible && f.Modal))
+                // Save prompts are answered No; other dialogs are closed.
+                foreach (Form form in OpenForms.Where(f => f != Main && f.Visible && !f.IsMdiChild))
                 {
-                    form.BeginInvoke(new Action(form.Close));
+                    Button no = Buttons(form).FirstOrDefault(b => b.Text.Replace("&", "") == "No");
+                    form.BeginInvoke(no != null ? new Action(no.PerformClick) : form.Close);
                 }
                 if (!Main.IsDisposed)
                 {

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using System.Xml;
 using Shared;
 
 namespace RFViewer.Forms
@@ -70,7 +69,7 @@ namespace RFViewer.Forms
             };
             if (scanType != Scan.ScanType.None)
             {
-                ShowParameters(ScriptParameters(scanType));
+                ShowParameters(new InstrumentScan(scanType, null, null).Parameters);
             }
         }
 
@@ -116,27 +115,6 @@ namespace RFViewer.Forms
             Select(PowerMeter_comboBox, (object)powerMeter ?? NoneItem);
             Select(Daq_comboBox, (object)daq ?? NoneItem);
             Select(ScannerType_comboBox, scannerType);
-        }
-
-        /// <summary>
-        /// The Parameter entries of Scans/&lt;scan type&gt;.xml, read as InstrumentScan.LoadScript
-        /// reads them (that class is internal to the library).
-        /// </summary>
-        private static ParametersDictionary ScriptParameters(Scan.ScanType scanType)
-        {
-            ParametersDictionary parameters = new ParametersDictionary(scanType.ToString());
-            XmlDocument doc = new XmlDocument();
-            doc.XmlResolver = null;
-            doc.Load(EMPaths.ScansDataFolder(scanType.ToString() + ".xml"));
-            foreach (XmlNode node in doc.DocumentElement.SelectNodes("Parameter"))
-            {
-                Parameter parameter = Parameter.CreateParameter(node["Name"].InnerText, node["Type"].InnerText, node["Value"]?.InnerText ?? "");
-                if (parameter != null)
-                {
-                    parameters[parameter.ParamName] = parameter;
-                }
-            }
-            return parameters;
         }
 
         private void ShowParameters(ParametersDictionary parameters)

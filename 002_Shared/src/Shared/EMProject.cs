@@ -489,6 +489,7 @@ namespace Shared
             targetScan.ID = -1;
             targetScan.Name = "Copy of " + _clipboardScan.Name;
             targetScan.Description = _clipboardScan.Description;
+            targetScan.Golden = _clipboardScan.Golden;
             targetScan.ScanResults = new List<ScanResults>();
             targetScan.Parameters = new ParametersDictionary("Scan " + targetScan.Name);
             targetScan.Parameters.Merge(_clipboardScan.Parameters);

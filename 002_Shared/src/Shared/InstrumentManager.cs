@@ -180,37 +180,32 @@ namespace Shared
                             {
                                 instrumentIDN = "";
                                 object tmpObj = instrumentIDN;
-                                // Identity query. A connection that answers is recorded by its
-                                // identity; one that fails to open or answer is recorded by its
-                                // connection string instead.
+                                // Identity query. Whether it answers or not, the connection is
+                                // recorded by its connection string, the text the exclude list
+                                // is matched on.
                                 if (_visaManager.ExecuteScpi(instrumentSession, "*IDN?\n", null, ref tmpObj))
                                 {
                                     instrumentIDN = (string)tmpObj;
                                     instrumentIDN = instrumentIDN.TrimEnd('\n');//remove trailing /n
-                                    // An identity that is already known is skipped, so a unit
+                                    // An identity that is already listed is skipped, so a unit
                                     // reachable over two connections, or seen in an earlier
                                     // refresh, appears only once.
-                                    if (!_ioManagerinstrumentIDList.Contains(instrumentIDN))
+                                    if (!_instrumentList.Exists(i => i.IDN == instrumentIDN))
                                     {
-                                        _ioManagerinstrumentIDList.Add(instrumentIDN);
-
                                         Trace.Log("Instrument IDN: " + instrumentIDN, Trace.TraceLevel.DEBUG, true);
 
                                         Instrument tmpInstrument = new Instrument(instrumentIDN, connection, _visaManager);
                                         // The instrument is kept only if its command table loads;
-                                        // its identity is still recorded either way.
+                                        // its connection is still recorded either way.
                                         if (tmpInstrument.LoadScpiCommands())
                                         {
                                             _instrumentList.Add(tmpInstrument);
                                         }
                                     }
                                 }
-                                else
+                                if (!_ioManagerinstrumentIDList.Contains(connection))
                                 {
-                                    if (!_ioManagerinstrumentIDList.Contains(connection))
-                                    {
-                                        _ioManagerinstrumentIDList.Add(connection);
-                                    }
+                                    _ioManagerinstrumentIDList.Add(connection);
                                 }
 
                                 _visaManager.DisconnectFromInstrument(instrumentSession, connection);

@@ -767,7 +767,7 @@ namespace Shared
                                                         }
                                                     }
 
-                                                    S11ScanValues iscanResults = new S11ScanValues(scanResults, p);
+                                                    S11ScanValues iscanResults = new S11ScanValues(scanResults, p) { ID = scanResults.Count + 1 };
                                                     scanResults.Add(iscanResults);
                                                 }
                                                 break;

@@ -129,6 +129,7 @@ namespace Shared
             _softFunctionList = new Dictionary<SoftFunction, bool>();
             _licenseString = "";
             _isValid = false;
+            Reset();
 
             _arrayFunStartIndex[0] = (int)SoftFunction.FunctionGroup1_Legacy; 
             _arrayFunStartIndex[1] = (int)SoftFunction.FunctionGroup2_fun0;

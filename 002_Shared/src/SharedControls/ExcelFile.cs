@@ -186,7 +186,8 @@ namespace SharedControls
                 // process is left behind.
                 ExcelWorkBook.Close(Type.Missing, Type.Missing, Type.Missing);
                 ExcelApp.Quit();
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(ExcelApp);
+                if (System.Runtime.InteropServices.Marshal.IsComObject(ExcelApp))
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(ExcelApp);
             }
         }
 

@@ -1537,7 +1537,7 @@ namespace SharedControls
 
         private void OnRersize(object sender, EventArgs e)
         {
-            if (_context != null)
+            if (_context != null && Width > 0 && Height > 0)
             {
                 // This is the grid diagonal measured in cells, truncated. With 24 rows and 16
                 // columns it is sqrt(832), about 28.8, so the value is 28.

@@ -452,7 +452,7 @@ namespace SharedControls
         /// </summary>
         private void OnRersize(object sender, EventArgs e)
         {
-            if (_context != null)
+            if (_context != null && Width > 0 && Height > 0)
             {
                 _topOffset = (int)Math.Ceiling((double)(ClientRectangle.Height * ((double)1.0 / (double)(_rows + 2))));
                 _bottomOffset = _topOffset;

@@ -1353,9 +1353,8 @@ namespace Shared.NfToFf
         public static bool GetFarFieldParametersSRM(ulong sessionID, ushort Nth, ushort Nph, double Pin_dBm, double S11_dB, double TRP_dBm, in ValuesArray Di_dB,
             ref double gain_dB, ref double Realized_gain_dB, ref double eirp_dBm, ref double antenna_efficiency, ref double radiation_efficiency)
         {
-            // S11_dB/10 here gives |S11|^2 directly, but the next lines square it again, so Pacc
-            // uses |S11|^4. The PW variant converts with S11_dB/20.
-            double S11 = Math.Pow(10, S11_dB / 10);
+            // |S11| = 10^(S11_dB/20), squared below for the reflected power, as in the PW variant.
+            double S11 = Math.Pow(10, S11_dB / 20);
             double Pin = Math.Pow(10, ((Pin_dBm - 30) / 10));
             double Pot = Math.Pow(10, ((TRP_dBm - 30) / 10)); // TRP already accounts for the reflections at the port
             double Pacc = Pin * (1 - Math.Abs(S11) * Math.Abs(S11));

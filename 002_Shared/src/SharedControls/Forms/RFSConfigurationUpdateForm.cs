@@ -76,14 +76,12 @@ namespace SharedControls.Forms
 				var dlg = new SetProgressBarDelegate(UpdateProgress);
 				// Invoke blocks the worker thread until the UI thread has updated the bar.
 				Config_toolStripProgressBar.ProgressBar.Invoke(dlg, min, max, val);
-				// This label is set only on the worker-thread path, which runs before the return;
-				// a call made on the UI thread updates the bar but not the count text.
-				Status_toolStripStatusLabel_2.Text = string.Format(" {0} of {1}", val, max);
 				return;
 			}
 			Config_toolStripProgressBar.Minimum = min;
 			Config_toolStripProgressBar.Maximum = max;
 			Config_toolStripProgressBar.Value = val;
+			Status_toolStripStatusLabel_2.Text = string.Format(" {0} of {1}", val, max);
 		}
 
 		private void UpdateStatus(EventStatus state)
