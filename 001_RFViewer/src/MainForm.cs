@@ -70,6 +70,10 @@ namespace RFViewer
             _amplitudeFFTFilterFreq = 64;
             _farFieldTransformationType = FarField.TransformationType.PlaneWave;
 
+            // Mono raises no MdiChildActivate when the Windows menu activates a project, so the
+            // tab strip is brought in step here too.
+            windowsToolStripMenuItem.DropDownItemClicked += (s, e) => BeginInvoke(new EventHandler(MainForm_MdiChildActivate), this, e);
+
             LoadRecentFileList();
         }
         /// <summary>
@@ -560,10 +564,8 @@ namespace RFViewer
         }
         private void Exit_ToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            foreach (Form childForm in MdiChildren)
-            {
-                childForm.Close();
-            }
+            // The projects are closed with the main window, after FormClosing has put them in the
+            // recent list.
             Close();
         }
         private void LogToolStripMenuItem_Click(object sender, EventArgs e)
@@ -778,12 +780,10 @@ namespace RFViewer
                     }
                     else
                     {
-                        // Cancel flips the combo back. The re-entrant call then sees the old
-                        // filter value, finds no change and returns, so the prompt does not loop.
-                        if (Smoothing_toolStripComboBox.SelectedIndex == 0)
-                            Smoothing_toolStripComboBox.SelectedIndex = 1;
-                        else
-                            Smoothing_toolStripComboBox.SelectedIndex = 0;
+                        // Cancel flips the combo back once this handler has returned (Mono raises
+                        // the old index again after a change made inside the handler). The flip
+                        // then sees the old filter value, finds no change and returns.
+                        BeginInvoke(new Action(() => Smoothing_toolStripComboBox.SelectedIndex = Smoothing_toolStripComboBox.SelectedIndex == 0 ? 1 : 0));
 
                         return;
                     }

@@ -382,8 +382,10 @@ namespace RFViewer
 
                 if (_loadedOk)
                 {
-                    SelecteFirstScan();
+                    // Shown first: Mono's list view keeps its row selection only once its handle
+                    // exists, so selecting earlier leaves every added row selected.
                     Show();
+                    SelecteFirstScan();
                 }
                 else
                 {
@@ -782,7 +784,7 @@ namespace RFViewer
                             {
                                 // Afterwards the selection moves to the first remaining scan, or
                                 // to the root when none remain.
-                                Project_treeView.Nodes.Remove(selectednode);
+                                selectednode.Remove();
                                 // Nodes[0] is always the project root in this form.
                                 if (Project_treeView.Nodes[0].Nodes.Count > 0)
                                 {

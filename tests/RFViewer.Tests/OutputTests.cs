@@ -4,55 +4,66 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using RFViewer.Forms;
 using Shared;
 using SharedControls.Forms;
 using Xunit;
+using ExportItem = SharedControls.Forms.ExportResultsForm.ExportItem;
 
 namespace RFViewer.Tests
 {
-    public class OutputTests
+    /// <summary>
+    /// Export (J33) and report generator (J34) on one program whose project holds two run RF scans,
+    /// "A" and "B". Each test selects the node it needs.
+    /// </summary>
+    public class OutputTests : IClassFixture<OutputTests.Session>
     {
-        [Fact]
-        public void ExportScan_ToCsvAndExcel_HoldsTheGridsMapsAndCutsWithTheSameValues()
-        {
-            using (ProgramHarness program = Start(out ProjectForm project))
-            {
-                Scan scan = AddRfScan(program, project, "A");
-                Dictionary<string, List<string>> csv = Csv(Export(program, program.Main, "ScanExporttoCSV_ToolStripMenuItem", "scan.csv"));
-                Dictionary<string, List<string>> excel = Excel(Export(program, program.Main, "ScanExporttoExcel_ToolStripMenuItem", "scan.xlsx"));
+        private readonly Session _s;
 
-                var values = scan.ScanResults[0].RFScanValues.ScanResults;
-                Assert.StartsWith("1," + values.AdjustedAmplitudeDataHx_Units.Values[0] + ",", csv["Amplitude Hx 1(dBuA_m)"][0]);
-                Assert.Contains("," + values.CombinedLinear.Values[0] + ",", csv["Combined 1"][0] + ",");
-                Assert.Equal(values.ThetaAmplitudeChartInfo.Count, csv["Theta Amplitude Cuts 1"].Count);
-                Assert.Equal(values.LinearBiSCut1ChartInfo[0].Count + 1, csv["Linear BiSCut1 1"][0].Split(',').Length);
-                Assert.Equal(csv.Keys, excel.Keys);
-                Assert.All(csv.Keys, sheet => Assert.Equal(csv[sheet], excel[sheet]));
-                program.Ui(() => project.Modified = false);
-            }
+        public OutputTests(Session session)
+        {
+            _s = session;
         }
 
         [Fact]
-        public void ExportProjectAndResultsList_ToCsv_PrefixEachScansSheetsAndCopyTheListRows()
+        public void ExportScan_FromTheScanMenu_HoldsTheGridsMapsAndCuts()
         {
-            using (ProgramHarness program = Start(out ProjectForm project))
-            {
-                AddRfScan(program, project, "A");
-                AddRfScan(program, project, "B");
-                program.Ui(() => project.ProjectTreeView.SelectedNode = project.ProjectTreeView.Nodes[0]);
-                Dictionary<string, List<string>> sheets = Csv(Export(program, program.Main, "ProjectExportToCSV_ToolStripMenuItem", "project.csv"));
-                program.Ui(() => project.ProjectTreeView.SelectedNode = project.ProjectTreeView.Nodes[0].Nodes[1]);
-                Dictionary<string, List<string>> list = Csv(Export(program, project, "ListViewExporttoCSV_ToolStripMenuItem", "list.csv"));
+            _s.Select(_s.A);
+            Dictionary<string, List<string>> sheets = Csv(Export(_s.Main, "ScanExporttoCSV_ToolStripMenuItem", "scan.csv"));
 
-                Assert.Equal(20, sheets.Keys.Count(k => k.StartsWith("A_")));
-                Assert.Equal(sheets.Keys.Where(k => k.StartsWith("A_")).Select(k => k.Substring(2)), sheets.Keys.Where(k => k.StartsWith("B_")).Select(k => k.Substring(2)));
-                string[] row = program.Ui(() => project.ResultsListView.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text).ToArray());
-                Assert.Equal(new[] { "1," + string.Join(",", row) }, list["xxx"]);
-                program.Ui(() => project.Modified = false);
-            }
+            var values = _s.A.ScanResults[0].RFScanValues.ScanResults;
+            Assert.Equal(20, sheets.Count);
+            Assert.StartsWith("1," + values.AdjustedAmplitudeDataHx_Units.Values[0] + ",", sheets["Amplitude Hx 1(dBuA_m)"][0]);
+            Assert.Contains("," + values.CombinedLinear.Values[0] + ",", sheets["Combined 1"][0] + ",");
+            Assert.Equal(values.ThetaAmplitudeChartInfo.Count, sheets["Theta Amplitude Cuts 1"].Count);
+            Assert.Equal(values.LinearBiSCut1ChartInfo[0].Count + 1, sheets["Linear BiSCut1 1"][0].Split(',').Length);
+        }
+
+        [Fact]
+        public void ExportScan_ToCsvAndToExcel_HoldTheSameValues()
+        {
+            ExportItem[] items = { ExportItem.NF_PhaseHy, ExportItem.FF_RHCP, ExportItem.FF_AxialRatioCuts, ExportItem.FF_CircularBiSCut1 };
+            Dictionary<string, List<string>> csv = Csv(ExportThroughTheForm(true, "same.csv", items, f => f.ScanToExport = _s.B));
+            Dictionary<string, List<string>> excel = Excel(ExportThroughTheForm(false, "same.xlsx", items, f => f.ScanToExport = _s.B));
+
+            Assert.Equal(new[] { "Phase Hy 1", "RHCP 1", "Axial Ratio Cuts 1", "Circular BiSCut1 1" }, csv.Keys);
+            Assert.Equal(csv.Keys, excel.Keys);
+            Assert.All(csv.Keys, sheet => Assert.Equal(csv[sheet], excel[sheet]));
+        }
+
+        [Fact]
+        public void ExportProjectAndResultsList_PrefixEachScansSheetsAndCopyTheListRows()
+        {
+            Dictionary<string, List<string>> project = Csv(ExportThroughTheForm(true, "project.csv", new[] { ExportItem.NF_AmplitudeHx }, f => f.ProjectToExport = _s.EMProject));
+            _s.Select(_s.B);
+            Dictionary<string, List<string>> list = Csv(Export(_s.Project, "ListViewExporttoCSV_ToolStripMenuItem", "list.csv"));
+
+            Assert.Equal(new[] { "A_Amplitude Hx 1(dBuA_m)", "B_Amplitude Hx 1(dBuA_m)" }, project.Keys);
+            string[] row = _s.Ui(() => _s.Project.ResultsListView.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text).ToArray());
+            Assert.Equal(new[] { "1," + string.Join(",", row) }, list["xxx"]);
         }
 
         [Theory]
@@ -60,130 +71,95 @@ namespace RFViewer.Tests
         [InlineData(true)]
         public void ExportFromTheTree_CancelledInTheFileDialogOrWhileWriting_WritesNothing(bool whileWriting)
         {
-            using (ProgramHarness program = Start(out ProjectForm project))
+            _s.Select(_s.A);
+            string path = Path.Combine(Path.GetTempPath(), "cancelled.xlsx");
+            File.Delete(path);
+
+            _s.Click(_s.Project, "TreeViewExportToExcel_ToolStripMenuItem");
+            FileDialog(path, whileWriting ? "Save" : "Cancel");
+            if (whileWriting)
             {
-                AddRfScan(program, project, "A");
-                string path = Path.Combine(Path.GetTempPath(), "cancelled.xlsx");
-                File.Delete(path);
-
-                Click(program, project, "TreeViewExportToExcel_ToolStripMenuItem");
-                FileDialog(path, whileWriting ? "Save" : "Cancel");
-                if (whileWriting)
-                {
-                    ExportResultsForm form = ProgramHarness.WaitFor(() => ProgramHarness.OpenForms.OfType<ExportResultsForm>().FirstOrDefault());
-                    ProgramHarness.WaitFor(() => program.Ui(() => Field<ProgressBar>(form, "ExportSub_progressBar").Value) > 0 ? "" : null);
-                    ProgramHarness.Click("Cancel");
-                }
-                ProgramHarness.WaitFor(() => ProgramHarness.OpenForms.OfType<ExportResultsForm>().Any() ? null : "");
-
-                Assert.False(File.Exists(path));
-                program.Ui(() => project.Modified = false);
+                ExportResultsForm form = ProgramHarness.WaitFor(() => ProgramHarness.OpenForms.OfType<ExportResultsForm>().FirstOrDefault());
+                ProgramHarness.WaitFor(() => _s.Ui(() => Field<ProgressBar>(form, "ExportSub_progressBar").Value) > 0 ? "" : null);
+                ProgramHarness.Click("Cancel");
             }
+            ProgramHarness.WaitFor(() => ProgramHarness.OpenForms.OfType<ExportResultsForm>().Any() ? null : "");
+
+            Assert.False(File.Exists(path));
         }
 
         [Fact]
         public void ReportGenerator_FromTheProjectMenu_HoldsASectionPerScanWithItsTableAndPictures()
         {
-            using (ProgramHarness program = Start(out ProjectForm project))
-            {
-                AddRfScan(program, project, "A");
-                AddRfScan(program, project, "B");
-                program.Ui(() => project.ProjectTreeView.SelectedNode = project.ProjectTreeView.Nodes[0]);
+            _s.Ui(() => _s.Project.ProjectTreeView.SelectedNode = _s.Project.ProjectTreeView.Nodes[0]);
+            _s.Click(_s.Main, "ReportGenerator_ToolStripMenuItem");
+            string[] report = Generate("project.docx", "BasicChartAll_checkBox", "NearFieldAll_checkBox");
 
-                Click(program, program.Main, "ReportGenerator_ToolStripMenuItem");
-                string[] report = Generate(program, "project.docx", "BasicChartAll_checkBox", "NearFieldAll_checkBox");
-
-                Assert.Equal("Header: RFViewer Report of \"Project 1\" Project", report[0]);
-                Assert.Equal(new[] { "# SCAN - A:", "# SCAN - B:" }, report.Where(l => l.StartsWith("# ")));
-                Assert.Equal(2, report.Count(l => l.StartsWith("ID\tFrequency (MHz)")));
-                Assert.Equal(2 * (3 + 4), report.Count(l => System.Text.RegularExpressions.Regex.IsMatch(l, @"^\[Picture [1-9]\d* x [1-9]\d*\]$")));
-                program.Ui(() => project.Modified = false);
-            }
+            Assert.Equal("Header: RFViewer Report of \"Project 1\" Project", report[0]);
+            Assert.Equal(new[] { "# SCAN - A:", "# SCAN - B:" }, report.Where(l => l.StartsWith("# ")));
+            Assert.Equal(2, report.Count(l => l.StartsWith("ID\tFrequency (MHz)")));
+            // Per scan: radiated power, gain and efficiency charts, then the four near-field maps.
+            Assert.Equal(2 * (3 + 4), report.Count(l => Regex.IsMatch(l, @"^\[Picture [1-9]\d* x [1-9]\d*\]$")));
         }
 
         [Fact]
         public void ReportGenerator_FromTheToolbar_CoversOnlyTheSelectedScan()
         {
-            using (ProgramHarness program = Start(out ProjectForm project))
-            {
-                AddRfScan(program, project, "A");
-                AddRfScan(program, project, "B");
+            _s.Select(_s.B);
+            _s.Click(_s.Main, "ReportGenerator_toolStripButton");
+            string[] report = Generate("scan.docx");
 
-                Click(program, program.Main, "ReportGenerator_toolStripButton");
-                string[] report = Generate(program, "scan.docx");
-
-                Assert.Equal("Header: RFViewer Report of \"B\" Scan", report[0]);
-                Assert.Equal(new[] { "# SCAN - B:", "## Scan 1:" }, report.Where(l => l.StartsWith("#")));
-                program.Ui(() => project.Modified = false);
-            }
-        }
-
-        /// <summary>
-        /// Starts the program, answers its start-up questions and opens a new project.
-        /// </summary>
-        private static ProgramHarness Start(out ProjectForm project)
-        {
-            ProgramHarness program = new ProgramHarness();
-            Button first = ProgramHarness.WaitFor(() => ProgramHarness.OpenForms.Where(f => f.Visible).SelectMany(Descendants).OfType<Button>()
-                .FirstOrDefault(b => b.Visible && (b.Text.Replace("&", "") == "Yes" || b.Text == "OK")));
-            if (first.Text.Replace("&", "") == "Yes")
-            {
-                ProgramHarness.Click("Yes");
-                ProgramHarness.Click("OK");
-            }
-            ProgramHarness.Click("OK");
-            Click(program, program.Main, "NewProject_ToolStripMenuItem");
-            project = ProgramHarness.WaitFor(() => program.Ui(() => program.Main.ActiveMdiChild as ProjectForm));
-            return program;
-        }
-
-        /// <summary>
-        /// Adds a fixed-frequency scan from the Scan menu and runs it the way RFScanForm.Run does
-        /// once its licence check passes, which the stand-in scanner (no licence) never lets it reach.
-        /// </summary>
-        private static Scan AddRfScan(ProgramHarness program, ProjectForm project, string name)
-        {
-            EMProject emProject = Field<EMProject>(project, "_emProject");
-            int count = emProject.Scans.Count;
-            program.Ui(() => project.ProjectTreeView.SelectedNode = project.ProjectTreeView.Nodes[0]);
-            Click(program, program.Main, "AddFixedFrequencyScan_ToolStripMenuItem");
-            RFPropertiesForm form = ProgramHarness.WaitFor(() => ProgramHarness.OpenForms.OfType<RFPropertiesForm>().FirstOrDefault(f => f.Visible));
-            program.Ui(() => form.ScanName = name);
-            ProgramHarness.Click("OK");
-            Scan scan = ProgramHarness.WaitFor(() => emProject.Scans.Skip(count).FirstOrDefault());
-            RFScanForm view = (RFScanForm)program.Ui(() => ((TreeViewNodeTag)project.ProjectTreeView.SelectedNode.Tag).NodeForm);
-            scan.InstrumentUpdateEvent += (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), view, "OnInstrumentUpdateEvent");
-            Assert.True(scan.Setup(false));
-            scan.Start();
-            ProgramHarness.WaitFor(() => !scan.IsAlive && scan.ScanResults.Count == 1 ? "" : null, 60000);
-            return scan;
+            Assert.Equal("Header: RFViewer Report of \"B\" Scan", report[0]);
+            Assert.Equal(new[] { "# SCAN - B:", "## Scan 1:" }, report.Where(l => l.StartsWith("#")));
         }
 
         /// <summary>Clicks an export item, saves under this name and waits for the export to end.</summary>
-        private static string Export(ProgramHarness program, object owner, string item, string name)
+        private string Export(object owner, string item, string name)
         {
             string path = Path.Combine(Path.GetTempPath(), name);
             File.Delete(path);
-            Click(program, owner, item);
+            _s.Click(owner, item);
+            FileDialog(path, "Save");
+            ProgramHarness.WaitFor(() => ProgramHarness.OpenForms.OfType<ExportResultsForm>().Any() ? null : "", 300000);
+            return path;
+        }
+
+        /// <summary>
+        /// Shows ExportResultsForm the way ProjectForm.ExportTo does, with only these items, and
+        /// saves under this name.
+        /// </summary>
+        private string ExportThroughTheForm(bool csv, string name, ExportItem[] items, Action<ExportResultsForm> source)
+        {
+            string path = Path.Combine(Path.GetTempPath(), name);
+            File.Delete(path);
+            _s.Main.BeginInvoke(new Action(() =>
+            {
+                ExportResultsForm form = new ExportResultsForm { CsvFile = csv, ExportItemList = items.ToList() };
+                source(form);
+                form.ShowDialog();
+            }));
             FileDialog(path, "Save");
             ProgramHarness.WaitFor(() => ProgramHarness.OpenForms.OfType<ExportResultsForm>().Any() ? null : "", 120000);
             return path;
         }
 
-        /// <summary>Ticks these boxes, generates the report under this name and returns its lines.</summary>
-        private static string[] Generate(ProgramHarness program, string name, params string[] boxes)
+        /// <summary>Ticks these boxes, generates the report under this name, closes the form and returns the report's lines.</summary>
+        private string[] Generate(string name, params string[] boxes)
         {
             ReportGeneratorForm form = ProgramHarness.WaitFor(() => ProgramHarness.OpenForms.OfType<ReportGeneratorForm>().FirstOrDefault(f => f.Visible));
             foreach (string box in boxes)
             {
                 CheckBox checkBox = Field<CheckBox>(form, box);
-                program.Ui(() => typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(checkBox, new object[] { EventArgs.Empty }));
+                _s.Ui(() => typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(checkBox, new object[] { EventArgs.Empty }));
             }
             string path = Path.Combine(Path.GetTempPath(), name);
             File.Delete(path);
             ProgramHarness.Click("Generate");
             FileDialog(path, "Save");
-            ProgramHarness.WaitFor(() => File.Exists(path) && program.Ui(() => Field<Button>(form, "Close_button").Enabled) ? "" : null, 120000);
+            // Under Mono the final Process.Start of the saved file fails (no program opens it); the
+            // click's exception stays in its BeginInvoke result.
+            ProgramHarness.WaitFor(() => File.Exists(path) && _s.Ui(() => Field<Button>(form, "Close_button").Enabled) ? "" : null, 120000);
+            ProgramHarness.Click("Close");
             return File.ReadAllLines(path).Where(l => l.Length > 0).ToArray();
         }
 
@@ -227,17 +203,78 @@ namespace RFViewer.Tests
             ProgramHarness.Click(button);
         }
 
-        /// <summary>Clicks a menu or toolbar item once the program has enabled it.</summary>
-        private static void Click(ProgramHarness program, object owner, string item)
-        {
-            ToolStripItem menuItem = Field<ToolStripItem>(owner, item);
-            ProgramHarness.WaitFor(() => program.Ui(() => menuItem.Enabled) ? "" : null, 30000);
-            program.Main.BeginInvoke(new Action(menuItem.PerformClick));
-            Thread.Sleep(300);
-        }
-
-        private static IEnumerable<Control> Descendants(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => Descendants(c).Prepend(c));
-
         private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+
+        public sealed class Session : IDisposable
+        {
+            internal readonly ProgramHarness Program = new ProgramHarness();
+            internal readonly ProjectForm Project;
+            internal readonly Scan A;
+            internal readonly Scan B;
+
+            public Session()
+            {
+                // The configuration download is offered only while none is stored; then the licence message.
+                Button first = ProgramHarness.WaitFor(() => ProgramHarness.OpenForms.Where(f => f.Visible).SelectMany(Descendants).OfType<Button>()
+                    .FirstOrDefault(b => b.Visible && (b.Text.Replace("&", "") == "Yes" || b.Text == "OK")));
+                if (first.Text.Replace("&", "") == "Yes")
+                {
+                    ProgramHarness.Click("Yes");
+                    ProgramHarness.Click("OK");
+                }
+                ProgramHarness.Click("OK");
+                Click(Main, "NewProject_ToolStripMenuItem");
+                Project = ProgramHarness.WaitFor(() => Ui(() => Main.ActiveMdiChild as ProjectForm));
+                A = AddRfScan("A");
+                B = AddRfScan("B");
+            }
+
+            internal MainForm Main => Program.Main;
+
+            internal EMProject EMProject => Field<EMProject>(Project, "_emProject");
+
+            internal T Ui<T>(Func<T> function) => Program.Ui(function);
+
+            internal void Select(Scan scan) => Ui(() => Project.ProjectTreeView.SelectedNode = Project.ProjectTreeView.Nodes[0].Nodes[EMProject.Scans.IndexOf(scan)]);
+
+            /// <summary>Clicks a menu or toolbar item once the program has enabled it.</summary>
+            internal void Click(object owner, string item)
+            {
+                ToolStripItem menuItem = Field<ToolStripItem>(owner, item);
+                ProgramHarness.WaitFor(() => Ui(() => menuItem.Enabled) ? "" : null, 30000);
+                Main.BeginInvoke(new Action(menuItem.PerformClick));
+                Thread.Sleep(300);
+            }
+
+            /// <summary>
+            /// Adds a fixed-frequency scan from the Scan menu and runs it the way RFScanForm.Run
+            /// does once its licence check passes, which the stand-in scanner (no licence) never
+            /// lets it reach.
+            /// </summary>
+            private Scan AddRfScan(string name)
+            {
+                int count = EMProject.Scans.Count;
+                Ui(() => Project.ProjectTreeView.SelectedNode = Project.ProjectTreeView.Nodes[0]);
+                Click(Main, "AddFixedFrequencyScan_ToolStripMenuItem");
+                RFPropertiesForm form = ProgramHarness.WaitFor(() => ProgramHarness.OpenForms.OfType<RFPropertiesForm>().FirstOrDefault(f => f.Visible));
+                Ui(() => form.ScanName = name);
+                ProgramHarness.Click("OK");
+                Scan scan = ProgramHarness.WaitFor(() => EMProject.Scans.Skip(count).FirstOrDefault());
+                RFScanForm view = (RFScanForm)Ui(() => ((TreeViewNodeTag)Project.ProjectTreeView.SelectedNode.Tag).NodeForm);
+                scan.InstrumentUpdateEvent += (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), view, "OnInstrumentUpdateEvent");
+                Assert.True(scan.Setup(false));
+                scan.Start();
+                ProgramHarness.WaitFor(() => !scan.IsAlive && scan.ScanResults.Count == 1 ? "" : null, 60000);
+                return scan;
+            }
+
+            private static IEnumerable<Control> Descendants(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => Descendants(c).Prepend(c));
+
+            public void Dispose()
+            {
+                Ui(() => Project.Modified = false);
+                Program.Dispose();
+            }
+        }
     }
 }

@@ -32,9 +32,12 @@ namespace RFViewer.Tests
             _thread.IsBackground = true;
             _thread.Start();
             Main = WaitFor(() => OpenForms.OfType<MainForm>().FirstOrDefault(f => f.Visible), 60000);
+            // A start asks only what its state calls for (no download question once a
+            // configuration is stored), so an answer whose question does not come is skipped.
             foreach (string answer in answers)
             {
-                Click(answer);
+                try { Click(answer, 8000); }
+                catch (TimeoutException) { }
             }
         }
 

@@ -233,7 +233,8 @@ namespace RFViewer.Tests
             Session session = new Session { Program = new ProgramHarness() };
             Button first = ProgramHarness.WaitFor(() => ProgramHarness.OpenForms.Where(f => f.Visible).SelectMany(Descendants).OfType<Button>()
                 .FirstOrDefault(b => b.Visible && (b.Text.Replace("&", "") == "Yes" || b.Text == "OK")));
-            if (first.Text.Replace("&", "") == "Yes")
+            session.Downloaded = first.Text.Replace("&", "") == "Yes";
+            if (session.Downloaded)
             {
                 ProgramHarness.Click("Yes");
                 ProgramHarness.Click("OK");
@@ -246,12 +247,14 @@ namespace RFViewer.Tests
 
         /// <summary>
         /// The program of one test with its project. Closing stops the project's scans and leaves
-        /// it unmodified first, so the program closes without asking even after a failed step.
+        /// it unmodified first, so the program closes without asking even after a failed step; a
+        /// configuration it downloaded is removed again, as before a first start.
         /// </summary>
         private sealed class Session : IDisposable
         {
             public ProgramHarness Program;
             public ProjectForm Project;
+            public bool Downloaded;
 
             public MainForm Main => Program.Main;
 
@@ -292,6 +295,10 @@ namespace RFViewer.Tests
                     Ui(() => Project.Modified = false);
                 }
                 Program.Dispose();
+                foreach (uint eid in Downloaded ? new[] { DaqManager.GetDaqManager().DaqList[0].EID, 0u } : new uint[0])
+                {
+                    System.IO.Directory.Delete(EMPaths.ApplicationDataConfigFolder(eid, "", false), true);
+                }
             }
         }
 

@@ -16,7 +16,6 @@ namespace RFViewer.Tests
         /// <summary>The scanner the DAQ manager holds, with its version and unit info read.</summary>
         static Daq Scanner()
         {
-            File.AppendAllText("/tmp/s3/order.log", DateTime.Now.ToString("HH:mm:ss") + " " + new System.Diagnostics.StackTrace().GetFrame(1).GetMethod().Name + "\n"); // TEMP
             DaqManager manager = DaqManager.GetDaqManager();
             manager.RescanForDaq();
             Daq daq = manager.DaqList[0];

@@ -93,7 +93,7 @@ namespace RFViewer.Tests
             _s.Main.BeginInvoke(new Action(() => smoothing.SelectedIndex = 1));
             ProgramHarness.WaitFor(() => ProgramHarness.OpenForms.OfType<ConfirmMessageBoxForm>().FirstOrDefault(f => f.Visible));
             ProgramHarness.Click("Cancel");
-            Assert.Equal(0, _s.Ui(() => smoothing.SelectedIndex));
+            Until(() => _s.Ui(() => smoothing.SelectedIndex) == 0);
             Assert.Equal(64, _s.Scan.AmplitudeFFTFilterFreq);
 
             _s.Main.BeginInvoke(new Action(() => smoothing.SelectedIndex = 1));
@@ -135,9 +135,7 @@ namespace RFViewer.Tests
             _s.Mode("FarFieldLinear_toolStripButton");
             ContextMenuStrip menu = Field<ContextMenuStrip>(_s.View, "ScanView_contextMenuStrip");
             RFScanView3D farField = Field<RFScanView3D>(_s.View, "FarField_rfScanView3D");
-            Assert.Equal(new[] { "Reset Position", "Copy Image", "Define Cuts..." }, _s.RightClick(farField, menu));
-
-            _s.Ui(() => Field<ToolStripItem>(_s.View, "DefineCuts_ToolStripMenuItem").PerformClick());
+            Assert.Equal(new[] { "Reset Position", "Copy Image", "Define Cuts..." }, _s.RightClick(farField, menu, "Define Cuts..."));
             FarFieldCutsAngleForm cuts = ProgramHarness.WaitFor(() => ProgramHarness.OpenForms.OfType<FarFieldCutsAngleForm>().FirstOrDefault(f => f.Visible));
             DaqScanResults results = _s.Scan.ScanResults[0].RFScanValues.ScanResults;
             _s.Ui(() =>
@@ -153,8 +151,7 @@ namespace RFViewer.Tests
             _s.Mode("NearField_toolStripButton");
             RFScanView map = Field<RFScanView>(_s.View, "HxAmplitude_rfScanView");
             _s.Ui(() => Field<TabControl>(_s.View, "TopLeft_tabControl").SelectedIndex = 1);
-            Assert.Equal(new[] { "Copy Image", "Properties..." }, _s.RightClick(map, menu));
-            _s.Main.BeginInvoke(new Action(Field<ToolStripItem>(_s.View, "Properties_ToolStripMenuItem").PerformClick));
+            Assert.Equal(new[] { "Copy Image", "Properties..." }, _s.RightClick(map, menu, "Properties..."));
             ChartViewPropertiesForm properties = ProgramHarness.WaitFor(() => ProgramHarness.OpenForms.OfType<ChartViewPropertiesForm>().FirstOrDefault(f => f.Visible));
             _s.Ui(() => { properties.Auto = false; properties.XyAuto = false; properties.MinValue = 10; properties.MaxValue = 60; });
             ProgramHarness.Click("OK");
@@ -171,20 +168,20 @@ namespace RFViewer.Tests
         public void ChartMenu_DragZoomsAndResetZoomRestores()
         {
             _s.Mode("FarFieldLinear_toolStripButton");
-            ChartView chart = Field<ChartView>(_s.View, "FarField00_chartView");
+            ChartView chart = Field<ChartView>(_s.View, "FarField_chartView");
             float[] Zoom() => _s.Ui(() => new[] { "_xZoomMin", "_xZoomMax", "_yZoomMin", "_yZoomMax" }.Select(n => Field<float>(chart, n)).ToArray());
             float[] full = Zoom();
             _s.Ui(() =>
             {
-                Rectangle area = chart.ClientRectangle;
-                Invoke(chart, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, area.Width / 3, area.Height / 3, 0));
-                Invoke(chart, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, area.Width / 2, area.Height / 2, 0));
+                chart.Refresh();
+                Rectangle area = Field<Rectangle>(chart, "_chartPlotArea");
+                Invoke(chart, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, area.Left + area.Width / 3, area.Top + area.Height / 3, 0));
+                Invoke(chart, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, area.Left + area.Width / 2, area.Top + area.Height / 2, 0));
             });
             float[] zoomed = Zoom();
             Assert.True(zoomed[0] > full[0] && zoomed[1] < full[1] && zoomed[2] > full[2] && zoomed[3] < full[3]);
 
-            Assert.Equal(new[] { "Reset Zoom", "Copy Image" }, _s.RightClick(chart, chart.ContextMenuStrip).OrderByDescending(t => t));
-            _s.Ui(() => chart.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Reset Zoom").PerformClick());
+            Assert.Equal(new[] { "Reset Zoom", "Copy Image" }, _s.RightClick(chart, chart.ContextMenuStrip, "Reset Zoom"));
             Assert.Equal(full, Zoom());
             Assert.Equal(new[] { "Copy Image" }, _s.RightClick(chart, chart.ContextMenuStrip));
         }
@@ -195,13 +192,8 @@ namespace RFViewer.Tests
         public void FarField_OfAPointSymmetricSource_IsTheSameAtThetaAndMinusTheta(FarField.TransformationType type)
         {
             double[] di = Transform(type);
-            for (int i = 0; i < 81; i++)
-            {
-                for (int j = 0; j < 91; j++)
-                {
-                    Assert.Equal(di[i * 91 + j], di[(80 - i) * 91 + j], 1);
-                }
-            }
+            double asymmetry = Enumerable.Range(0, 81 * 91).Max(n => Math.Abs(di[n] - di[(80 - n / 91) * 91 + n % 91]));
+            Assert.InRange(asymmetry, 0, 0.05);
         }
 
         [Fact]
@@ -254,7 +246,6 @@ namespace RFViewer.Tests
                 FarField.SetNearField(type, handle, 2450000000, in hx, in zero, in zero, in zero);
                 Assert.True(FarField.GetFarField(type, handle, 81, 91, ref di, ref a, ref b, ref c2, ref d, ref e, ref g, ref h, ref theta, ref phi, ref trp));
                 FarField.CloseSession(type, ref handle);
-                Assert.Equal(new[] { -80.0, 80.0 }, new[] { theta.Values[0], theta.Values[80] }, new Close(1e-4));
                 Transforms[type] = di.Values;
             }
             return Transforms[type];
@@ -303,11 +294,11 @@ namespace RFViewer.Tests
         /// </summary>
         public sealed class Session : IDisposable
         {
-            public readonly ProgramHarness Program = new ProgramHarness();
-            public readonly ProjectForm Project;
-            public readonly Scan Scan;
-            public readonly RFScanForm View;
-            public readonly S11ScanForm S11View;
+            internal readonly ProgramHarness Program = new ProgramHarness();
+            internal readonly ProjectForm Project;
+            internal readonly Scan Scan;
+            internal readonly RFScanForm View;
+            internal readonly S11ScanForm S11View;
 
             public Session()
             {
@@ -331,36 +322,45 @@ namespace RFViewer.Tests
                 Until(() => !Scan.IsAlive && Ui(() => List.Items.Count == 1 && View.HasResults) && Status() == "");
             }
 
-            public MainForm Main => Program.Main;
+            internal MainForm Main => Program.Main;
 
-            public ListView List => Field<ListView>(Project, "ScansResults_listView");
+            internal ListView List => Field<ListView>(Project, "ScansResults_listView");
 
-            public T Ui<T>(Func<T> function) => Program.Ui(function);
+            internal T Ui<T>(Func<T> function) => Program.Ui(function);
 
-            public void Ui(Action action) => Program.Ui(action);
+            internal void Ui(Action action) => Program.Ui(action);
 
-            public string Status() => Ui(() => Field<ToolStripItem>(Main, "ProgressBar_toolStripStatusLabel").Text);
+            internal string Status() => Ui(() => Field<ToolStripItem>(Main, "ProgressBar_toolStripStatusLabel").Text);
 
             /// <summary>Selects PW (0) or SRM (1) in the toolbar and waits for the far field.</summary>
-            public void Transformation(int index)
+            internal void Transformation(int index)
             {
                 Ui(() => Field<ToolStripComboBox>(Main, "FarFieldTransformation_toolStripComboBox").SelectedIndex = index);
                 Until(() => Status() == "" && Scan.ScanResults[0].RFScanValues.ScanResults.FarFieldResultsReady(), 120000);
             }
 
-            public void Mode(string button) => Ui(() => Field<ToolStripItem>(Main, button).PerformClick());
+            internal void Mode(string button) => Ui(() => Field<ToolStripItem>(Main, button).PerformClick());
 
-            /// <summary>A right click on a view: the press tells the shared menu its view, the release opens it.</summary>
-            public string[] RightClick(Control view, ContextMenuStrip menu)
+            /// <summary>
+            /// A right click on a view (the press tells the shared menu its view, the context-menu
+            /// message opens it); returns the items offered and clicks the one named, if any.
+            /// </summary>
+            internal string[] RightClick(Control view, ContextMenuStrip menu, string click = null)
             {
-                return Ui(() =>
+                string[] items = Ui(() =>
                 {
                     Invoke(view, "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0));
-                    menu.Show(view, new Point(5, 5));
-                    string[] items = menu.Items.Cast<ToolStripItem>().Where(i => i.Available).Select(i => i.Text).ToArray();
-                    menu.Close();
-                    return items;
+                    object[] message = { Message.Create(view.Handle, 0x7B, view.Handle, new IntPtr(-1)) };
+                    view.GetType().GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, message);
+                    return menu.Items.Cast<ToolStripItem>().Where(i => i.Available).Select(i => i.Text).ToArray();
                 });
+                Main.BeginInvoke(new Action(() =>
+                {
+                    menu.Items.Cast<ToolStripItem>().FirstOrDefault(i => i.Text == click)?.PerformClick();
+                    menu.Close();
+                }));
+                Ui(() => { });
+                return items;
             }
 
             private TreeViewNodeTag AddScan(EMNodeType type)

@@ -4,111 +4,41 @@ using Shared.NfToFf;
 namespace Shared.FarField
 {
     /// <summary>
-    /// Plane-wave decomposition engine: passes each call to ViewerFarField.
+    /// Plane-wave decomposition engine: passes each call to ViewerFarField. Its cut takes phi in
+    /// degrees.
     /// </summary>
-    internal static class FarFieldPW
+    internal sealed class FarFieldPW : FarFieldEngine<FarFieldPW>
     {
-        private const ViewerFarField.TransformationType Type = ViewerFarField.TransformationType.PlaneDecomposition;
+        protected override ViewerFarField.TransformationType Type => ViewerFarField.TransformationType.PlaneDecomposition;
 
-        public static int nffOpen(out long handle)
-        {
-            return FarFieldEngine.Open(out handle);
-        }
-
-        public static void nffClose(long handle)
-        {
-            FarFieldEngine.Close(handle);
-        }
-
-        public static int nffSetSessionInfo(long handle, ushort Nx, ushort Ny, float x_spacing_mm, float y_spacing_mm, float aut_separation_mm)
-        {
-            return FarFieldEngine.SetSessionInfo(handle, Nx, Ny, x_spacing_mm, y_spacing_mm, aut_separation_mm);
-        }
-
-        public static int nffSetNearField(long handle, float[] hx_amp, float[] hx_phase, float[] hy_amp, float[] hy_phase, long frequency)
-        {
-            return FarFieldEngine.SetNearField(handle, hx_amp, hx_phase, hy_amp, hy_phase, frequency);
-        }
-
-        public static int nffGetFarField(long handle, ushort Ntheta, ushort Nphi, float[] Di_dB, float[] Di_theta_dB, float[] Di_phi_dB, float[] Di_rhcp_dB, float[] Di_lhcp_dB,
-            float[] AR, float[] gamma, byte[] handness, float[] theta, float[] phi, out float TRP)
-        {
-            return FarFieldEngine.GetFarField(Type, handle, Ntheta, Nphi, Di_dB, Di_theta_dB, Di_phi_dB, Di_rhcp_dB, Di_lhcp_dB, AR, gamma, handness, theta, phi, out TRP);
-        }
-
-        /// <summary>
-        /// The PW cut takes its phi in degrees.
-        /// </summary>
-        public static int nffGetFarFieldLinearPolarizationBiSection(long handle, ushort Ntheta, float phi_rad, float TRP, float[] Di_dB, float[] Di_theta_dB, float[] Di_phi_dB,
-            float[] Di_rhcp_dB, float[] Di_lhcp_dB, float[] AR, float[] gamma, byte[] handness, float[] theta)
-        {
-            return FarFieldEngine.GetFarFieldLinearPolarizationBiSection(Type, handle, Ntheta, phi_rad * 180 / Math.PI, TRP, Di_dB, Di_theta_dB, Di_phi_dB, Di_rhcp_dB, Di_lhcp_dB, AR, gamma, handness, theta);
-        }
-
-        public static int nffGetFarFieldParameters(long handle, ushort Ntheta, ushort Nphi, float Pin_dBm, float S11_dB, float TRP_dBm, float[] Di_dB,
-            out float gain_dB, out float realized_gain_dB, out float eirp_dBm, out float antenna_efficiency, out float radiation_efficiency)
-        {
-            return FarFieldEngine.GetFarFieldParameters(Type, handle, Ntheta, Nphi, Pin_dBm, S11_dB, TRP_dBm, Di_dB, out gain_dB, out realized_gain_dB, out eirp_dBm, out antenna_efficiency, out radiation_efficiency);
-        }
+        protected override double CutPhi(float phi_rad) => phi_rad * 180 / Math.PI;
     }
 
     /// <summary>
-    /// Source-reconstruction engine: passes each call to ViewerFarField.
+    /// Source-reconstruction engine: passes each call to ViewerFarField. Its cut takes phi in
+    /// radians.
     /// </summary>
-    internal static class FarFieldSRM
+    internal sealed class FarFieldSRM : FarFieldEngine<FarFieldSRM>
     {
-        private const ViewerFarField.TransformationType Type = ViewerFarField.TransformationType.SourceReconstruction;
+        protected override ViewerFarField.TransformationType Type => ViewerFarField.TransformationType.SourceReconstruction;
 
-        public static int nffOpen(out long handle)
-        {
-            return FarFieldEngine.Open(out handle);
-        }
-
-        public static void nffClose(long handle)
-        {
-            FarFieldEngine.Close(handle);
-        }
-
-        public static int nffSetSessionInfo(long handle, ushort Nx, ushort Ny, float x_spacing_mm, float y_spacing_mm, float aut_separation_mm)
-        {
-            return FarFieldEngine.SetSessionInfo(handle, Nx, Ny, x_spacing_mm, y_spacing_mm, aut_separation_mm);
-        }
-
-        public static int nffSetNearField(long handle, float[] hx_amp, float[] hx_phase, float[] hy_amp, float[] hy_phase, long frequency)
-        {
-            return FarFieldEngine.SetNearField(handle, hx_amp, hx_phase, hy_amp, hy_phase, frequency);
-        }
-
-        public static int nffGetFarField(long handle, ushort Ntheta, ushort Nphi, float[] Di_dB, float[] Di_theta_dB, float[] Di_phi_dB, float[] Di_rhcp_dB, float[] Di_lhcp_dB,
-            float[] AR, float[] gamma, byte[] handness, float[] theta, float[] phi, out float TRP)
-        {
-            return FarFieldEngine.GetFarField(Type, handle, Ntheta, Nphi, Di_dB, Di_theta_dB, Di_phi_dB, Di_rhcp_dB, Di_lhcp_dB, AR, gamma, handness, theta, phi, out TRP);
-        }
-
-        /// <summary>
-        /// The SRM cut takes its phi in radians.
-        /// </summary>
-        public static int nffGetFarFieldLinearPolarizationBiSection(long handle, ushort Ntheta, float phi_rad, float TRP, float[] Di_dB, float[] Di_theta_dB, float[] Di_phi_dB,
-            float[] Di_rhcp_dB, float[] Di_lhcp_dB, float[] AR, float[] gamma, byte[] handness, float[] theta)
-        {
-            return FarFieldEngine.GetFarFieldLinearPolarizationBiSection(Type, handle, Ntheta, phi_rad, TRP, Di_dB, Di_theta_dB, Di_phi_dB, Di_rhcp_dB, Di_lhcp_dB, AR, gamma, handness, theta);
-        }
-
-        public static int nffGetFarFieldParameters(long handle, ushort Ntheta, ushort Nphi, float Pin_dBm, float S11_dB, float TRP_dBm, float[] Di_dB,
-            out float gain_dB, out float realized_gain_dB, out float eirp_dBm, out float antenna_efficiency, out float radiation_efficiency)
-        {
-            return FarFieldEngine.GetFarFieldParameters(Type, handle, Ntheta, Nphi, Pin_dBm, S11_dB, TRP_dBm, Di_dB, out gain_dB, out realized_gain_dB, out eirp_dBm, out antenna_efficiency, out radiation_efficiency);
-        }
+        protected override double CutPhi(float phi_rad) => phi_rad;
     }
 
     /// <summary>
-    /// The conversions both engines share. nffOpen gives non-zero on success, the others 0. The
+    /// The calls and conversions both engines share. nffOpen gives non-zero on success, the others 0. The
     /// facade takes the axial ratio linear and the angles in radians, while ViewerFarField hands
     /// them back in dB and degrees, so those are turned back here.
     /// </summary>
-    internal static class FarFieldEngine
+    internal abstract class FarFieldEngine<TEngine> where TEngine : FarFieldEngine<TEngine>, new()
     {
-        public static int Open(out long handle)
+        private static readonly TEngine Engine = new TEngine();
+
+        protected abstract ViewerFarField.TransformationType Type { get; }
+
+        protected abstract double CutPhi(float phi_rad);
+
+        public static int nffOpen(out long handle)
         {
             ulong sessionID = 0;
             bool ok = ViewerFarField.OpenSession(ref sessionID);
@@ -116,56 +46,53 @@ namespace Shared.FarField
             return ok ? 1 : 0;
         }
 
-        public static void Close(long handle)
+        public static void nffClose(long handle)
         {
             ulong sessionID = (ulong)handle;
             ViewerFarField.CloseSession(ref sessionID);
         }
 
-        public static int SetSessionInfo(long handle, ushort Nx, ushort Ny, float x_spacing_mm, float y_spacing_mm, float aut_separation_mm)
+        public static int nffSetSessionInfo(long handle, ushort Nx, ushort Ny, float x_spacing_mm, float y_spacing_mm, float aut_separation_mm)
         {
             return ViewerFarField.SetSessionInfo((ulong)handle, Nx, Ny, x_spacing_mm, y_spacing_mm, aut_separation_mm) ? 0 : 1;
         }
 
-        public static int SetNearField(long handle, float[] hx_amp, float[] hx_phase, float[] hy_amp, float[] hy_phase, long frequency)
+        public static int nffSetNearField(long handle, float[] hx_amp, float[] hx_phase, float[] hy_amp, float[] hy_phase, long frequency)
         {
             return ViewerFarField.SetNearField((ulong)handle, frequency, ToValuesArray(hx_amp), ToValuesArray(hy_amp), ToValuesArray(hx_phase), ToValuesArray(hy_phase)) ? 0 : 1;
         }
 
-        public static int GetFarField(ViewerFarField.TransformationType type, long handle, ushort Ntheta, ushort Nphi, float[] Di_dB, float[] Di_theta_dB, float[] Di_phi_dB, float[] Di_rhcp_dB, float[] Di_lhcp_dB,
+        public static int nffGetFarField(long handle, ushort Ntheta, ushort Nphi, float[] Di_dB, float[] Di_theta_dB, float[] Di_phi_dB, float[] Di_rhcp_dB, float[] Di_lhcp_dB,
             float[] AR, float[] gamma, byte[] handness, float[] theta, float[] phi, out float TRP)
         {
             ValuesArray di = new ValuesArray(), diTheta = new ValuesArray(), diPhi = new ValuesArray(), diRhcp = new ValuesArray(), diLhcp = new ValuesArray();
             ValuesArray ar = new ValuesArray(), gam = new ValuesArray(), hand = new ValuesArray(), th = new ValuesArray(), ph = new ValuesArray();
             double trp = 0;
 
-            bool ok = ViewerFarField.GetFarField((ulong)handle, type, Ntheta, Nphi, ref di, ref diTheta, ref diPhi, ref diRhcp, ref diLhcp, ref ar, ref gam, ref hand, ref th, ref ph, ref trp);
+            bool ok = ViewerFarField.GetFarField((ulong)handle, Engine.Type, Ntheta, Nphi, ref di, ref diTheta, ref diPhi, ref diRhcp, ref diLhcp, ref ar, ref gam, ref hand, ref th, ref ph, ref trp);
             CopyResults(di, diTheta, diPhi, diRhcp, diLhcp, ar, gam, hand, th, Di_dB, Di_theta_dB, Di_phi_dB, Di_rhcp_dB, Di_lhcp_dB, AR, gamma, handness, theta);
             Copy(ph, phi, Math.PI / 180);
             TRP = (float)trp;
             return ok ? 0 : 1;
         }
 
-        /// <summary>
-        /// phi is passed on unchanged, in the unit the engine's cut takes.
-        /// </summary>
-        public static int GetFarFieldLinearPolarizationBiSection(ViewerFarField.TransformationType type, long handle, ushort Ntheta, double phi, float TRP, float[] Di_dB, float[] Di_theta_dB, float[] Di_phi_dB,
+        public static int nffGetFarFieldLinearPolarizationBiSection(long handle, ushort Ntheta, float phi_rad, float TRP, float[] Di_dB, float[] Di_theta_dB, float[] Di_phi_dB,
             float[] Di_rhcp_dB, float[] Di_lhcp_dB, float[] AR, float[] gamma, byte[] handness, float[] theta)
         {
             ValuesArray di = new ValuesArray(), diTheta = new ValuesArray(), diPhi = new ValuesArray(), diRhcp = new ValuesArray(), diLhcp = new ValuesArray();
             ValuesArray ar = new ValuesArray(), gam = new ValuesArray(), hand = new ValuesArray(), th = new ValuesArray();
 
-            bool ok = ViewerFarField.GetFarFieldLinearPolarizationBiSection((ulong)handle, type, Ntheta, phi, TRP, ref di, ref diTheta, ref diPhi, ref diRhcp, ref diLhcp, ref ar, ref gam, ref hand, ref th);
+            bool ok = ViewerFarField.GetFarFieldLinearPolarizationBiSection((ulong)handle, Engine.Type, Ntheta, Engine.CutPhi(phi_rad), TRP, ref di, ref diTheta, ref diPhi, ref diRhcp, ref diLhcp, ref ar, ref gam, ref hand, ref th);
             CopyResults(di, diTheta, diPhi, diRhcp, diLhcp, ar, gam, hand, th, Di_dB, Di_theta_dB, Di_phi_dB, Di_rhcp_dB, Di_lhcp_dB, AR, gamma, handness, theta);
             return ok ? 0 : 1;
         }
 
-        public static int GetFarFieldParameters(ViewerFarField.TransformationType type, long handle, ushort Ntheta, ushort Nphi, float Pin_dBm, float S11_dB, float TRP_dBm, float[] Di_dB,
+        public static int nffGetFarFieldParameters(long handle, ushort Ntheta, ushort Nphi, float Pin_dBm, float S11_dB, float TRP_dBm, float[] Di_dB,
             out float gain_dB, out float realized_gain_dB, out float eirp_dBm, out float antenna_efficiency, out float radiation_efficiency)
         {
             double gain = 0, realizedGain = 0, eirp = 0, antennaEfficiency = 0, radiationEfficiency = 0;
 
-            bool ok = ViewerFarField.GetFarFieldParameters((ulong)handle, type, Ntheta, Nphi, Pin_dBm, S11_dB, TRP_dBm, ToValuesArray(Di_dB),
+            bool ok = ViewerFarField.GetFarFieldParameters((ulong)handle, Engine.Type, Ntheta, Nphi, Pin_dBm, S11_dB, TRP_dBm, ToValuesArray(Di_dB),
                 ref gain, ref realizedGain, ref eirp, ref antennaEfficiency, ref radiationEfficiency);
             gain_dB = (float)gain;
             realized_gain_dB = (float)realizedGain;
