@@ -36,7 +36,7 @@ namespace RFViewer.Tests
                 Assert.Same(projects[0], session.Project);
                 session.Menu("Windows", "2 Project 2");
                 Assert.Same(projects[1], session.Project);
-                Assert.Equal(1, session.Ui(() => tabs.SelectedIndex));
+                Until(() => session.Ui(() => tabs.SelectedIndex == 1));
                 session.Ui(() => projects[0].Activate());
                 Assert.Equal(0, session.Ui(() => tabs.SelectedIndex));
             }
@@ -130,9 +130,10 @@ namespace RFViewer.Tests
                 Assert.Contains("<Name>P6New</Name>", File.ReadAllText(file));
 
                 session.Menu("Project", "Add Aggregate Node");
+                Assert.True(session.Ui(() => project.Modified));
                 session.Menu("File", "Save All...");
+                Until(() => session.Ui(() => !project.Modified));
                 Assert.Contains("<Name>Aggregate</Name>", File.ReadAllText(file));
-                Assert.False(session.Ui(() => project.Modified));
             }
         }
 
@@ -362,46 +363,6 @@ namespace RFViewer.Tests
                 Assert.Contains(session.Ui(() => project.ResultsListView.Columns.Cast<ColumnHeader>().Select(c => c.Text).ToArray()), t => t == "PRAD (dBm)");
             }
         }
-
-#if P6DRV
-        [System.Runtime.InteropServices.DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(string name);
-        [System.Runtime.InteropServices.DllImport("libX11.so.6")] static extern int XFlush(IntPtr d);
-        [System.Runtime.InteropServices.DllImport("libXtst.so.6")] static extern int XTestFakeMotionEvent(IntPtr d, int screen, int x, int y, ulong delay);
-        [System.Runtime.InteropServices.DllImport("libXtst.so.6")] static extern int XTestFakeButtonEvent(IntPtr d, uint button, bool press, ulong delay);
-        static IntPtr _x;
-        static void XClick(Point p, uint button, int count = 1)
-        {
-            if (_x == IntPtr.Zero) _x = XOpenDisplay(Environment.GetEnvironmentVariable("DISPLAY"));
-            XTestFakeMotionEvent(_x, -1, p.X, p.Y, 0); XFlush(_x); Thread.Sleep(200);
-            for (int k = 0; k < count; k++) { XTestFakeButtonEvent(_x, button, true, 0); XFlush(_x); Thread.Sleep(30); XTestFakeButtonEvent(_x, button, false, 0); XFlush(_x); Thread.Sleep(60); }
-            Thread.Sleep(700);
-        }
-        static void Shot(string name) => System.Diagnostics.Process.Start("import", "-window root -display " + Environment.GetEnvironmentVariable("DISPLAY") + " /tmp/" + name + ".png").WaitForExit();
-
-        public void Dbg()
-        {
-            using (var session = new Session())
-            {
-                ProjectForm project = session.Open(SaveSampleProject(session.Daq, "P6Dbg"));
-                ListView list = project.ResultsListView;
-                ContextMenuStrip menu = session.Ui(() => list.ContextMenuStrip);
-                Func<string> st = () => session.Ui(() => menu.Visible + " " + string.Join(",", menu.Items.Cast<ToolStripItem>().Select(i => i.Text)));
-                XClick(session.Ui(() => list.PointToScreen(new Point(60, 8))), 3);
-                Console.WriteLine("header right click: " + st());
-                Shot("p6header");
-                session.Ui(() => menu.Close());
-                XClick(session.Ui(() => list.PointToScreen(list.Items[1].Bounds.Location + new Size(60, 4))), 3);
-                Console.WriteLine("row right click: " + st() + " selected " + session.Ui(() => string.Join(",", list.SelectedIndices.Cast<int>())));
-                Shot("p6row");
-                session.Ui(() => menu.Close());
-                // double-click the S11 node
-                TreeNode s11 = session.Node(project, "P6Dbg/S11");
-                XClick(session.Ui(() => project.ProjectTreeView.PointToScreen(s11.Bounds.Location + new Size(5, 5))), 1, 2);
-                Console.WriteLine("after dblclick sel " + session.Ui(() => project.ProjectTreeView.SelectedNode.Text + " form " + (((TreeViewNodeTag)s11.Tag).NodeForm?.Visible)));
-                Shot("p6dbl");
-            }
-        }
-#endif
 
         static void Until(Func<bool> condition) => ProgramHarness.WaitFor(() => condition() ? "" : null);
 
