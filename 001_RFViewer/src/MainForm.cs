@@ -453,8 +453,8 @@ namespace RFViewer
             {
                 ProjectForm child = new ProjectForm()
                 {
-                    WindowState = FormWindowState.Maximized,
                     MdiParent = this,
+                    WindowState = FormWindowState.Maximized,
 
                     DisplayUnits = _displayUnits,
                     AmplitudeFFTFilterFreq = _amplitudeFFTFilterFreq,
@@ -494,8 +494,8 @@ namespace RFViewer
                 {
                     ProjectForm child = new ProjectForm()
                     {
-                        WindowState = FormWindowState.Maximized,
                         MdiParent = this,
+                        WindowState = FormWindowState.Maximized,
 
                         DisplayUnits = _displayUnits,
                         AmplitudeFFTFilterFreq = _amplitudeFFTFilterFreq,

@@ -539,6 +539,8 @@ namespace RFViewer
             else
             {
                 _emProject.Save();
+                Text = Path.GetFileName(_emProject.ProjectFileName);
+                TabPageObject.Text = Text;
                 Modified = false;
             }
         }
@@ -2956,6 +2958,7 @@ namespace RFViewer
                             project.ProjectName = e.Label;
                         }
                     }
+                    Modified = true;
                 }
                 else
                 {

@@ -39,6 +39,12 @@ namespace RFViewer.Tests
                 Until(() => session.Ui(() => tabs.SelectedIndex == 1));
                 session.Ui(() => projects[0].Activate());
                 Assert.Equal(0, session.Ui(() => tabs.SelectedIndex));
+
+                ProjectForm opened = session.Open(SaveSampleProject(session.Daq, "P6Switch"));
+                session.Menu("File", "New Project");
+                session.Ui(() => tabs.SelectedIndex = 2);
+                Assert.Same(opened, session.Project);
+                Assert.Equal(session.Ui(() => projects[0].Size), session.Ui(() => opened.Size));
             }
         }
 
@@ -90,6 +96,14 @@ namespace RFViewer.Tests
                 ProgramHarness.Click("OK");
                 Until(() => session.Ui(() => session.Main.MdiChildren.Length == 0));
                 Assert.Equal(0, session.Ui(() => session.Main.Controls.OfType<TabControl>().Single().TabCount));
+
+                // A file that is not a project fails the same way.
+                File.WriteAllText(file, "not a project");
+                session.Menu("File", "Open Project...");
+                FileDialog(file, "Open");
+                session.Answer("OK");
+                Until(() => session.Ui(() => session.Main.MdiChildren.Length == 0));
+                Assert.Equal(0, session.Ui(() => session.Main.Controls.OfType<TabControl>().Single().TabCount));
             }
         }
 
@@ -134,6 +148,7 @@ namespace RFViewer.Tests
                 session.Menu("File", "Save All...");
                 Until(() => session.Ui(() => !project.Modified));
                 Assert.Contains("<Name>Aggregate</Name>", File.ReadAllText(file));
+                Assert.Equal(new[] { "P6New.erf", "P6New.erf" }, session.Ui(() => new[] { project.Text, project.TabPageObject.Text }));
             }
         }
 
@@ -256,6 +271,7 @@ namespace RFViewer.Tests
                 Until(() => session.Ui(() => !node.IsEditing));
                 Assert.Equal(name, session.Ui(() => node.Text));
                 Assert.Equal(name, ((TreeViewNodeTag)node.Tag).NodeScan.Name);
+                Assert.Equal(label == name, session.Ui(() => project.Modified && project.Text.EndsWith("*")));
             }
         }
 

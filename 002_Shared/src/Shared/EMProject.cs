@@ -120,8 +120,7 @@ namespace Shared
 
         /// <summary>
         /// An empty fileName reuses the stored path. Without a stored path this returns false
-        /// before anything is read. Errors from XmlDocument.Load are outside the try below, so they
-        /// reach the caller.
+        /// before anything is read. A file that is not XML fails the load.
         /// </summary>
         public bool LoadFromFile(string fileName = "")
         {
@@ -139,7 +138,15 @@ namespace Shared
 
             success = true;
             XmlDocument doc = new XmlDocument();
-            doc.Load(_projectFileName);
+            try
+            {
+                doc.Load(_projectFileName);
+            }
+            catch (Exception ex)
+            {
+                Trace.Log("Error parsing " + _projectFileName + ": " + ex.Message, Trace.TraceLevel.RELEASE, true);
+                return false;
+            }
 
             // Scans that load are appended to the existing list. Reading stops at the first child
             // whose parse fails, so the scans after it are not loaded.

@@ -726,6 +726,11 @@ namespace SharedControls
 
         private void GlControlOnResize(object sender, EventArgs e)
         {
+            if (_width <= 0 || _height <= 0)
+            {
+                return;
+            }
+
             MakeCurrent(sender);
 
             GL.Viewport(0, 0, _width, _height);
