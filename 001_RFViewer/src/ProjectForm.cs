@@ -1623,8 +1623,8 @@ namespace RFViewer
         /// <summary>
         /// Removes and re-adds columns so that their order and subitem indices match the item
         /// string arrays built in AddListViewItem. Date, Description and Note are always removed
-        /// and then appended last. The widths are then restored from Tag, or zeroed for unsupported
-        /// types.
+        /// and then appended last. The widths are then restored from Tag (zero where the header
+        /// menu item is unchecked), or zeroed for unsupported types.
         /// </summary>
         private void ListViewColumnsByScan(Scan.ScanType scanType)
         {
@@ -1696,16 +1696,16 @@ namespace RFViewer
                         // These casts need the int Tags set in the constructor. The designer
                         // assigns string Tags, which would make the unbox throw if the constructor
                         // stopped overwriting them.
-                        ID_columnHeader.Width = (int)ID_columnHeader.Tag;
-                        Frequency_columnHeader.Width = (int)Frequency_columnHeader.Tag;
-                        S11Amplitude_columnHeader.Width = (int)S11Amplitude_columnHeader.Tag;
-                        S11Phase_columnHeader.Width = (int)S11Phase_columnHeader.Tag;
-                        AntennaEfficiency_columnHeader.Width = (int)AntennaEfficiency_columnHeader.Tag;
-                        RadiationEfficiency_columnHeader.Width = (int)RadiationEfficiency_columnHeader.Tag;
-                        Gain_columnHeader.Width = (int)Gain_columnHeader.Tag;
-                        RealizedGain_columnHeader.Width = (int)RealizedGain_columnHeader.Tag;
-                        PRAD_columnHeader.Width = (int)PRAD_columnHeader.Tag;
-                        EIRP_columnHeader.Width = (int)EIRP_columnHeader.Tag;
+                        ID_columnHeader.Width = IndexHeader_ToolStripMenuItem.Checked ? (int)ID_columnHeader.Tag : 0;
+                        Frequency_columnHeader.Width = FrequencyHeader_ToolStripMenuItem.Checked ? (int)Frequency_columnHeader.Tag : 0;
+                        S11Amplitude_columnHeader.Width = S11AmplitudeHeader_ToolStripMenuItem.Checked ? (int)S11Amplitude_columnHeader.Tag : 0;
+                        S11Phase_columnHeader.Width = S11PhaseHeader_ToolStripMenuItem.Checked ? (int)S11Phase_columnHeader.Tag : 0;
+                        AntennaEfficiency_columnHeader.Width = AntennaEfficiencyHeader_ToolStripMenuItem.Checked ? (int)AntennaEfficiency_columnHeader.Tag : 0;
+                        RadiationEfficiency_columnHeader.Width = RadiationEfficiencyHeader_ToolStripMenuItem.Checked ? (int)RadiationEfficiency_columnHeader.Tag : 0;
+                        Gain_columnHeader.Width = GainHeader_ToolStripMenuItem.Checked ? (int)Gain_columnHeader.Tag : 0;
+                        RealizedGain_columnHeader.Width = RealizedGainHeader_ToolStripMenuItem.Checked ? (int)RealizedGain_columnHeader.Tag : 0;
+                        PRAD_columnHeader.Width = TRPHeader_ToolStripMenuItem.Checked ? (int)PRAD_columnHeader.Tag : 0;
+                        EIRP_columnHeader.Width = EIRPHeader_ToolStripMenuItem.Checked ? (int)EIRP_columnHeader.Tag : 0;
                         Date_columnHeader.Width = (int)Date_columnHeader.Tag;
                         Description_columnHeader.Width = (int)Description_columnHeader.Tag;
                         Note_columnHeader.Width = (int)Note_columnHeader.Tag;
@@ -1804,6 +1804,8 @@ namespace RFViewer
                     Scan.ScanType type = treeViewNodeTag.NodeScan.TypeOfScan;
 
                     ListViewColumnsByScan(type);
+                    ComparisonMode_ToolStripMenuItem.Checked = treeViewNodeTag.NodeScan.ComparisonMode;
+                    RefreshListViewColumnHeaders(treeViewNodeTag.NodeScan.ComparisonMode);
 
                     _addingToScansResults_listView = true;
 
@@ -2134,7 +2136,7 @@ namespace RFViewer
         /// <summary>
         /// Adds rows for the scan. loadAll or an empty list loads every result. Otherwise only the
         /// newest result is appended, if the scan has more results than rows. S11 rows are per
-        /// measured point rather than per result.
+        /// measured point rather than per result, and S11 hides the charts.
         /// </summary>
         private void AddListViewItem(TreeViewNodeTag treeViewNodeTag, bool loadAll = false)
         {
@@ -2192,6 +2194,7 @@ namespace RFViewer
                         {
                             ScansResults_listView.Items[0].Selected = true;
                         }
+                        BuildCharts(treeViewNodeTag);
                     }
                     break;
             }
@@ -3316,7 +3319,7 @@ namespace RFViewer
 
         /// <summary>
         /// Unhooks the results handler from every row in the list, once for each RFScanForm node
-        /// found; only the rows currently in the list are covered.
+        /// found; only the rows currently in the list are covered. S11 rows have no RF values.
         /// </summary>
         private void UnregisterResultsUpdateEvent(TreeNodeCollection nodes)
         {
@@ -3330,7 +3333,7 @@ namespace RFViewer
                         foreach (var item in ScansResults_listView.Items)
                         {
                             ListViewNodeTag listViewtag = (ListViewNodeTag)((ListViewItem)item).Tag;
-                            listViewtag.Results.RFScanValues.ScanResults.UnregisterResultsUpdateEvent(OnResultsUpdateEvent);
+                            listViewtag.Results.RFScanValues?.ScanResults.UnregisterResultsUpdateEvent(OnResultsUpdateEvent);
                         }
                     }
                 }

@@ -149,6 +149,7 @@ namespace RFViewer.Tests
                 ProjectForm project = session.Open(file);
                 session.Select(project, "P6Close" + answer);
                 session.Menu("Project", "Add Aggregate Node");
+                session.Select(project, "P6Close" + answer + "/S11");
                 session.Menu("File", "Close Project");
                 ProgramHarness.Click(answer);
                 Until(() => session.Ui(() => session.Main.MdiChildren.Contains(project) == staysOpen));
@@ -272,6 +273,7 @@ namespace RFViewer.Tests
                 Assert.True(session.Ui(() => ((TreeViewNodeTag)session.Node(project, "P6Browse/RF").Tag).NodeForm is RFScanForm form && form.Visible));
 
                 session.Select(project, "P6Browse/S11");
+                Assert.False(session.Ui(() => charts.Visible));
                 Assert.Equal(new[] { "1 2400.00 -6.02 30.00", "2 2450.00 -6.02 30.00" }, session.Rows(project).Select(r => string.Join(" ", r.Take(4))));
                 session.SelectRow(project, 1);
                 Assert.True(session.Ui(() => ((TreeViewNodeTag)session.Node(project, "P6Browse/S11").Tag).NodeForm is S11ScanForm form && form.Visible));
@@ -290,6 +292,9 @@ namespace RFViewer.Tests
                 Assert.Equal(new[] { "Index", "Frequency", "Antenna Efficiency", "Radiation Efficiency", "Gain", "Realized Gain", "TRP", "EIRP" }, menu.Select(i => i.Text));
                 ColumnHeader trp = session.Ui(() => project.ResultsListView.Columns.Cast<ColumnHeader>().Single(c => c.Text == "PRAD (dBm)"));
                 session.Choose(menu, "TRP");
+                Assert.Equal(0, session.Ui(() => trp.Width));
+                session.Select(project, "P6Columns/S11");
+                session.Select(project, "P6Columns/RF");
                 Assert.Equal(0, session.Ui(() => trp.Width));
                 session.Choose(session.ListMenu(project, true), "TRP");
                 Assert.Equal(94, session.Ui(() => trp.Width));
@@ -357,6 +362,11 @@ namespace RFViewer.Tests
                 DaqScanResults compared = rf.ScanResults[0].RFScanValues.ScanResults;
                 Assert.Equal(own.AmplitudeDataArray.Zip(golden.AmplitudeDataArray, (a, b) => (ushort)(a - b)), compared.AmplitudeDataArray);
                 Assert.Contains(compared.AmplitudeDataArray, v => v != 0);
+                ToolStripMenuItem comparison = Field<ToolStripMenuItem>(project, "ComparisonMode_ToolStripMenuItem");
+                session.Select(project, "P6Golden/S11");
+                Assert.False(session.Ui(() => comparison.Checked || project.ResultsListView.Columns.Cast<ColumnHeader>().Any(c => c.Text.StartsWith("\u0394"))));
+                session.Select(project, "P6Golden/RF");
+                Assert.True(session.Ui(() => comparison.Checked && project.ResultsListView.Columns.Cast<ColumnHeader>().Any(c => c.Text == "\u0394PRAD (dBm)")));
 
                 session.Choose(session.ListMenu(project, false), "Comparison Mode");
                 Assert.Same(rf.ScanResults[0][0], rf.ScanResults[0].RFScanValues);
