@@ -5,7 +5,8 @@
 // unit's files (unit info, licence, configuration) live in memory: it holds no licence until one is
 // written, and its configuration ZIP is built in code with zero corrections. Scan words are computed
 // from the configured frequency and each probe's position (the near field of a small loop above the
-// board centre). UsbEvent is never raised; only a test sets Attached to false.
+// board centre). UsbEvent is never raised. The unit starts plugged in unless the environment
+// variable RFS_ATTACHED is 0 at start (RFS_ATTACHED=0: no scanner); a test may set Attached too.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,9 +18,10 @@ namespace UsbLibrary
     public class UsbHidCommunication : IDisposable
     {
         /// <summary>
-        /// Whether the scanner is plugged in. Only a test sets it to false; no UsbEvent follows.
+        /// Whether the scanner is plugged in: false at start when RFS_ATTACHED is 0, else true. A test
+        /// may change it; no UsbEvent follows.
         /// </summary>
-        public static bool Attached = true;
+        public static bool Attached = Environment.GetEnvironmentVariable("RFS_ATTACHED") != "0";
 
         private const int ReportSize = 65;
         private const int UnitVid = 0x04D8;

@@ -70,8 +70,15 @@ namespace RFViewer
             var count = Process.GetProcesses().Where(
                 delegate (Process p)
                 {
-
-                    return p.ProcessName.Contains(exeName) && !p.Modules[0].FileName.Contains("vshost");
+                    // A process that ends meanwhile has no name left to read; it does not count.
+                    try
+                    {
+                        return p.ProcessName.Contains(exeName) && !p.Modules[0].FileName.Contains("vshost");
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        return false;
+                    }
                 }).Count();
 
             if (count > 1)

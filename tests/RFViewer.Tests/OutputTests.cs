@@ -156,9 +156,11 @@ namespace RFViewer.Tests
             File.Delete(path);
             ProgramHarness.Click("Generate");
             FileDialog(path, "Save");
-            // Under Mono the final Process.Start of the saved file fails (no program opens it); the
-            // click's exception stays in its BeginInvoke result.
-            ProgramHarness.WaitFor(() => File.Exists(path) && _s.Ui(() => Field<Button>(form, "Close_button").Enabled) ? "" : null, 120000);
+            // Under Mono no program opens the saved file, so the program says where it is and stays open.
+            Form message = ProgramHarness.WaitFor(() => ProgramHarness.OpenForms.FirstOrDefault(f => f.Visible && f.GetType().Name == "MessageBoxForm"), 120000);
+            Assert.Equal("Report saved at '" + path + "' but could not be opened.", Field<string>(message, "msgbox_text"));
+            ProgramHarness.Click("OK");
+            ProgramHarness.WaitFor(() => File.Exists(path) && _s.Ui(() => Field<Button>(form, "Close_button").Enabled) ? "" : null);
             ProgramHarness.Click("Close");
             return File.ReadAllLines(path).Where(l => l.Length > 0).ToArray();
         }

@@ -603,8 +603,16 @@ namespace RFViewer.Forms
                         // Close takes the path by reference and may change it, so the opened file
                         // is the path Close leaves behind.
                         wordFile.Close(ref path);
-                        // Opens the saved document with the program associated with .docx files.
-                        System.Diagnostics.Process.Start(path);
+                        // Opens the saved document with the program associated with .docx files; when
+                        // none can open it (always under Mono), the user is told where it was saved.
+                        try
+                        {
+                            System.Diagnostics.Process.Start(path);
+                        }
+                        catch (Win32Exception)
+                        {
+                            MessageBox.Show(this, "Report saved at '" + path + "' but could not be opened.", "Report Generator", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                        }
                     }
                 }
             }
