@@ -155,7 +155,7 @@ namespace RFViewer.Tests
             ChartViewPropertiesForm properties = ProgramHarness.WaitFor(() => ProgramHarness.OpenForms.OfType<ChartViewPropertiesForm>().FirstOrDefault(f => f.Visible));
             _s.Ui(() => { properties.Auto = false; properties.XyAuto = false; properties.MinValue = 10; properties.MaxValue = 60; });
             ProgramHarness.Click("OK");
-            Assert.Equal(RFScanView.ViewScaleMode.Manual, _s.Ui(() => map.TheViewScaleMode));
+            Until(() => _s.Ui(() => map.TheViewScaleMode) == RFScanView.ViewScaleMode.Manual);
             Assert.Equal((10.0, 60.0), _s.Ui(() => (map.ManualScalMinValue, map.ManualScalMaxValue)));
             _s.Ui(() =>
             {
