@@ -1012,9 +1012,9 @@ namespace RFViewer
         }
 
         /// <summary>
-        /// Pushes the transformation type into every RFScanForm that differs, or into all of them
-        /// when forceRefresh is set. For the selected node only, each list row is greyed, tagged
-        /// for update, hooked to results events and queued in _scanResultsList.
+        /// Pushes the transformation type into every scan, and into every RFScanForm that differs,
+        /// or into all of them when forceRefresh is set. For the selected node only, each list row
+        /// is greyed, tagged for update, hooked to results events and queued in _scanResultsList.
         /// </summary>
         private void BuildResultsList(TreeNodeCollection nodes, bool forceRefresh)
         {
@@ -1024,6 +1024,10 @@ namespace RFViewer
                 if (treeViewNodeTag != null)
                 {
                     RFScanForm rfScanForm = treeViewNodeTag.NodeForm as RFScanForm;
+                    if (treeViewNodeTag.NodeScan != null)
+                    {
+                        treeViewNodeTag.NodeScan.FarFieldTransformationType = _farFieldTransformationType;
+                    }
                     // Precedence is (form != null && typeDiffers) | forceRefresh. When
                     // forceRefresh is true and form is null, the next line dereferences null.
                     if (rfScanForm != null && rfScanForm.FarFieldTransformationType != _farFieldTransformationType | forceRefresh)
@@ -1064,19 +1068,15 @@ namespace RFViewer
                 _selectedIndex = ScansResults_listView.SelectedIndices[0];
             }
             BuildResultsList(Project_treeView.Nodes, forceRefreshNearAndFar);
+            // Only results whose refresh started stay queued; completion reselects in the event routine
+            _scanResultsList.RemoveAll(results => !results.RFScanValues.ScanResults.RefreshFarField(forceRefreshNearAndFar));
 
-            // The queue is now non-empty, so SetFarFieldTransformationTypeInProgress disables the
+            // A non-empty queue makes SetFarFieldTransformationTypeInProgress disable the
             // dependent menu items.
             MainForm.UpdateMainMenuItemsState(); // Disable all until the results are all ready again
 
 
             ScansResults_listView.Refresh();
-
-            foreach (ScanResults results in _scanResultsList)
-            {
-                results.RFScanValues.ScanResults.RefreshFarField(forceRefreshNearAndFar);
-                // Will reselect if all completed in event routine
-            }
         }
 
         /// <summary>
@@ -2691,7 +2691,7 @@ namespace RFViewer
                                         // modifying the list while enumerating it.
                                         foreach (ScanResults results in _scanResultsList)
                                         {
-                                            if (results.ID == scanResults.Owner.ID)
+                                            if (results == scanResults.Owner)
                                             {
                                                 _scanResultsList.Remove(results);
                                                 refresh = true;
@@ -3035,21 +3035,7 @@ namespace RFViewer
                     string note = "";
                     foreach (ListViewItem listViewItem in ScansResults_listView.SelectedItems)
                     {
-                        foreach (ScanResults scanResult in treeViewNodeTag.NodeScan.ScanResults)
-                        {
-                            if (int.TryParse(listViewItem.SubItems[0].Text, out int index))
-                            {
-                                if (scanResult.ID == index)
-                                {
-                                    note = scanResult.Note;
-                                    if (note != "")
-                                    {
-                                        break;
-                                    }
-                                }
-                            }
-                        }
-
+                        note = ((ListViewNodeTag)listViewItem.Tag).Results.Note;
                         if (note != "")
                         {
                             break;
@@ -3068,18 +3054,10 @@ namespace RFViewer
                         note = noteForm.Note;
                         foreach (ListViewItem listViewItem in ScansResults_listView.SelectedItems)
                         {
-                            foreach (ScanResults scanResult in treeViewNodeTag.NodeScan.ScanResults)
-                            {
-                                if (int.TryParse(listViewItem.SubItems[0].Text, out int index))
-                                {
-                                    if (scanResult.ID == index)
-                                    {
-                                        scanResult.Note = note;
-                                        int noteIndex = ScansResults_listView.Columns.IndexOf(Note_columnHeader);
-                                        listViewItem.SubItems[noteIndex].Text = scanResult.Note;
-                                    }
-                                }
-                            }
+                            ScanResults scanResult = ((ListViewNodeTag)listViewItem.Tag).Results;
+                            scanResult.Note = note;
+                            int noteIndex = ScansResults_listView.Columns.IndexOf(Note_columnHeader);
+                            listViewItem.SubItems[noteIndex].Text = scanResult.Note;
                         }
                     }
                 }

@@ -14,7 +14,7 @@ using Xunit;
 namespace RFViewer.Tests
 {
     /// <summary>
-    /// Jobs J4-J9, J11, J16, J18-J25: projects, their scans and the results list, played through
+    /// Jobs J4-J9, J11, J16, J18-J26: projects, their scans and the results list, played through
     /// the program's menus, dialogs and the project window.
     /// </summary>
     public class ProjectTests
@@ -317,16 +317,28 @@ namespace RFViewer.Tests
             using (var session = new Session())
             {
                 ProjectForm project = session.Open(SaveSampleProject(session.Daq, "P6Note"));
-                session.Choose(session.ListMenu(project, false), "Add Note");
-                TextBox text = ProgramHarness.WaitFor(() => ProgramHarness.OpenForms.OfType<NoteForm>().FirstOrDefault(f => f.Visible))
-                    .Controls.OfType<TextBox>().Single();
-                session.Ui(() => text.Text = "reference antenna");
-                ProgramHarness.Click("OK");
+                void AddNote(int row, string note)
+                {
+                    session.Choose(session.ListMenu(project, false, row), "Add Note");
+                    TextBox text = ProgramHarness.WaitFor(() => ProgramHarness.OpenForms.OfType<NoteForm>().FirstOrDefault(f => f.Visible))
+                        .Controls.OfType<TextBox>().Single();
+                    session.Ui(() => text.Text = note);
+                    ProgramHarness.Click("OK");
+                }
+                AddNote(0, "reference antenna");
                 Scan rf = ((TreeViewNodeTag)session.Node(project, "P6Note/RF").Tag).NodeScan;
                 Until(() => rf.ScanResults[0].Note != "");
                 Assert.Equal(new[] { "reference antenna", "" }, rf.ScanResults.Select(r => r.Note));
                 Assert.Equal("reference antenna", session.Rows(project)[0].Last());
                 Assert.Contains(session.ListMenu(project, false), i => i.Text == "Edit Note");
+
+                // The second S11 row shows point 2 of result 1: the note goes to that result.
+                session.Select(project, "P6Note/S11");
+                session.SelectRow(project, 1);
+                AddNote(1, "matched");
+                Scan s11 = ((TreeViewNodeTag)session.Node(project, "P6Note/S11").Tag).NodeScan;
+                Until(() => s11.ScanResults[0].Note == "matched");
+                Assert.Equal("matched", session.Rows(project)[1].Last());
             }
         }
 
@@ -364,6 +376,28 @@ namespace RFViewer.Tests
             }
         }
 
+        /// <summary>
+        /// RF2 gets no view before it is selected: SRM must still reach its rows, and the switch
+        /// back to PW must end.
+        /// </summary>
+        [Fact]
+        public void J26_TheTransformationReachesAnRFScanWithoutAView()
+        {
+            using (var session = new Session())
+            {
+                ProjectForm project = session.Open(SaveSampleProject(session.Daq, "P6Far", 1, "RF2"));
+                ToolStripComboBox combo = Field<ToolStripComboBox>(session.Main, "FarFieldTransformation_toolStripComboBox");
+                session.Ui(() => combo.SelectedIndex = 1);
+                session.Settle();
+                session.Select(project, "P6Far/RF2");
+                string[] srm = session.Rows(project).Select(r => r[6]).ToArray();
+                session.Ui(() => combo.SelectedIndex = 0);
+                session.Settle();
+                Assert.NotEqual(srm, session.Rows(project).Select(r => r[6]));
+                Until(() => session.Ui(() => combo.Enabled));
+            }
+        }
+
         static void Until(Func<bool> condition) => ProgramHarness.WaitFor(() => condition() ? "" : null);
 
         static string TempFile(string name)
@@ -388,20 +422,23 @@ namespace RFViewer.Tests
         /// scanner measurements at 2400 and 2450 MHz (or many at 2450 MHz) and an S11 scan of the
         /// VNA with two points.
         /// </summary>
-        static string SaveSampleProject(Daq daq, string name, int measurements = 2)
+        static string SaveSampleProject(Daq daq, string name, int measurements = 2, string secondRF = null)
         {
             var project = new EMProject(name, EMNodeType.Project, DisplayUnits.Units.dBuAm, 64, Shared.FarField.FarField.TransformationType.PlaneWave);
-            Scan rf = project.AddNewScan(EMNodeType.FixedFrequency, "RF", "rf scan", Parameters("SetFrequency", "Long", "2450000000"), null, null, daq, Scanner.ScannerType.None);
-            for (int i = 0; i < measurements; i++)
+            foreach (string rfName in new[] { "RF", secondRF }.Where(n => n != null))
             {
-                var config = new ScanConfiguration { Frequency = measurements == 2 && i == 0 ? 2400000000L : 2450000000L };
-                daq.SetFixFrequencyScan(ref config);
-                daq.RunFixFrequencyScan(ref config);
-                var results = new ScanResults(i + 1, rf) { Description = "run" };
-                ParametersDictionary measured = Parameters("SetFrequency", "Long", config.Frequency.ToString());
-                measured.Add("FullScanMeasurements", new Parameter("FullScanMeasurements", Parameter.ParamTypeDef.UShortArray, config.ScanResult));
-                results.Add(new RFSScanValues(results, measured));
-                rf.ScanResults.Add(results);
+                Scan rf = project.AddNewScan(EMNodeType.FixedFrequency, rfName, "rf scan", Parameters("SetFrequency", "Long", "2450000000", "SeparationValue", "Float", "0"), null, null, daq, Scanner.ScannerType.None);
+                for (int i = 0; i < measurements; i++)
+                {
+                    var config = new ScanConfiguration { Frequency = measurements == 2 && i == 0 ? 2400000000L : 2450000000L };
+                    daq.SetFixFrequencyScan(ref config);
+                    daq.RunFixFrequencyScan(ref config);
+                    var results = new ScanResults(i + 1, rf) { Description = "run" };
+                    ParametersDictionary measured = Parameters("SetFrequency", "Long", config.Frequency.ToString());
+                    measured.Add("FullScanMeasurements", new Parameter("FullScanMeasurements", Parameter.ParamTypeDef.UShortArray, config.ScanResult));
+                    results.Add(new RFSScanValues(results, measured));
+                    rf.ScanResults.Add(results);
+                }
             }
             Instrument vna = InstrumentManager.GetInstrumentManager().InstrumentList.First(i => i.XmlInstrumentMode == "VNA");
             Scan s11 = project.AddNewScan(EMNodeType.S11, "S11", "s11 scan", Parameters("FrequencyList", "LongArray", "2400000000,2450000000"), vna, null, null, Scanner.ScannerType.None);
