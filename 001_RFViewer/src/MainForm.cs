@@ -151,7 +151,7 @@ namespace RFViewer
                     }
                     }
 
-                    if(!found)
+                    if(!found && n<lines.Length)
                     {
                         lines[n] = filename;
                         n++;
