@@ -1054,6 +1054,7 @@ namespace RFViewer
         /// </summary>
         private void RFScanForm_FormClosing(object sender, FormClosingEventArgs e)
         {
+            _scan.InstrumentUpdateEvent -= OnInstrumentUpdateEvent;
             foreach (var results in _scan.ScanResults)
             {
                 results.RFScanValues.ScanResults.UnregisterResultsUpdateEvent(OnResultsUpdateEvent);
@@ -2225,6 +2226,7 @@ namespace RFViewer
             if (disposing && (components != null))
             {
                 components.Dispose();
+                _farFieldCutsAngleForm.Dispose();
             }
             base.Dispose(disposing);
         }
