@@ -254,6 +254,7 @@ namespace RFViewer
 		{
 			// Clears the node's form reference so a closed form is not reused.
 			_treeViewNodeTag.NodeForm = null;
+			_scan.InstrumentUpdateEvent -= OnInstrumentUpdateEvent;
 		}
 
 		protected void OnTitlebarClick(Point pos)
