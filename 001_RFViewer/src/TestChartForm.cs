@@ -55,7 +55,6 @@ namespace RFViewer
             {
                 graphics.DrawLine(Pens.Blue, Point2D(pts[i - 1]), Point2D(pts[i]));
             }
-            graphics.Dispose();
         }
         /// <summary>
         /// Maps data units to pixels; xMin is 0 as it is never assigned. Example: (50000, 0) maps
