@@ -31,9 +31,9 @@ namespace Shared
             }
         }
 
-        public void Start()
+        public async void Start()
         {
-            WaitNotAlive();
+            await WaitNotAlive();
             _thread = new Thread(Execute);
             KeepRunning = true;
             _thread.Start();
