@@ -813,10 +813,10 @@ namespace Shared
                                 // is kept between later polls.
                                 System.Threading.Thread.Sleep(100);
                                 msg = new StatusMsg(StatusMsg.StatusType.IMMUNITY_SCAN_STATUS);
-                                // Polling goes on only while each exchange succeeds and the owner
-                                // still wants to run. Owner is read here with no null check, so a
-                                // run started without an owner ends up in the outer catch.
-                                while (SendReceiveMsg(ref msg) && Owner.KeepRunning)
+                                // Polling goes on only while each exchange succeeds and the owner,
+                                // if one is set, still wants to run. A run started without an
+                                // owner polls until the status reply ends it.
+                                while (SendReceiveMsg(ref msg) && (_owner == null || _owner.KeepRunning))
                                 {
                                     try
                                     {
