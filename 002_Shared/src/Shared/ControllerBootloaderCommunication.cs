@@ -42,6 +42,7 @@ namespace Shared
             _controllerSerialPortBaudRate = 115200;
             _serialPort = new SerialPort();
             _udpClient = new UdpClient();
+            _udpClient.Client.ReceiveTimeout = 5000;
         }
 
 
@@ -204,9 +205,11 @@ namespace Shared
                             {
                                 _serialPort.Close();
                             }
-                            // The search stops at the first port that returned any bytes, whether
-                            // or not it held the expected response.
-                            break;
+                            // The search stops at the first port that held the expected response.
+                            if (connected)
+                            {
+                                break;
+                            }
                         }
                         else
                         {
