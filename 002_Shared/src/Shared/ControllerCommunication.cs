@@ -25,10 +25,10 @@ namespace Shared
         readonly int _controllerSerialPortBaudRate;
 
         /// <summary>
-        /// Static, so every instance shares one ready signal. A reply finishing on one instance's
-        /// serial port wakes a Read waiting on any other.
+        /// One ready signal per instance. A reply finishing on this instance's serial port wakes
+        /// only a Read waiting on this instance.
         /// </summary>
-        private static readonly AutoResetEvent _msgReadyEvent = new AutoResetEvent(false);
+        private readonly AutoResetEvent _msgReadyEvent = new AutoResetEvent(false);
 
         /// <summary>
         /// Holds the 3-byte header first and is then resized to the full frame length. Read copies
@@ -184,10 +184,9 @@ namespace Shared
                                     for (; ; )
                                     {
                                         IPEndPoint remoteEP = new IPEndPoint(0, 0);
-                                        // Reuses arr, so the request buffer is replaced by the
-                                        // reply. The next interface then sends the first bytes of
-                                        // this reply instead of the request.
-                                        arr = udpClient.Receive(ref remoteEP);
+                                        // The reply gets its own buffer, so arr still holds the
+                                        // request for the next interface.
+                                        byte[] reply = udpClient.Receive(ref remoteEP);
 
                                         ControllerDiscoveryReply controllerDiscoveryReply = new ControllerDiscoveryReply();
 
@@ -195,7 +194,7 @@ namespace Shared
                                         ptr = Marshal.AllocHGlobal(size);
                                         // A reply shorter than the reply struct makes this copy
                                         // throw. That ends the receive loop for this address.
-                                        Marshal.Copy(arr, 0, ptr, size);
+                                        Marshal.Copy(reply, 0, ptr, size);
 
                                         controllerDiscoveryReply = (ControllerDiscoveryReply)Marshal.PtrToStructure(ptr, controllerDiscoveryReply.GetType());
                                         Marshal.FreeHGlobal(ptr);
@@ -261,8 +260,12 @@ namespace Shared
                         StatusMsg sendStatusMsg = new StatusMsg(StatusMsg.StatusType.CONTROLLER_PING);
                         serialPort.Write(sendStatusMsg.Buffer, 0, sendStatusMsg.Buffer.Length);
                         // The reply is read back into the ping's own buffer. ReceiveOk then checks
-                        // that buffer. A single Read may return fewer bytes than the buffer holds.
-                        serialPort.Read(sendStatusMsg.Buffer, 0, sendStatusMsg.Buffer.Length);
+                        // that buffer. Reads repeat until the buffer is full.
+                        int received = 0;
+                        while (received < sendStatusMsg.Buffer.Length)
+                        {
+                            received += serialPort.Read(sendStatusMsg.Buffer, received, sendStatusMsg.Buffer.Length - received);
+                        }
 
                         if (sendStatusMsg.ReceiveOk())
                         {
@@ -327,9 +330,9 @@ namespace Shared
 
                                     IPEndPoint remoteEP = new IPEndPoint(0, 0);
                                     // The first reply on any address ends the whole search.
-                                    arr = udpClient.Receive(ref remoteEP);
+                                    byte[] reply = udpClient.Receive(ref remoteEP);
                                     Console.WriteLine(remoteEP.ToString());
-                                    ControllerDiscoveryReply controllerDiscoveryReply = FromBytes(arr);
+                                    ControllerDiscoveryReply controllerDiscoveryReply = FromBytes(reply);
 
                                     if (IPAddress.HostToNetworkOrder(controllerDiscoveryReply.responseCode) == Comm.DISCOVERY_CODE_RESPONSE)
                                     {
@@ -387,7 +390,11 @@ namespace Shared
 
                         StatusMsg sendStatusMsg = new StatusMsg(StatusMsg.StatusType.CONTROLLER_PING);
                         serialPort.Write(sendStatusMsg.Buffer, 0, sendStatusMsg.Buffer.Length);
-                        serialPort.Read(sendStatusMsg.Buffer, 0, sendStatusMsg.Buffer.Length);
+                        int received = 0;
+                        while (received < sendStatusMsg.Buffer.Length)
+                        {
+                            received += serialPort.Read(sendStatusMsg.Buffer, received, sendStatusMsg.Buffer.Length - received);
+                        }
 
                         if (sendStatusMsg.ReceiveOk())
                         {
@@ -437,8 +444,8 @@ namespace Shared
                 _serialPort.WriteTimeout = 500;
                 // Register the event handler 
                 _serialPort.ReceivedBytesThreshold = 3;   // Set this to the smallest size of messages you want to recive  
-                // Each call that reaches this branch adds the handler again, so a reopened port
-                // raises one call per registration.
+                // Any earlier registration is removed first, so a reopened port raises one call.
+                _serialPort.DataReceived -= new SerialDataReceivedEventHandler(DataReceivedHandler);
                 _serialPort.DataReceived += new SerialDataReceivedEventHandler(DataReceivedHandler); 
 
                 _serialPort.Open();
@@ -578,16 +585,21 @@ namespace Shared
             {
                 if (_serialPort.IsOpen)
                 {
-                    // When the wait runs out, the old contents of _msg are still copied and
-                    // checked. An earlier frame can therefore pass a second time.
-                    while (timeout > 0 && _msgReadyEvent.WaitOne(1) == false)
+                    // When the wait runs out, nothing is copied and the read fails.
+                    bool ready = _msgReadyEvent.WaitOne(0);
+                    while (!ready && timeout > 0)
                     {
+                        ready = _msgReadyEvent.WaitOne(1);
                         timeout--;
                     }
 
-                    Array.Resize(ref buffer, (int)_msg.Length);
-                    Array.Copy(_msg, buffer, _msg.Length);
-                    status = Msg.CheckMsgChecksum(buffer);
+                    if (ready)
+                    {
+                        byte[] msg = _msg;
+                        Array.Resize(ref buffer, (int)msg.Length);
+                        Array.Copy(msg, buffer, msg.Length);
+                        status = Msg.CheckMsgChecksum(buffer);
+                    }
                 }
                 else if (_tcpClient.Connected)
                 {
@@ -603,9 +615,8 @@ namespace Shared
 
                     if (_tcpClient.GetStream().DataAvailable)
                     {
-                        // Read may return fewer than 3 bytes even when data is available. That is
-                        // reported as failure, and the bytes already read are lost.
-                        status = (_tcpClient.GetStream().Read(buffer, 0, 3) == 3);
+                        // Reads repeat until all 3 header bytes have arrived.
+                        status = ReadExact(_tcpClient.GetStream(), buffer, 0, 3);
                     }
 
                     if (status)
@@ -617,7 +628,7 @@ namespace Shared
 
                         int tail = total - 3;
                         
-                        status = (_tcpClient.GetStream().Read(buffer, 3, tail) == tail);
+                        status = ReadExact(_tcpClient.GetStream(), buffer, 3, tail);
 
                         if (status)
                         {
@@ -632,6 +643,21 @@ namespace Shared
             }
 
             return status;
+        }
+
+        private bool ReadExact(NetworkStream stream, byte[] buffer, int offset, int count)
+        {
+            while (count > 0)
+            {
+                int n = stream.Read(buffer, offset, count);
+                if (n <= 0)
+                {
+                    return false;
+                }
+                offset += n;
+                count -= n;
+            }
+            return true;
         }
 
         /// <summary>
