@@ -136,7 +136,8 @@ namespace Shared
                         ScannerBoard = new Scanner((Scanner.ScannerType)_daq4550VersionInfo.ScannerType);
                     }
 
-                    if (GetVersionDaq8621() && (_daq8621VersionInfo.ApplicationMajor != 0))
+                    if (GetVersionDaq8621() && (_daq8621VersionInfo.ApplicationMajor != 0) &&
+                        (_daq4550VersionInfo.ApplicationMajor != 0))
                     {
                         _programmingStatus = DaqProgrammingStatus.Pic2;
                         done = true;
