@@ -79,13 +79,11 @@ namespace Shared
         }
 
         /// <summary>
-        /// The finalizer touches the USB object even after Dispose has disposed it.
+        /// The finalizer does not touch the USB object; that object is released only by Dispose.
         /// </summary>
         ~DaqCommunication()
         {
-            _usbHidCommunication.DetachDevice();
-            _usbHidCommunication.UsbEvent -= UsbEventsHandler;
-            _usbHidCommunication.Dispose();
+            Dispose(false);
         }
 
 
