@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml;
@@ -243,7 +244,7 @@ namespace Shared
                         var nodeF = xmlDoc.CreateElement($"F_{frequency}Mhz");
                         string measurementsValue = "";
                         for (int j = 0; j < measurementsPerFrecuency; j++)
-                            measurementsValue += _daqConfiguration[measurementsPerFrecuency * i + j] + ",";
+                            measurementsValue += _daqConfiguration[measurementsPerFrecuency * i + j].ToString(CultureInfo.InvariantCulture) + ",";
                         measurementsValue = measurementsValue.TrimEnd(',');
                         nodeF.InnerText = measurementsValue;
                         nodeVALUES.AppendChild(nodeF);
@@ -305,11 +306,11 @@ namespace Shared
                                             {
                                                 var measurementsValue = nodeF.InnerText;
                                                 var values = measurementsValue.Split(',');
-                                                // Values are parsed with the current culture. A
-                                                // comma decimal separator would split badly against
-                                                // the comma list separator.
+                                                // Values are parsed with the invariant culture,
+                                                // so the decimal separator is always a dot and
+                                                // never clashes with the comma list separator.
                                                 foreach (var stringValue in values)
-                                                    _daqConfiguration[index++] = float.Parse(stringValue); 
+                                                    _daqConfiguration[index++] = float.Parse(stringValue, CultureInfo.InvariantCulture); 
                                             }
                                             _ConfigurationALoaded = true;
                                             break;
@@ -469,7 +470,7 @@ namespace Shared
                                     // lookups, so the exported probe order matches the order the
                                     // lookups read, whatever Rows and Columns say.
                                     int index = _configBoardInfo.RecordSize * (f * 5 * 24 * 16 + refAntenna * 24 * 16 + probe) + m;
-                                    measurementsValue += _boardConfiguration[index] + ",";
+                                    measurementsValue += _boardConfiguration[index].ToString(CultureInfo.InvariantCulture) + ",";
                                 }
                                 measurementsValue = measurementsValue.TrimEnd(',');
                                 nodeProbe.InnerText = measurementsValue;
@@ -536,7 +537,7 @@ namespace Shared
                                                         var measurementsValue = nodeProbe.InnerText;
                                                         var values = measurementsValue.Split(',');
                                                         foreach (var stringValue in values)
-                                                            _boardConfiguration[index++] = float.Parse(stringValue);
+                                                            _boardConfiguration[index++] = float.Parse(stringValue, CultureInfo.InvariantCulture);
                                                     }
                                                 }
                                             }
