@@ -196,6 +196,13 @@ namespace Shared
             _maxAdjustedAmplitudeDataValue_dBuV = Math.Max(_adjustedAmplitudeDataHx_dBuV.MaxValue, _adjustedAmplitudeDataHy_dBuV.MaxValue);
             _minAdjustedAmplitudeDataValue_dBuV = Math.Min(_adjustedAmplitudeDataHx_dBuV.MinValue, _adjustedAmplitudeDataHy_dBuV.MinValue);
 
+            // The display arrays are the difference of the inputs' display arrays, in their unit.
+            _adjustedAmplitudeDataHx_Units = a.AdjustedAmplitudeDataHx_Units - b.AdjustedAmplitudeDataHx_Units;
+            _adjustedAmplitudeDataHy_Units = a.AdjustedAmplitudeDataHy_Units - b.AdjustedAmplitudeDataHy_Units;
+            _adjustedAmplitudeDataHx_Units.Units = _adjustedAmplitudeDataHy_Units.Units = a.AdjustedAmplitudeDataHx_Units.Units;
+            _maxAdjustedAmplitudeDataValue_Units = Math.Max(_adjustedAmplitudeDataHx_Units.MaxValue, _adjustedAmplitudeDataHy_Units.MaxValue);
+            _minAdjustedAmplitudeDataValue_Units = Math.Min(_adjustedAmplitudeDataHx_Units.MinValue, _adjustedAmplitudeDataHy_Units.MinValue);
+
             // Phase differences keep the fixed ±180 display range even though a difference can
             // reach ±360.
             _maxAdjustedPhaseDataValueHx_Degrees = 180;
@@ -327,8 +334,8 @@ namespace Shared
                         // fill in the pRAD adj/frequency dictionary.
                         for (int i = 0; i < ((float[])param.ParamValue).Length; i += 3)
                         {
-                            long freq = (long)(((float[])param.ParamValue)[i + 1]);
-                            freq *= 1000000;
+                            long freq = (long)(((float[])param.ParamValue)[i + 1] * 10);
+                            freq *= 100000;
                             float adj = ((float[])param.ParamValue)[i + 2];
                             _pRADFrequencyList.Add(freq, adj);
                         }
@@ -429,7 +436,11 @@ namespace Shared
                     decimal.TryParse(valueSplitStr[0], NumberStyles.Float, null, out valueIn);
                     decimal valueOut;
                     decimal.TryParse(valueSplitStr[1], NumberStyles.Float, null, out valueOut);
-                    S11Value = (decimal)(20 * Math.Log10((double)valueIn));
+                    double s11 = 20 * Math.Log10((double)valueIn);
+                    if (!double.IsNaN(s11) && !double.IsInfinity(s11))
+                    {
+                        S11Value = (decimal)s11;
+                    }
                 }
                 else if (pName == "UsePowerProfile".ToUpper())
                 {
@@ -461,7 +472,7 @@ namespace Shared
                     _referenceAmplitudeData = new ushort[numOfProbes];
 
                     int j = 0;
-                    for (int i = 0; i < values.Length; i += 5)
+                    for (int i = 0; i + 5 <= values.Length; i += 5)
                     {
                         _amplitudeData[j] = values[i];
                         _rMSData[j] = values[i + 1];
