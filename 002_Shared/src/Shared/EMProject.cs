@@ -268,6 +268,7 @@ namespace Shared
             xmlNode.AppendChild(projectNode);
 
             doc.Save(_projectFileName);
+            success = true;
 
             return success;
         }
@@ -839,7 +840,8 @@ namespace Shared
                 {
                     // Comparison needs a golden scan that has at least one result set, and
                     // comparison mode switched on.
-                    if (Owner.GoldenScan != null && Owner.GoldenScan.ScanResults.Count > 0 && Owner.ComparisonMode)
+                    if (Owner.GoldenScan != null && Owner.GoldenScan.ScanResults.Count > 0 && Owner.GoldenScan.ScanResults[0].Count > 0
+                        && Owner.GoldenScan.ScanResults[0][0] is RFSScanValues && Owner.ComparisonMode)
                     {
                         // The combined actual/golden values are built once and then reused for as
                         // long as comparison stays active.
