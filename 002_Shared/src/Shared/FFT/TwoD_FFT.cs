@@ -31,8 +31,8 @@ namespace Shared.FFT
         private int _image2DArrayCentre;
         /// <summary>
         /// These indices are positions in _frequencies, that is, in the distance-sorted half-plane
-        /// list of 32*16 = 512 entries, and not bin numbers. BandPassFilterMaxFrequencyIndex of 384
-        /// must stay below 512.
+        /// list of 32*17 = 544 entries, and not bin numbers. BandPassFilterMaxFrequencyIndex of 384
+        /// must stay below 544.
         /// </summary>
         public const int DefaultMaxFrequencyIndex = 64;
         public const int SmoothingMaxFrequencyIndex = 48;
@@ -103,8 +103,8 @@ namespace Shared.FFT
                 if (CoordinateLeftHalf.Y == _image2DArrayCentre && CoordinateLeftHalf.X > _image2DArrayCentre) { continue; }
                 // The point reflected through the buffer centre carries the conjugate coefficient.
                 // Keeping both makes the inverse come out real.
-                CoordinateRightMatch.X = _2DImageArraySize - 1 - CoordinateLeftHalf.X;
-                CoordinateRightMatch.Y = _2DImageArraySize - 1 - CoordinateLeftHalf.Y;
+                CoordinateRightMatch.X = (_2DImageArraySize - CoordinateLeftHalf.X) % _2DImageArraySize;
+                CoordinateRightMatch.Y = (_2DImageArraySize - CoordinateLeftHalf.Y) % _2DImageArraySize;
 
                 FilteredImage[(int)CoordinateLeftHalf.X, (int)CoordinateLeftHalf.Y] = FT2[(int)CoordinateLeftHalf.X, (int)CoordinateLeftHalf.Y];
                 FilteredImage[(int)CoordinateRightMatch.X, (int)CoordinateRightMatch.Y] =
@@ -238,13 +238,13 @@ namespace Shared.FFT
                 }
             }
             _image2DArrayCentre = _image2DArraySize / 2;
-            // Holds the half plane with Y below the centre: 32 * 16 = 512 points, which Array.Sort
+            // Holds the half plane with Y up to the centre: 32 * 17 = 544 points, which Array.Sort
             // then orders by distance from (16,16).
-            _coordinateLeftHalf = new System.Windows.Point[_image2DArraySize * _image2DArrayCentre];
+            _coordinateLeftHalf = new System.Windows.Point[_image2DArraySize * (_image2DArrayCentre + 1)];
             int ind = 0;
             for (int i = 0; i < _image2DArraySize; i++)
             {
-                for (int j = 0; j < _image2DArrayCentre; j++)
+                for (int j = 0; j <= _image2DArrayCentre; j++)
                 {
                     _coordinateLeftHalf[ind].X = i;
                     _coordinateLeftHalf[ind].Y = j;
@@ -293,8 +293,8 @@ namespace Shared.FFT
         {
             int n = _coordinateLeftHalf.Length;
             _frequencies = new double[n];
-            // Spreads n values evenly from 0 to about sampleRate/2. For n = 512 the step is
-            // 12000/511/2, about 11.74.
+            // Spreads n values evenly from 0 to about sampleRate/2. For n = 544 the step is
+            // 12000/543/2, about 11.05.
             double inc = sampleRate / (n - 1) / 2;
             for (int i = 0; i < n; i++)
             {
