@@ -210,7 +210,7 @@ namespace Shared.FarField
                     UpdateMinMax(ref gamma, gamma.Values[j]);
 
                     // Handedness is collapsed to 0/1 as zero versus nonzero. The bisection method
-                    // below maps 1 to 0 instead, so the two outputs are not coded the same way.
+                    // below uses the same mapping, so the two outputs are coded the same way.
                     handness.Values[j] = handness_fft[j] == (byte)0 ? 0 : 1;
                     UpdateMinMax(ref handness, handness.Values[j]);
                 }
@@ -321,8 +321,8 @@ namespace Shared.FarField
                     gamma.Values[j] = (180 / Math.PI) * gamma_fft[j];
                     UpdateMinMax(ref gamma, gamma.Values[j]);
 
-                    // Here an engine byte of 1 maps to 0 and any other value maps to 1.
-                    handness.Values[j] = handness_fft[j] == 1 ? 0 : 1;
+                    // Here an engine byte of 0 maps to 0 and any other value maps to 1.
+                    handness.Values[j] = handness_fft[j] == (byte)0 ? 0 : 1;
                     UpdateMinMax(ref handness, handness.Values[j]);
 
                     theta_cut.Values[j] = (180 / Math.PI) * theta_fft[j];
