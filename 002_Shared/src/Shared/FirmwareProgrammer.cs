@@ -268,11 +268,9 @@ namespace Shared
                                       (_processor == DeviceProcessor.PIC18F8621))
                             {
                                  status = ProgramOneRecord(hexRecord, ref srecAddress);
-                                // Stops once the absolute address reaches 2 MiB (2,097,152). The
-                                // checked address is the record address with the bases added once
-                                // more, so with a base set the limit is reached early. Example:
-                                // base 0x10000 and offset 0x0100 give 0x10100 + 0x10000 = 0x20100.
-                                if ((srecAddress.Address + srecAddress.ExtLinAddress + srecAddress.ExtSegAddress) >= (1024 * 1024 * 2))
+                                // Stops once the extended base reaches 2 MiB (2,097,152), before
+                                // any record above it is written.
+                                if ((srecAddress.ExtLinAddress + srecAddress.ExtSegAddress) >= (1024 * 1024 * 2))
                                 {
                                     // End of the upgradeable part of the maintag partition.
                                     // Don't want to carry on after this!
@@ -391,7 +389,7 @@ namespace Shared
                                     status = VerifyOneRecord(hexVerifyRecord, ref srecVerifyAddress);
                                     // Read-back stops at the same 2 MiB limit as programming, so
                                     // both passes cover the same records.
-                                    if ((srecVerifyAddress.Address + srecVerifyAddress.ExtLinAddress + srecVerifyAddress.ExtSegAddress) >= (1024 * 1024 * 2))
+                                    if ((srecVerifyAddress.ExtLinAddress + srecVerifyAddress.ExtSegAddress) >= (1024 * 1024 * 2))
                                     {
                                         break;
                                     }
@@ -404,6 +402,8 @@ namespace Shared
 
                                     OnStatusEvent(new ProgrammerEventArgs(0, _hexFile.RecordCount, i));
                                 }
+
+                                _doProgramVerifyFlash = false;
                             }
 
                             if (status)
@@ -662,8 +662,7 @@ namespace Shared
                         byte[] readData = new byte[programData.Length];
 
                         // The length is cast to a byte, which matches the record's one-byte length
-                        // field. A failed read request or reply is not counted as a mismatch, so
-                        // the record passes.
+                        // field. A failed read request or reply fails the record.
                         if (_bootloaderCommunication.SendReadFlashRequest(hexInfo.Address, (byte)programData.Length))
                         {
                             if (_bootloaderCommunication.ReceiveReadFlashRequest(ref readData))
@@ -679,6 +678,14 @@ namespace Shared
                                     }
                                 }
                             }
+                            else
+                            {
+                                return false;
+                            }
+                        }
+                        else
+                        {
+                            return false;
                         }
 
                         hexInfo.NextAddress += (UInt32)(programData.Length);
