@@ -74,8 +74,16 @@ namespace Shared
 
                                     // Every value is stored as a string, and a Preference without
                                     // Name or Value child is still added with an empty string.
-                                    var parameter = new Parameter(preferenceName, Parameter.ParamTypeDef.String, preferenceValue);
-                                    _preferencesDictionary.Add(preferenceName, parameter);
+                                    var parameter = _preferencesDictionary.GetParameter(preferenceName);
+                                    if (parameter != null)
+                                    {
+                                        parameter.ParamValue = preferenceValue;
+                                    }
+                                    else
+                                    {
+                                        parameter = new Parameter(preferenceName, Parameter.ParamTypeDef.String, preferenceValue);
+                                        _preferencesDictionary.Add(preferenceName, parameter);
+                                    }
                                 }
                                 
                                 break;
