@@ -515,6 +515,7 @@ namespace Shared
 
             // Progress counts from 1, so the last Traces node reports Value == Max.
             var i = 1;
+            var scannerTypeLoaded = false;
             var e = new LoadingProgressForm.UpdateEventArgs
             {
                 Min = 0,
@@ -566,6 +567,7 @@ namespace Shared
                         // The scanner type is parsed by name here, while inside a ScanResult it is
                         // parsed as a number.
                         _scannerType = (Scanner.ScannerType) Enum.Parse (typeof (Scanner.ScannerType), node.InnerText);
+                        scannerTypeLoaded = true;
                         break;
                     case "RFS":
                         // UInt32.Parse throws on empty or negative text.
@@ -599,9 +601,10 @@ namespace Shared
                         break;
                     case "SCANRESULT":
                         // Each ScanResult node sets the scan's scanner type when it is read.
-                        // Without a ScannerType child, RFScanner is used, so the last ScanResult
-                        // decides the final value.
-                        var scannerType = Scanner.ScannerType.RFScanner;
+                        // Without a ScannerType child, the scan-level ScannerType is kept, or
+                        // RFScanner is used if none was read, so the last ScanResult decides the
+                        // final value.
+                        var scannerType = scannerTypeLoaded ? _scannerType : Scanner.ScannerType.RFScanner;
                         var scanResults = new ScanResults(0, this);
                         var scanResultId = 0;
                         var dateTime = default(DateTime);
