@@ -279,6 +279,7 @@ namespace Shared
                         {
                             scriptCmdIndex = _loopStartIndex;
                         }
+                        retVal = true;
                         break;
                     default:
                         retVal = false;
