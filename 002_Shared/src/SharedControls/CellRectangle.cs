@@ -54,7 +54,7 @@ namespace SharedControls
 
         public CellRectangle(int top, int left, int width, int height)
         {
-            _rect = new Rectangle(top, left, width, height);
+            _rect = new Rectangle(left, top, width, height);
             _rect1 = new Rectangle(top, left, width, height); ;
             _top    = top;
             _left   = left;
