@@ -715,14 +715,14 @@ namespace SharedControls.Controls
             {
                 // The X tick shrinks to the floor of the smallest nonzero gap between consecutive
                 // points, so it can only go down across several Add calls. Example: gaps of 2.5
-                // and 4 give a tick of 2. A gap below 1 floors to 0, and the tick division in
-                // CartesianDraw then has no finite step.
+                // and 4 give a tick of 2. A gap below 1 is used as it is, since its floor would
+                // be 0.
                 for (int i = 0; i < chartInfo.Count - 1; i++)
                 {
                     float t = Math.Abs(chartInfo[i].XY.X - chartInfo[i + 1].XY.X);
                     if ((t > 0) && (t < _xTick))
                     {
-                        _xTick = _xNoZoomTick = (float)Math.Floor(t);
+                        _xTick = _xNoZoomTick = (t >= 1) ? (float)Math.Floor(t) : t;
 
                     }
                 }
@@ -780,12 +780,12 @@ namespace SharedControls.Controls
             }
 
             // This overload sets both ranges and both ticks directly, without padding. The zoom
-            // window is not reset here, so a later zoom or reset starts from the new values.
-            _xMax = xMax;
-            _xMin = xMin;
+            // window is reset to the new ranges.
+            _xMax = _xZoomMax = xMax;
+            _xMin = _xZoomMin = xMin;
             _xTick = _xNoZoomTick = xTick;
-            _yMax = yMax;
-            _yMin = yMin;
+            _yMax = _yZoomMax = yMax;
+            _yMin = _yZoomMin = yMin;
             _yTick = _yNoZoomTick = yTick;
         }
         #endregion Add
@@ -926,7 +926,7 @@ namespace SharedControls.Controls
 
                 SolidBrush blackBrush = new SolidBrush(_chartFillColor);
                 //Fill the legend.
-                legendRect = new Rectangle(Right - lw - 10, Top + h, lw, lh);
+                legendRect = new Rectangle(ClientRectangle.Right - lw - 10, ClientRectangle.Top + h, lw, lh);
                 g.FillRectangle(blackBrush, legendRect);
                 blackBrush.Dispose();
 
@@ -1770,13 +1770,13 @@ namespace SharedControls.Controls
                 if (PointToView(ref _mouseUpPosition) == true)
                 {
                     // When the cursor stood on the top or bottom edge at press time, the drag
-                    // moves only that Y limit. Otherwise the press and release points span a new
-                    // zoom box.
+                    // moves only that Y limit. Otherwise the press and release points, when both
+                    // lie in the plot and differ, span a new zoom box.
                     if (_setscaleMaxY == true)
                         _yZoomMax = _mouseUpPosition.Y;
                     else if (_setscaleMinY == true)
                         _yZoomMin = _mouseUpPosition.Y;
-                    else
+                    else if (!float.IsNaN(_mouseDownPosition.X) && (_mouseDownPosition.X != _mouseUpPosition.X) && (_mouseDownPosition.Y != _mouseUpPosition.Y))
                     {
                         _xZoomMin = Math.Min(_mouseDownPosition.X, _mouseUpPosition.X);
                         _xZoomMax = Math.Max(_mouseDownPosition.X, _mouseUpPosition.X);
