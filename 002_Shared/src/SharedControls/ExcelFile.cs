@@ -39,6 +39,13 @@ namespace SharedControls
             }
         }
 
+        private static string CsvField(string value)
+        {
+            if (value != null && value.IndexOfAny(new[] { ',', '"', '\r', '\n' }) >= 0)
+                return "\"" + value.Replace("\"", "\"\"") + "\"";
+            return value;
+        }
+
         private static void UpdateGUISetLabel(Label label, string val)
         {
             if (label != null && label.Parent.InvokeRequired)
@@ -220,14 +227,16 @@ namespace SharedControls
             foreach (var sheetName in sheets)
             {
                 var columnsCount = columns[sheetCount].Length;
-                buffer = sheetName;
+                buffer = CsvField(sheetName);
 
                 if (columnsHeader[sheetCount])
                 {
                     buffer += ",";
+                    if (rowsHeader[sheetCount])
+                        buffer += ",";
                     for (var i = 0; i < columnsCount; i++)
                     {
-                        buffer += columns[sheetCount][i] + ",";
+                        buffer += CsvField(columns[sheetCount][i]) + ",";
                     }
                 }
                 csvData += buffer + "\r\n";
@@ -251,10 +260,10 @@ namespace SharedControls
                         if (rowNum == 0 && rowsHeader[sheetCount])
                         {
                             var rowCount = counter / columnsCount;
-                            eachLine += rows[sheetCount][rowCount] + ",";
+                            eachLine += CsvField(rows[sheetCount][rowCount]) + ",";
                         }
 
-                        eachLine += data[sheetCount][counter] + ",";
+                        eachLine += CsvField(data[sheetCount][counter]) + ",";
                         counter++;
 
                         UpdateGUIProgressBarIncrease(subProgressBar);
