@@ -52,8 +52,7 @@ namespace SharedControls.Forms
         }
 
         /// <summary>
-        /// Only clears Auto; it does not touch Min/Max itself. Unchecking XY Auto leaves the
-        /// Min/Max enabled state as the Auto handler last set it.
+        /// Checking XY Auto clears Auto; the Min/Max enabled state is then recomputed from both boxes.
         /// </summary>
         private void XyAutoScale_checkBox_CheckedChanged(object sender, EventArgs e)
         {
@@ -61,6 +60,8 @@ namespace SharedControls.Forms
             {
                 AutoScale_checkBox.Checked = false;
             }            
+            MinValue_numericUpDown.Enabled = !AutoScale_checkBox.Checked && !XyAutoScale_checkBox.Checked;
+            MaxValue_numericUpDown.Enabled = !AutoScale_checkBox.Checked && !XyAutoScale_checkBox.Checked;
         }
 
         /// <summary>
