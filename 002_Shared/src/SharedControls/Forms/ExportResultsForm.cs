@@ -190,7 +190,14 @@ namespace SharedControls.Forms
 				Text = @"Exporting " + _project.ProjectName + @" to " + (_csvFile ? "csv" : "excel");
 			}
 
-			await ExportTaskAsync();
+			try
+			{
+				await ExportTaskAsync();
+			}
+			catch (Exception error)
+			{
+				MessageBox.Show(this, error.ToString(), @"Error exporting data", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+			}
 
 			Close();
 		}
@@ -887,9 +894,9 @@ namespace SharedControls.Forms
 
 			foreach (ListViewItem item in _listView.Items)
 			{
-				foreach (ListViewItem.ListViewSubItem sub in item.SubItems)
+				for (int i = 0; i < columns.Length; i++)
 				{
-					values[count++] = sub.Text;
+					values[count++] = i < item.SubItems.Count ? item.SubItems[i].Text : "";
 				}
 			}
 
