@@ -89,10 +89,8 @@ namespace SharedControls
             get => _cellProperties.Selected;
             set
             {
+                // The change event this raises runs UpdateCell, which picks the brush.
                 _cellProperties.Selected = value;
-                // Changing the selection recolours at once, but the result shows only at the next
-                // draw.
-                Rect.Fill = _cellProperties.Selected ? _selectedCellBrush : _fillBrush;
             }
         }
 
