@@ -878,9 +878,9 @@ namespace SharedControls
         private void RenderRectangle(Color lineColor,
                               Vector3 v1, Vector3 v2, Vector3 v3, Vector3 v4, int currentCutindex = -1)
         {
-            GL.Begin(PrimitiveType.Polygon);
+            GL.Begin(PrimitiveType.LineLoop);
             // Only the first two vertices take the cut highlight colour. The colour is reset
-            // before the third vertex, so the highlight fades across the quad.
+            // before the third vertex, so the highlight fades along the outline.
             if (currentCutindex == _firstCutAngleIndex)
             {
                 GL.Color4(Color.Black);
@@ -1053,7 +1053,7 @@ namespace SharedControls
                         phi = _cuts1.Values[i];
 
                         int colorIndex = Colorindex(_data1.Values[dataIndex]);
-                        double length = (float)((_data1.Values[dataIndex] - _minDataValue) / (_maxDataValue - _minDataValue)) * 0.8f;
+                        double length = (_maxDataValue == _minDataValue ? 0f : (float)((_data1.Values[dataIndex] - _minDataValue) / (_maxDataValue - _minDataValue))) * 0.8f;
 
                         float x, y, z;
                         // Spherical to Cartesian conversion. Here theta is the angle from +Z and
@@ -1179,7 +1179,7 @@ namespace SharedControls
                         double phi;
                         phi = _cuts2.Values[i];
                         int colorIndex = Colorindex(_data2.Values[dataIndex]);
-                        double length = (float)((_data2.Values[dataIndex] - _minDataValue) / (_maxDataValue - _minDataValue)) * 0.8f;
+                        double length = (_maxDataValue == _minDataValue ? 0f : (float)((_data2.Values[dataIndex] - _minDataValue) / (_maxDataValue - _minDataValue))) * 0.8f;
 
                         float x, y, z;
                         x = (float)(length * Math.Sin((theta * Math.PI) / 180) * Math.Cos((phi * Math.PI) / 180));
@@ -1423,7 +1423,7 @@ namespace SharedControls
                         // Cell height is the value normalised to 0..1 above the grid plane at
                         // _zValue. A value at min sits on the plane and a value at max sits one
                         // unit above it.
-                        _dataCellInfo[cellIndex].Center.Z = (float)((_dataCellInfo[cellIndex].Value - _minDataValue) / (_maxDataValue - _minDataValue)) + _zValue;
+                        _dataCellInfo[cellIndex].Center.Z = (_maxDataValue == _minDataValue ? 0f : (float)((_dataCellInfo[cellIndex].Value - _minDataValue) / (_maxDataValue - _minDataValue))) + _zValue;
 
                         _dataCellInfo[cellIndex].A.Z = _dataCellInfo[cellIndex].Center.Z;
                         _dataCellInfo[cellIndex].B.Z = _dataCellInfo[cellIndex].Center.Z;
