@@ -157,12 +157,12 @@ namespace SharedControls
                 // Rows are numbered from the top while view Y grows upwards, so the row is _rows
                 // minus the cell count from the bottom. With 24 rows and Y = 3900 (cell height
                 // 166.67), 3900 / 166.67 = 23.4 and 24 - 23.4 = 0.6, which truncates to row 0. A
-                // point exactly on the bottom edge gives row _rows.
-                row = (int)((float)(_rows) - ptF.Y / (_yMax / (float)(_rows)));
+                // point exactly on the bottom edge is kept in the last row.
+                row = Math.Min(_rows - 1, (int)((float)(_rows) - ptF.Y / (_yMax / (float)(_rows))));
                 // Truncation toward zero gives the column index. With 16 columns (width 250), X =
-                // 1999 gives column 7. X exactly at _xMax gives _columns, one past the last
+                // 1999 gives column 7. X exactly at _xMax is kept in the last
                 // column.
-                column = (int)((float)(ptF.X / (_xMax / (float)(_columns))));
+                column = Math.Min(_columns - 1, (int)((float)(ptF.X / (_xMax / (float)(_columns)))));
                 return true;
             }
             return false;
@@ -452,11 +452,11 @@ namespace SharedControls
 
                     // Horizontal inset per rectangle in view units. With 16 columns and n = 2: (16
                     // / 4 - 1) * 250 = 750.
-                    int colInc = (_columns / (n * 2) - 1) * (int)((float)_xMax / (float)_columns);
+                    int colInc = (_columns / Math.Max(n * 2, 1) - 1) * (int)((float)_xMax / (float)_columns);
                     int rowInc = (int)(Math.Ceiling((double)_rows / (double)_columns));
                     // Vertical inset per rectangle. With 24 rows, 16 columns and n = 2, rowInc is
                     // 2, so (24 / 4 - 2) * 166 = 664.
-                    int rowInc2 = (_rows / (n * 2) - rowInc) * (int)((float)_yMax / (float)_rows);
+                    int rowInc2 = (_rows / Math.Max(n * 2, 1) - rowInc) * (int)((float)_yMax / (float)_rows);
                     for (int i = 1; i <= n; ++i)
                     {
                         p1 = Point2D(new PointF(i * colInc, _yMax - i * rowInc2));
