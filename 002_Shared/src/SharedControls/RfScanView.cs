@@ -189,6 +189,7 @@ namespace SharedControls
                         if (v < _dataMin) _dataMin = v;
                     }
                 }
+                SetMinMax();
                 Draw();
             }
         }
@@ -254,7 +255,7 @@ namespace SharedControls
                 double factor = (RFColors.ColorPalette.Length / (_maxDataValue - _minDataValue));
                 index = (value - _minDataValue) * factor;
                 if (index >= RFColors.ColorPalette.Length) index = RFColors.ColorPalette.Length - 1;
-                if (index < 0) index = 0;
+                if (index < 0 || double.IsNaN(index)) index = 0;
             }
             return (int)index;
         }
@@ -364,11 +365,11 @@ namespace SharedControls
                     }
                     // Draw SpaceRectangle
                     int pyramid = (_columns / _labelsSpread - 1) / 2;
-                    int offsetX = (_columns / (pyramid * 2) - 1) * (int)(_xMax / _columns);
+                    int offsetX = (_columns / Math.Max(1, pyramid * 2) - 1) * (int)(_xMax / _columns);
                     // rowCount adds an extra vertical inset for grids taller than they are wide.
                     // For example, 24 rows by 16 columns gives 2.
                     int rowCount = (int)Math.Ceiling((double)_rows / _columns);
-                    int offsetY = (_rows / (pyramid * 2) - rowCount) * (int)(_yMax / _rows);
+                    int offsetY = (_rows / Math.Max(1, pyramid * 2) - rowCount) * (int)(_yMax / _rows);
                     for (int i = 1; i <= pyramid; i++)
                     {
                         p1 = Point2D(new PointF(i * offsetX, (_yMax - i * offsetY)));
