@@ -107,8 +107,9 @@ namespace SharedControls
 
                 // The old buffer is disposed first because its size is fixed at allocation; a
                 // resize needs a new one.
-                _gridBufferedGraphics = _context.Allocate(CreateGraphics(),
-                    new Rectangle(0, 0, Width, Height));
+                using (var targetGraphics = CreateGraphics())
+                    _gridBufferedGraphics = _context.Allocate(targetGraphics,
+                        new Rectangle(0, 0, Width, Height));
 
                 Draw();
 
