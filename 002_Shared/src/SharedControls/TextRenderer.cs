@@ -162,7 +162,7 @@ namespace SharedControls
         {
             if (!_disposed)
             {
-                if (manual)
+                if (manual && _bitmap != null)
                 {
                     _bitmap.Dispose();
                     _graphics.Dispose();
