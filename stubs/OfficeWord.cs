@@ -53,6 +53,11 @@ namespace Microsoft.Office.Interop.Word
         wdCellAlignVerticalCenter
     }
 
+    public enum WdSaveOptions
+    {
+        wdDoNotSaveChanges
+    }
+
     public class Application
     {
         public bool ShowAnimation { get; set; }

@@ -77,7 +77,8 @@ namespace SharedControls.Utils
                 {
 
                 object nothing = Missing.Value;
-                _document.Close(ref nothing, ref nothing, ref nothing);
+                object saveChanges = WdSaveOptions.wdDoNotSaveChanges;
+                _document.Close(ref saveChanges, ref nothing, ref nothing);
                 _document = null;
                 _wordApp.Quit(ref nothing, ref nothing, ref nothing);
                 _wordApp = null;
@@ -310,9 +311,10 @@ namespace SharedControls.Utils
         /// </summary>
         public static void SaveToWordFile(string fileName)
         {
+            Application wordApp = null;
             try
             {
-                Application wordApp = new Application { ShowAnimation = false, Visible = false };
+                wordApp = new Application { ShowAnimation = false, Visible = false };
                 object nothing = Missing.Value;
                 Document document = wordApp.Documents.Add(ref nothing, ref nothing, ref nothing, ref nothing);
 
@@ -384,7 +386,7 @@ namespace SharedControls.Utils
                 document.SaveAs2(ref filename, ref nothing, ref nothing, ref nothing, ref nothing, ref nothing, ref nothing, ref nothing, ref nothing, ref nothing, ref nothing, ref nothing, ref nothing, ref nothing, ref nothing, ref nothing, ref nothing);
 
                 // Closes without saving again and quits Word; an exception before this point
-                // leaves the Word instance running.
+                // is handled by quitting the Word instance in the catch.
                 document.Close(ref nothing, ref nothing, ref nothing);
                 document = null;
                 wordApp.Quit(ref nothing, ref nothing, ref nothing);
@@ -392,6 +394,18 @@ namespace SharedControls.Utils
             }
             catch (Exception excThrown)
             {
+                if (wordApp != null)
+                {
+                    try
+                    {
+                        object none = Missing.Value;
+                        object noSave = WdSaveOptions.wdDoNotSaveChanges;
+                        wordApp.Quit(ref noSave, ref none, ref none);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
                 MessageBox.Show(excThrown.Message);
             }
         }
