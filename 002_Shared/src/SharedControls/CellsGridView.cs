@@ -403,7 +403,8 @@ namespace SharedControls
                     _gridBufferedGraphics = null;
 
                 }
-                _gridBufferedGraphics = _context.Allocate(panel.CreateGraphics(), new Rectangle(0, 0, panel.Width, panel.Height));
+                using (var targetGraphics = panel.CreateGraphics())
+                    _gridBufferedGraphics = _context.Allocate(targetGraphics, new Rectangle(0, 0, panel.Width, panel.Height));
 
                 DrawCellsGrid(_gridBufferedGraphics.Graphics);
                 panel.Invalidate();

@@ -1578,7 +1578,8 @@ namespace SharedControls
 
                 // The buffer is reallocated for the new client size before Draw repaints the
                 // legend into it.
-                _gridBufferedGraphics = _context.Allocate(CreateGraphics(), new Rectangle(0, 0, Width, Height));
+                using (var targetGraphics = CreateGraphics())
+                    _gridBufferedGraphics = _context.Allocate(targetGraphics, new Rectangle(0, 0, Width, Height));
                 Draw();
 
                 if (_glControl != null)

@@ -316,7 +316,8 @@ namespace SharedControls
                     _gridBufferedGraphics = null;
                 }
                 //...and allocate memory for the area of the grid
-                _gridBufferedGraphics = _context.Allocate(CreateGraphics(), new System.Drawing.Rectangle(0, 0, Width, Height));
+                using (var targetGraphics = CreateGraphics())
+                    _gridBufferedGraphics = _context.Allocate(targetGraphics, new System.Drawing.Rectangle(0, 0, Width, Height));
 
                 Draw();
 

@@ -476,7 +476,8 @@ namespace SharedControls
                     _gridBufferedGraphics.Dispose();
                     _gridBufferedGraphics = null;
                 }
-                _gridBufferedGraphics = _context.Allocate(CreateGraphics(), new Rectangle(0, 0, Width, Height));
+                using (var targetGraphics = CreateGraphics())
+                    _gridBufferedGraphics = _context.Allocate(targetGraphics, new Rectangle(0, 0, Width, Height));
                 Draw();
                 Invalidate();
             }
