@@ -442,7 +442,6 @@ namespace SharedControls
         {
             Graphics g = e.Graphics;
             _gridBufferedGraphics.Render(g);
-            g.Dispose();
         }
 
         /// <summary>
