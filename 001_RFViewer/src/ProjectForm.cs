@@ -2450,9 +2450,9 @@ namespace RFViewer
                         float gridStep = 1;
                         if (scan.TypeOfScan == Scan.ScanType.SweepFrequency)
                         {
-                            // Ten grid divisions, floored. For example, 2400..2500 MHz gives 10; a
-                            // span under 10 MHz gives 0.
-                            gridStep = (float)Math.Floor((xfreqMax - xfreqMin) / 10);
+                            // Ten grid divisions, floored, but at least 1 MHz. For example,
+                            // 2400..2500 MHz gives 10; a span under 10 MHz gives 1.
+                            gridStep = Math.Max(1, (float)Math.Floor((xfreqMax - xfreqMin) / 10));
                         }
 
                         //PRAD
