@@ -608,10 +608,8 @@ namespace SharedControls
             if (solidBrush != null && graphicCellRectangle.Properties.Value!= null)
             {
                 solidBrush.Color = colorPalette.ColorForValue(((float)graphicCellRectangle.Properties.Value.Value * 10), topValue, rangeValue);
+                graphicCellRectangle.Rect.Fill = graphicCellRectangle.ValueBrush;
             }
-            // The value brush is applied even when the value is null, in which case it keeps its
-            // last colour.
-            graphicCellRectangle.Rect.Fill = graphicCellRectangle.ValueBrush;
 
         }
         public void OnCellsUpdate(GraphicCellRectangle graphicCellRectangle)
