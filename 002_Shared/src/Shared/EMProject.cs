@@ -771,7 +771,11 @@ namespace Shared
 
                     // The first field is a linear reflection magnitude, so 20*log10 gives dB: 0.5
                     // becomes about -6.02 dB, and 0.1 becomes -20 dB.
-                    _dBMagnitude = (decimal) (20 * Math.Log10((double) ampFromMagnitude));
+                    double dBMagnitude = 20 * Math.Log10((double) ampFromMagnitude);
+                    if (!double.IsNaN(dBMagnitude) && !double.IsInfinity(dBMagnitude))
+                    {
+                        _dBMagnitude = (decimal) dBMagnitude;
+                    }
                     // VSWR is (1+|G|)/(1-|G|) on the same linear magnitude, so 0.5 gives 1.5/0.5 =
                     // 3 and 0.1 gives about 1.22.
                     _vswr = (1 + Math.Abs(ampFromMagnitude)) / (1 - Math.Abs(ampFromMagnitude));
