@@ -131,6 +131,34 @@ namespace RFViewer.Tests
             }
         }
 
+        /// <summary>
+        /// Ten open projects fill the recent list on exit, so an older entry from the last run is
+        /// dropped.
+        /// </summary>
+        [Fact]
+        public void J6_ExitWithTenProjectsOpenWritesThoseTenAsTheRecentList()
+        {
+            string list = EMPaths.ApplicationDataFolder("RFViewerRecentFiles.lst");
+            string[] files;
+            using (var session = new Session())
+            {
+                files = Enumerable.Range(0, 11).Select(i => SaveSampleProject(session.Daq, "P6Recent" + i)).ToArray();
+                session.Open(files[0]);
+                session.Menu("File", "Exit");
+            }
+            Assert.Contains(files[0], File.ReadAllLines(list));
+            using (var session = new Session())
+            {
+                foreach (string file in files.Skip(1))
+                {
+                    session.Open(file);
+                }
+                session.Menu("File", "Exit");
+                Until(() => session.Main.IsDisposed);
+            }
+            Assert.Equal(files.Skip(1).OrderBy(f => f), File.ReadAllLines(list).OrderBy(f => f));
+        }
+
         [Fact]
         public void J7_SavingANewProjectAsksForItsFileAndSaveAllThenSavesWithoutAsking()
         {
@@ -390,6 +418,9 @@ namespace RFViewer.Tests
                 DaqScanResults compared = rf.ScanResults[0].RFScanValues.ScanResults;
                 Assert.Equal(own.AmplitudeDataArray.Zip(golden.AmplitudeDataArray, (a, b) => (ushort)(a - b)), compared.AmplitudeDataArray);
                 Assert.Contains(compared.AmplitudeDataArray, v => v != 0);
+                double[] difference = own.AdjustedAmplitudeDataHx_Units.Values.Zip(golden.AdjustedAmplitudeDataHx_Units.Values, (a, b) => Math.Round(a - b, 6)).ToArray();
+                Assert.NotEmpty(compared.AdjustedAmplitudeDataHx_Units.Values);
+                Assert.Equal(difference, compared.AdjustedAmplitudeDataHx_Units.Values.Select(v => Math.Round(v, 6)));
                 ToolStripMenuItem comparison = Field<ToolStripMenuItem>(project, "ComparisonMode_ToolStripMenuItem");
                 session.Select(project, "P6Golden/S11");
                 Assert.False(session.Ui(() => comparison.Checked || project.ResultsListView.Columns.Cast<ColumnHeader>().Any(c => c.Text.StartsWith("\u0394"))));
@@ -399,6 +430,34 @@ namespace RFViewer.Tests
                 session.Choose(session.ListMenu(project, false), "Comparison Mode");
                 Assert.Same(rf.ScanResults[0][0], rf.ScanResults[0].RFScanValues);
                 Assert.Contains(session.Ui(() => project.ResultsListView.Columns.Cast<ColumnHeader>().Select(c => c.Text).ToArray()), t => t == "PRAD (dBm)");
+            }
+        }
+
+        /// <summary>
+        /// A golden S11 pasted onto the RF scan holds no RF values: comparison mode then lists the
+        /// RF scan's own values.
+        /// </summary>
+        [Fact]
+        public void J24_AnS11GoldenPastedOntoTheRFScanLeavesItsOwnValuesInComparison()
+        {
+            using (var session = new Session())
+            {
+                ProjectForm project = session.Open(SaveSampleProject(session.Daq, "P6GoldenS11"));
+                session.Select(project, "P6GoldenS11/S11");
+                session.Choose(session.ListMenu(project, false), "Mark as Golden Sample");
+                session.Select(project, "P6GoldenS11/S11/Golden S11");
+                session.Ui(project.CopyScan);
+                session.Select(project, "P6GoldenS11/RF");
+                session.Ui(project.Paste);
+                Scan rf = ((TreeViewNodeTag)session.Node(project, "P6GoldenS11/RF").Tag).NodeScan;
+                Assert.Equal(Scan.ScanType.S11, rf.GoldenScan.TypeOfScan);
+
+                session.Select(project, "P6GoldenS11/RF");
+                session.Choose(session.ListMenu(project, false), "Comparison Mode");
+                Assert.False(session.Main.IsDisposed);
+                Assert.True(session.Ui(() => rf.ComparisonMode));
+                Assert.Equal(new[] { "2400.00", "2450.00" }, session.Rows(project).Select(r => r[1]));
+                Assert.Same(rf.ScanResults[0][0], rf.ScanResults[0].RFScanValues);
             }
         }
 
