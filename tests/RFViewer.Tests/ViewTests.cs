@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Shared;
 using Shared.FarField;
+using Shared.FFT;
 using Shared.Utils;
 using SharedControls;
 using SharedControls.Controls;
@@ -108,6 +109,44 @@ namespace RFViewer.Tests
             Assert.Equal(off, _s.Ui(() => map.Data1.Values.ToArray()), new Close(1e-9));
         }
 
+        /// <summary>
+        /// The map smoothing keeps the first 49 (smoothing on) or 65 (off) pairs of the filter's
+        /// distance-sorted list, which are exactly the DFT bins with u² + v² ≤ 29 or ≤ 40.
+        /// </summary>
+        [Theory]
+        [InlineData(TwoD_FFT.SmoothingMaxFrequencyIndex, 29)]
+        [InlineData(TwoD_FFT.DefaultMaxFrequencyIndex, 40)]
+        public void Smoothing_IsTheExactLowPassOfTheMap(int frequencyIndex, int r2)
+        {
+            // The RF scanner's 24 x 16 grid in dBuA/m, peaking at row 5, column 9.
+            const int rows = 16, columns = 24, n = 32;
+            double[] map = Enumerable.Range(0, rows * columns).Select(k => 20 * Math.Log10(1 / (Math.Pow(k / columns - 5, 2) + Math.Pow(k % columns - 9, 2) + 4)) + 120).ToArray();
+
+            // The exact low-pass: the map padded with its minimum into 32 x 32 as the filter pads
+            // it, circularly convolved with the inverse DFT of the kept bins.
+            double[,] padded = new double[n, n], kernel = new double[n, n];
+            for (int y = 0; y < n; y++)
+            {
+                for (int x = 0; x < n; x++)
+                {
+                    int r = y - (n - rows) / 2, c = x - (n - columns) / 2;
+                    padded[y, x] = r >= 0 && r < rows && c >= 0 && c < columns ? map[r * columns + c] : map.Min();
+                    for (int v = -6; v <= 6; v++)
+                    {
+                        for (int u = -6; u <= 6; u++)
+                        {
+                            kernel[y, x] += u * u + v * v <= r2 ? Math.Cos(2 * Math.PI * (v * y + u * x) / n) / (n * n) : 0;
+                        }
+                    }
+                }
+            }
+            double[] exact = Enumerable.Range(0, rows * columns).Select(k => Enumerable.Range(0, n * n)
+                .Sum(m => padded[m / n, m % n] * kernel[(k / columns + (n - rows) / 2 - m / n + n) % n, (k % columns + (n - columns) / 2 - m % n + n) % n])).ToArray();
+
+            new TwoD_FFT(frequencyIndex).LowPassFilter(ref map, rows, columns);
+            Assert.Equal(exact, map, new Close(1e-9));
+        }
+
         [Fact]
         public void ViewPanes_TabChangeFillsTheMap_CaptionDoubleClickMaximisesAndRestores()
         {
@@ -165,23 +204,56 @@ namespace RFViewer.Tests
         }
 
         [Fact]
+        public void MapMenu_DefineCutsClosesWithItsProject()
+        {
+            TreeView tree = _s.Project.ProjectTreeView;
+            _s.Ui(() =>
+            {
+                tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().First(n => ((TreeViewNodeTag)n.Tag).NodeScan == _s.Scan);
+                _s.Project.CopyScan();
+                Field<ToolStripItem>(_s.Main, "NewProject_ToolStripMenuItem").PerformClick();
+            });
+            ProjectForm project = _s.Ui(() => (ProjectForm)_s.Main.ActiveMdiChild);
+            _s.Ui(() =>
+            {
+                project.ProjectTreeView.SelectedNode = project.ProjectTreeView.Nodes[0];
+                project.Paste();
+            });
+            RFScanForm view = _s.Ui(() => (RFScanForm)((TreeViewNodeTag)project.ProjectTreeView.SelectedNode.Tag).NodeForm);
+            Until(() => _s.Ui(() => view.HasResults && project.FarFieldTransformationTypeInProgressCount == 0), 120000);
+            _s.Mode("FarFieldLinear_toolStripButton");
+            _s.RightClick(Field<RFScanView3D>(view, "FarField_rfScanView3D"), Field<ContextMenuStrip>(view, "ScanView_contextMenuStrip"), "Define Cuts...");
+            FarFieldCutsAngleForm cuts = ProgramHarness.WaitFor(() => ProgramHarness.OpenForms.OfType<FarFieldCutsAngleForm>().FirstOrDefault(f => f.Visible));
+
+            _s.Main.BeginInvoke(new Action(Field<ToolStripItem>(_s.Main, "CloseProject_ToolStripMenuItem").PerformClick));
+            ProgramHarness.Click("No");
+            Until(() => _s.Ui(() => !_s.Main.MdiChildren.Contains(project)));
+            Assert.DoesNotContain(cuts, ProgramHarness.OpenForms);
+        }
+
+        [Fact]
         public void ChartMenu_DragZoomsAndResetZoomRestores()
         {
             _s.Mode("FarFieldLinear_toolStripButton");
             ChartView chart = Field<ChartView>(_s.View, "FarField_chartView");
             float[] Zoom() => _s.Ui(() => new[] { "_xZoomMin", "_xZoomMax", "_yZoomMin", "_yZoomMax" }.Select(n => Field<float>(chart, n)).ToArray());
             float[] full = Zoom();
-            _s.Ui(() =>
+            // Presses at a third of the plot and releases at 1/to of it: Drag(3) is a plain click.
+            void Drag(int to) => _s.Ui(() =>
             {
                 chart.Refresh();
                 Rectangle area = Field<Rectangle>(chart, "_chartPlotArea");
                 Invoke(chart, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, area.Left + area.Width / 3, area.Top + area.Height / 3, 0));
-                Invoke(chart, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, area.Left + area.Width / 2, area.Top + area.Height / 2, 0));
+                Invoke(chart, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, area.Left + area.Width / to, area.Top + area.Height / to, 0));
             });
+            Drag(2);
             float[] zoomed = Zoom();
             Assert.True(zoomed[0] > full[0] && zoomed[1] < full[1] && zoomed[2] > full[2] && zoomed[3] < full[3]);
 
             Assert.Equal(new[] { "Reset Zoom", "Copy Image" }, _s.RightClick(chart, chart.ContextMenuStrip, "Reset Zoom"));
+            Assert.Equal(full, Zoom());
+            // A click, pressed and released at one point, spans no zoom box.
+            Drag(3);
             Assert.Equal(full, Zoom());
             Assert.Equal(new[] { "Copy Image" }, _s.RightClick(chart, chart.ContextMenuStrip));
         }
