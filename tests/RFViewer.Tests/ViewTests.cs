@@ -99,7 +99,7 @@ namespace RFViewer.Tests
 
             _s.Main.BeginInvoke(new Action(() => smoothing.SelectedIndex = 1));
             ProgramHarness.Click("Yes");
-            Until(() => _s.Status() == "" && _s.Scan.ScanResults[0].RFScanValues.ScanResults.FarFieldResultsReady());
+            Until(() => _s.Scan.AmplitudeFFTFilterFreq == 48 && _s.Status() == "" && _s.Scan.ScanResults[0].RFScanValues.ScanResults.FarFieldResultsReady());
             Assert.Equal(48, _s.Scan.AmplitudeFFTFilterFreq);
             Assert.NotEqual(off, _s.Ui(() => map.Data1.Values.ToArray()), new Close(1e-6));
 
