@@ -59,11 +59,42 @@ namespace RFViewer.Tests
         {
             Dictionary<string, List<string>> project = Csv(ExportThroughTheForm(true, "project.csv", new[] { ExportItem.NF_AmplitudeHx }, f => f.ProjectToExport = _s.EMProject));
             _s.Select(_s.B);
-            Dictionary<string, List<string>> list = Csv(Export(_s.Project, "ListViewExporttoCSV_ToolStripMenuItem", "list.csv"));
+            string listFile = Export(_s.Project, "ListViewExporttoCSV_ToolStripMenuItem", "list.csv");
+            Dictionary<string, List<string>> list = Csv(listFile);
 
             Assert.Equal(new[] { "A_Amplitude Hx 1(dBuA_m)", "B_Amplitude Hx 1(dBuA_m)" }, project.Keys);
             string[] row = _s.Ui(() => _s.Project.ResultsListView.Items[0].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text).ToArray());
             Assert.Equal(new[] { "1," + string.Join(",", row) }, list["xxx"]);
+            // Each column header sits over its value: the header line leaves the row-header field empty too.
+            string[][] lines = File.ReadAllLines(listFile, Encoding.GetEncoding(1254)).Select(l => l.Split(',')).ToArray();
+            string[] columns = _s.Ui(() => _s.Project.ResultsListView.Columns.Cast<ColumnHeader>().Select(c => c.Text).ToArray());
+            Assert.Equal(row, columns.Select(c => lines[1][Array.IndexOf(lines[0], c)]));
+        }
+
+        [Fact]
+        public void ExportProject_OpenedAgainBeforeItsFarFieldIsComputed_ShowsTheErrorAndTheProgramLives()
+        {
+            // Saved and opened again: opening lists only the first scan, so B's far field is not computed.
+            string file = Path.Combine(Path.GetTempPath(), "Project 1.erf");
+            File.Delete(file);
+            _s.Ui(() => _s.Project.ProjectTreeView.SelectedNode = _s.Project.ProjectTreeView.Nodes[0]);
+            _s.Click(_s.Main, "SaveProjectAs_ToolStripMenuItem");
+            FileDialog(file, "Save");
+            ProgramHarness.WaitFor(() => File.Exists(file) && !_s.Ui(() => _s.Project.Modified) ? "" : null);
+            _s.Click(_s.Main, "OpenProject_ToolStripMenuItem");
+            FileDialog(file, "Open");
+            ProjectForm opened = ProgramHarness.WaitFor(() => _s.Ui(() => _s.Main.MdiChildren.OfType<ProjectForm>().FirstOrDefault(f => f != _s.Project && f.Visible)));
+            ProgramHarness.WaitFor(() => _s.Ui(() => opened.FarFieldTransformationTypeInProgressCount == 0 && opened.ProjectTreeView.SelectedNode?.Parent != null) ? "" : null, 60000);
+            _s.Ui(() => opened.ProjectTreeView.SelectedNode = opened.ProjectTreeView.Nodes[0]);
+            _s.Click(_s.Main, "ProjectExportToCSV_ToolStripMenuItem");
+            FileDialog(Path.Combine(Path.GetTempPath(), "opened.csv"), "Save");
+            ProgramHarness.WaitFor(() => ProgramHarness.OpenForms.FirstOrDefault(f => f.Visible && f.Text == "Error exporting data"), 60000);
+            ProgramHarness.Click("OK");
+            ProgramHarness.WaitFor(() => ProgramHarness.OpenForms.OfType<ExportResultsForm>().Any() ? null : "");
+
+            _s.Click(_s.Main, "CloseProject_ToolStripMenuItem");
+            ProgramHarness.WaitFor(() => opened.IsDisposed ? "" : null);
+            Assert.Same(_s.Project, _s.Ui(() => _s.Main.ActiveMdiChild));
         }
 
         [Theory]

@@ -103,6 +103,15 @@ namespace RFViewer.Tests
                 Assert.Equal(3, session.Ui(() => list.Items.Count));
                 S11ScanForm view = (S11ScanForm)session.Ui(() => ((TreeViewNodeTag)session.Tree.SelectedNode.Tag).NodeForm);
                 Assert.Equal(3, Field<IList>(Field<Control>(view, "S11Amplitude_chartView"), "_data").Cast<SharedControls.Controls.ChartView.ChartInfo>().First().Count);
+
+                // The view closed from its caption, a second run opens a new view and lists the new points.
+                ScanResults first = scan.ScanResults[0];
+                session.Ui(view.Close);
+                session.Click(session.Main, "Run_ToolStripMenuItem");
+                Until(() => !scan.IsAlive && session.Ui(() => run.Enabled) && scan.ScanResults.Count == 1 && scan.ScanResults[0] != first && session.Ui(() => list.Items.Count) == 3);
+
+                Assert.All(session.Ui(() => list.Items.Cast<ListViewItem>().Select(i => ((ListViewNodeTag)i.Tag).Results).ToArray()), r => Assert.Same(scan.ScanResults[0], r));
+                Assert.NotSame(view, session.Ui(() => ((TreeViewNodeTag)session.Tree.SelectedNode.Tag).NodeForm));
             }
         }
 
