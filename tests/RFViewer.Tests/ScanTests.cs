@@ -160,6 +160,34 @@ namespace RFViewer.Tests
         }
 
         [Fact]
+        public void RunRightAfterStop_WaitsForTheStoppedPassThenRunsOnce()
+        {
+            using (Session session = Start())
+            {
+                Scan scan = session.AddScan(session.Project, "AddS11Scan_ToolStripMenuItem");
+                var events = new List<ScanEventArgs.ScanEventType>();
+                scan.InstrumentUpdateEvent += (s, e) =>
+                {
+                    ScanEventArgs.ScanEventType type = ((ScanEventArgs)e).EventType;
+                    if (type == ScanEventArgs.ScanEventType.ScanBegin || type == ScanEventArgs.ScanEventType.ScanCompleted)
+                    {
+                        lock (events) events.Add(type);
+                    }
+                };
+
+                session.Click(session.Project, "RunContinously_ToolStripMenuItem");
+                Until(() => events.Count == 1);
+                // Run is pressed while the stopped pass is still ending.
+                session.Main.BeginInvoke(new Action(() => { session.Project.StopSelectedScan(); session.Project.RunSelectedScan(); }));
+
+                Until(() => events.Count == 4 && !scan.IsAlive);
+                Thread.Sleep(1000);
+                Assert.Equal("ScanBegin ScanCompleted ScanBegin ScanCompleted", string.Join(" ", events));
+                Assert.False(scan.IsAlive);
+            }
+        }
+
+        [Fact]
         public void DetachingTheScanner_StopsARunningRFScan()
         {
             using (Session session = Start())
