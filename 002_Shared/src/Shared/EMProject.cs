@@ -268,6 +268,7 @@ namespace Shared
             xmlNode.AppendChild(projectNode);
 
             doc.Save(_projectFileName);
+            success = true;
 
             return success;
         }
@@ -770,7 +771,11 @@ namespace Shared
 
                     // The first field is a linear reflection magnitude, so 20*log10 gives dB: 0.5
                     // becomes about -6.02 dB, and 0.1 becomes -20 dB.
-                    _dBMagnitude = (decimal) (20 * Math.Log10((double) ampFromMagnitude));
+                    double dBMagnitude = 20 * Math.Log10((double) ampFromMagnitude);
+                    if (!double.IsNaN(dBMagnitude) && !double.IsInfinity(dBMagnitude))
+                    {
+                        _dBMagnitude = (decimal) dBMagnitude;
+                    }
                     // VSWR is (1+|G|)/(1-|G|) on the same linear magnitude, so 0.5 gives 1.5/0.5 =
                     // 3 and 0.1 gives about 1.22.
                     _vswr = (1 + Math.Abs(ampFromMagnitude)) / (1 - Math.Abs(ampFromMagnitude));
@@ -839,7 +844,8 @@ namespace Shared
                 {
                     // Comparison needs a golden scan that has at least one result set, and
                     // comparison mode switched on.
-                    if (Owner.GoldenScan != null && Owner.GoldenScan.ScanResults.Count > 0 && Owner.ComparisonMode)
+                    if (Owner.GoldenScan != null && Owner.GoldenScan.ScanResults.Count > 0 && Owner.GoldenScan.ScanResults[0].Count > 0
+                        && Owner.GoldenScan.ScanResults[0][0] is RFSScanValues && Owner.ComparisonMode)
                     {
                         // The combined actual/golden values are built once and then reused for as
                         // long as comparison stays active.
