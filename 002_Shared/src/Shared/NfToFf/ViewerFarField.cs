@@ -1363,13 +1363,13 @@ namespace Shared.NfToFf
             // Double.MinValue is the start value, so an empty range (Nth*Nph = 0) leaves MAXD at 0
             // and both gains at -Infinity.
             double Dimax = Double.MinValue;
-            double d_pwr_linear = 0;
+            double directivity_dB = 0;
             for (int n = 0; n < Nth * Nph; ++n)
             {
-                d_pwr_linear = Di_dB.Values[n];
-                if (d_pwr_linear > Dimax)
+                directivity_dB = Di_dB.Values[n];
+                if (directivity_dB > Dimax)
                 {
-                    Dimax = d_pwr_linear;
+                    Dimax = directivity_dB;
                 }
             }
             // MAXD is linear directivity. The gains are then 10*log10(MAXD*efficiency); for
@@ -1573,7 +1573,7 @@ namespace Shared.NfToFf
             ref Complex[] integrand_x, ref Complex[] integrand_y)
         {
             double sinTHETA, sinPHI, cosPHI, g;
-            Complex clear;
+            Complex phaseTerm;
 
             sinTHETA = Math.Sin(theta);
             sinPHI = Math.Sin(phi);
@@ -1586,10 +1586,10 @@ namespace Shared.NfToFf
                     // sin(theta)sin(phi)). The field arrays are row-major, with x varying fastest,
                     // at index j*Nx + i.
                     g = k * (x[i] * sinTHETA * cosPHI + y[j] * sinTHETA * sinPHI);
-                    clear = new Complex(Math.Cos(g), Math.Sin(g));
+                    phaseTerm = new Complex(Math.Cos(g), Math.Sin(g));
 
-                    integrand_x[j * Nx + i] = Complex.Multiply(v_x[j * Nx + i], clear);
-                    integrand_y[j * Nx + i] = Complex.Multiply(v_y[j * Nx + i], clear);
+                    integrand_x[j * Nx + i] = Complex.Multiply(v_x[j * Nx + i], phaseTerm);
+                    integrand_y[j * Nx + i] = Complex.Multiply(v_y[j * Nx + i], phaseTerm);
                 }
             }
         }
