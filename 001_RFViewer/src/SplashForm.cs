@@ -185,15 +185,15 @@ namespace RFViewer
         public static void CloseSplash(SplashTypeOfMessage typeOfMessage,string message,bool itWasrinvoked)
         {
             CloseSplashHandler d = new CloseSplashHandler(CloseSplash);
-            bool waitPleaseFlag = false;
+            bool splashShown = false;
             // Spins until ShowSplash has shown the form.
-            while (!waitPleaseFlag && !itWasrinvoked)
+            while (!splashShown && !itWasrinvoked)
             {
                 lock (locker)
                 {
                     if (WaitPlease == false)
                     {
-                        waitPleaseFlag = true;
+                        splashShown = true;
                     }
                 }
             }
