@@ -734,21 +734,20 @@ namespace Shared
                     break;
                 case "GETPROBEMEASUREMENT":
                     // Always measures row 1, column 1. The five values come back in
-                    // GetMeasurements' order (amplitude, RMS, phase 90, phase 0, reference),
-                    // whatever the local names say.
+                    // GetMeasurements' order (amplitude, RMS, phase 90, phase 0, reference).
                     byte row = 1;
                     byte column = 1;
-                    ushort rmsSum = 0;
-                    ushort rmsCount = 0;
+                    ushort amplitude = 0;
+                    ushort rms = 0;
                     ushort phaseOut90 = 0;
                     ushort phaseOut0 = 0;
                     ushort referenceAmplitudeMeasurement = 0;
-                    if (GetMeasurements(row, column, ref rmsSum, ref rmsCount, ref phaseOut90, ref phaseOut0,
+                    if (GetMeasurements(row, column, ref amplitude, ref rms, ref phaseOut90, ref phaseOut0,
                         ref referenceAmplitudeMeasurement))
                     {
                         var measurements = new float[5];
-                        measurements[0] = rmsSum;
-                        measurements[1] = rmsCount;
+                        measurements[0] = amplitude;
+                        measurements[1] = rms;
                         measurements[2] = phaseOut90;
                         measurements[3] = phaseOut0;
                         measurements[4] = referenceAmplitudeMeasurement;
