@@ -324,8 +324,8 @@ namespace Shared
                         for (int i = 0; i < ((byte[])param.ParamValue).Length; i += 2)
                         {
                             byte row = ((byte[])param.ParamValue)[i];
-                            int import = ((byte[])param.ParamValue)[i + 1];
-                            int index = row * _scanner.Columns + import;
+                            int column = ((byte[])param.ParamValue)[i + 1];
+                            int index = row * _scanner.Columns + column;
                             _maskedOutProbeIndex.Add(index);
                         }
                     }
