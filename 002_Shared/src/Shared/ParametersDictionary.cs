@@ -19,7 +19,7 @@ namespace Shared
         /// A missing name returns null instead of throwing; pass logError false when a miss is
         /// expected.
         /// </summary>
-        public Parameter GetParameter(string parameterName, bool strict = true)
+        public Parameter GetParameter(string parameterName, bool logError = true)
         {
             try
             {
@@ -27,7 +27,7 @@ namespace Shared
             }
             catch (Exception ex)
             {
-                if (strict)
+                if (logError)
                     Trace.Log(@"Error, " + parameterName + @" not found in " + _name + @". " + ex.Message, Trace.TraceLevel.DEBUG, true);
 
                 return null;

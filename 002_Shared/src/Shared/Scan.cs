@@ -248,7 +248,7 @@ namespace Shared
                 // false.
                 PowerMeterUsage pmUse = PowerMeterUsage.NoPowerMeter;
                 Parameter p;
-                if ((p = _parameters.GetParameter ("UsePowerProfile", strict: true)) != null)
+                if ((p = _parameters.GetParameter ("UsePowerProfile", logError: true)) != null)
                 {
                     // The stored value goes through float before the enum cast, so a stored 2 or
                     // 2.0 both give UsePowerMeter (value 2).
