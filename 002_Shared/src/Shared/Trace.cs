@@ -33,7 +33,7 @@ namespace Shared
             CurrentTracerLevel = TraceLevel.RELEASE;
         }
 
-        public static void Log(string message, TraceLevel traceLevel = TraceLevel.RELEASE, bool flash = true)
+        public static void Log(string message, TraceLevel traceLevel = TraceLevel.RELEASE, bool flush = true)
         {
             if (_startLogging && message!=null)
             {
@@ -57,7 +57,7 @@ namespace Shared
                             _logFile.WriteByte((byte)'\n');
                         }
 
-                        if (flash)
+                        if (flush)
                         {
                             _logFile.Flush();
                         }
