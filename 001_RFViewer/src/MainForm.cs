@@ -91,9 +91,9 @@ namespace RFViewer
                 { 
                     if (line.Length > 0) 
                     { 
-                        ToolStripMenuItem _ = new ToolStripMenuItem { Text = line, Tag = line };
-                        _.Click += OpenRecent_ToolStripMenuItem_Click;
-                        OpenRecent_ToolStripMenuItem.DropDownItems.Add(_);
+                        ToolStripMenuItem recentItem = new ToolStripMenuItem { Text = line, Tag = line };
+                        recentItem.Click += OpenRecent_ToolStripMenuItem_Click;
+                        OpenRecent_ToolStripMenuItem.DropDownItems.Add(recentItem);
                     }          
                 }
             }
@@ -110,9 +110,9 @@ namespace RFViewer
             var lines = new string[10];
             int n=0;
 
-            foreach (Form _ in this.MdiChildren)
+            foreach (Form child in this.MdiChildren)
             {
-                ProjectForm projectForm = _ as ProjectForm;
+                ProjectForm projectForm = child as ProjectForm;
                 if((projectForm != null) && (projectForm.ProjectFileName.Length>0))
                 {
                     bool found = false;
@@ -256,9 +256,9 @@ namespace RFViewer
         {
             // is the far-field-ransfromation in progress?
             bool farFieldTransformationInProgress = false;
-            foreach (Form _ in this.MdiChildren)
+            foreach (Form child in this.MdiChildren)
             {
-                ProjectForm projectForm = _ as ProjectForm;
+                ProjectForm projectForm = child as ProjectForm;
                 if (projectForm != null)
                 {
                     // A far-field transformation running in any open project locks the shared view
@@ -269,12 +269,12 @@ namespace RFViewer
             }
 
             ProjectForm activeProject = null;
-            ProjectForm tabControlProject = _mainForm.ActiveMdiChild as ProjectForm;
+            ProjectForm activeChild = _mainForm.ActiveMdiChild as ProjectForm;
             // A project counts as active only while it also has a tab. This keeps the controls
             // disabled while a closing child is being torn down.
-            if ((tabControlProject != null) && (_mainForm.Windows_tabControl.TabPages.Count > 0))
+            if ((activeChild != null) && (_mainForm.Windows_tabControl.TabPages.Count > 0))
             {
-                activeProject = tabControlProject;
+                activeProject = activeChild;
             }
 
             _mainForm.NewProject_ToolStripMenuItem.Enabled = _mainForm.NewProject_toolStripButton.Enabled = true;
@@ -730,13 +730,13 @@ namespace RFViewer
         {
             // The index maps directly to DisplayUnits.Units, following the order set by
             // SetAmplitudeUnits.
-            DisplayUnits.Units _newDisplayUnits = (DisplayUnits.Units)Unit_toolStripComboBox.SelectedIndex;
-            if (_displayUnits != _newDisplayUnits)
+            DisplayUnits.Units newDisplayUnits = (DisplayUnits.Units)Unit_toolStripComboBox.SelectedIndex;
+            if (_displayUnits != newDisplayUnits)
             {
-                _displayUnits = _newDisplayUnits;
-                foreach (Form _ in this.MdiChildren)
+                _displayUnits = newDisplayUnits;
+                foreach (Form child in this.MdiChildren)
                 {
-                    var projectForm = _ as ProjectForm;
+                    var projectForm = child as ProjectForm;
                     if(projectForm != null)
                     {
                         projectForm.DisplayUnits = _displayUnits;
@@ -751,19 +751,19 @@ namespace RFViewer
         /// </summary>
         private void Smoothing_toolStripComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            int _newAmplitudeFFTFilterFreq;
+            int newAmplitudeFFTFilterFreq;
             if (Smoothing_toolStripComboBox.SelectedItem.ToString() == "ON")
-                _newAmplitudeFFTFilterFreq = 48;
+                newAmplitudeFFTFilterFreq = 48;
             else
-                _newAmplitudeFFTFilterFreq = 64;
+                newAmplitudeFFTFilterFreq = 64;
 
-            if (_amplitudeFFTFilterFreq != _newAmplitudeFFTFilterFreq)
+            if (_amplitudeFFTFilterFreq != newAmplitudeFFTFilterFreq)
             {
-                bool doNotShowFlag = false;
+                bool refreshFarField = false;
                 // When this preference is true, the prompt is skipped and every project's far
                 // field is refreshed.
-                ApplicationPreferences.Get("Always refresh Far-Field when smoothing change.", ref doNotShowFlag);
-                if (!doNotShowFlag)
+                ApplicationPreferences.Get("Always refresh Far-Field when smoothing change.", ref refreshFarField);
+                if (!refreshFarField)
                 {
                     SharedControls.ConfirmMessageBoxForm dialogBox =
                     new SharedControls.ConfirmMessageBoxForm("Far-Field",
@@ -776,7 +776,7 @@ namespace RFViewer
                     if (dialogBox.DialogResult != DialogResult.Cancel)
                     {
                         ApplicationPreferences.Set("Always refresh Far-Field when smoothing change.", dialogBox.DoNotCheckboxChecked);
-                        doNotShowFlag = dialogBox.DialogResult == DialogResult.Yes;
+                        refreshFarField = dialogBox.DialogResult == DialogResult.Yes;
                     }
                     else
                     {
@@ -791,14 +791,14 @@ namespace RFViewer
 
 
 
-                _amplitudeFFTFilterFreq = _newAmplitudeFFTFilterFreq;
-                foreach (Form _ in this.MdiChildren)
+                _amplitudeFFTFilterFreq = newAmplitudeFFTFilterFreq;
+                foreach (Form child in this.MdiChildren)
                 {
-                    var projectForm = _ as ProjectForm;
+                    var projectForm = child as ProjectForm;
                     if (projectForm != null)
                     {
                         projectForm.AmplitudeFFTFilterFreq = _amplitudeFFTFilterFreq;
-                        if(doNotShowFlag)
+                        if(refreshFarField)
                             projectForm.FarFieldTransformationRefreshAll(true);
                     }
                 }
@@ -808,10 +808,10 @@ namespace RFViewer
         private void FarFieldTransformation_toolStripComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
             // The index maps to TransformationType: 0 is PW and 1 is SRM.
-            var _newFarFieldTransformation = (FarField.TransformationType)FarFieldTransformation_toolStripComboBox.SelectedIndex;
-            if (_farFieldTransformationType != _newFarFieldTransformation)
+            var newFarFieldTransformation = (FarField.TransformationType)FarFieldTransformation_toolStripComboBox.SelectedIndex;
+            if (_farFieldTransformationType != newFarFieldTransformation)
             {
-                _farFieldTransformationType = _newFarFieldTransformation;
+                _farFieldTransformationType = newFarFieldTransformation;
 
                 using (new WaitCursor()) // This will set the cursor to the wait cursor.
                 {
@@ -826,9 +826,9 @@ namespace RFViewer
                     }
 
 
-                    foreach (Form _ in this.MdiChildren)
+                    foreach (Form child in this.MdiChildren)
                     {
-                        projectForm = _ as ProjectForm;
+                        projectForm = child as ProjectForm;
                         if ((projectForm != null) && (projectForm != selectedProjectForm))
                         {
                             projectForm.SetFarFieldTransformationType(_farFieldTransformationType);
@@ -1136,10 +1136,10 @@ namespace RFViewer
                                 // no configuration file found, try to get from Server.
                                 if (doDownload == DialogResult.Yes)
                                 {
-                                    SharedControls.Forms.RFSConfigurationUpdateForm counterForm = new SharedControls.Forms.RFSConfigurationUpdateForm(
+                                    SharedControls.Forms.RFSConfigurationUpdateForm configurationUpdateForm = new SharedControls.Forms.RFSConfigurationUpdateForm(
                                         daq, SharedControls.Forms.RFSConfigurationUpdateForm.ConfigActionState.DOWNLOAD_DAQ_CONFIG);
 
-                                    counterForm.ShowDialog();
+                                    configurationUpdateForm.ShowDialog();
                                 }
                             }
                             else
@@ -1188,9 +1188,9 @@ namespace RFViewer
         private void GUIUpdate_Timer(Object sender, EventArgs e)
         {
             int farFieldTransformationTypeInProgressCount = 0;
-            foreach (Form _ in this.MdiChildren)
+            foreach (Form child in this.MdiChildren)
             {
-                ProjectForm projectForm = _ as ProjectForm;
+                ProjectForm projectForm = child as ProjectForm;
                 if (projectForm != null)
                 {
                     farFieldTransformationTypeInProgressCount += projectForm.FarFieldTransformationTypeInProgressCount;
