@@ -143,7 +143,7 @@ namespace Shared
         /// </summary>
         public bool RescanForDaq()
         {
-            bool rTemp = false;
+            bool anyOpened = false;
             try
             {
                 // DAQ NAME,DB FILE
@@ -170,7 +170,7 @@ namespace Shared
                                 Daq daq = new Daq(daqCommunication);
                                 _daqList.Add(daq);
 
-                                rTemp = true;
+                                anyOpened = true;
                             }
                             else
                             {
@@ -189,10 +189,10 @@ namespace Shared
             catch (Exception e)
             {
                 Trace.Log("Error creating daqmanager " + e.Message, Trace.TraceLevel.RELEASE, true);
-                return rTemp;
+                return anyOpened;
             }
 
-            return rTemp;
+            return anyOpened;
         }
     }
 
