@@ -88,27 +88,27 @@ namespace Shared.FFT
         /// </summary>
         private void BandPassFilter(double minFrequency, double maxFrequency)
         {
-            System.Windows.Point CoordinateRightMatch = new System.Windows.Point(0, 0);
-            int _2DImageArraySize = _image2DArray.GetLength(0);
-            Complex[,] FilteredImage = new Complex[_2DImageArraySize, _2DImageArraySize];
+            System.Windows.Point coordinateRightMatch = new System.Windows.Point(0, 0);
+            int imageArraySize = _image2DArray.GetLength(0);
+            Complex[,] FilteredImage = new Complex[imageArraySize, imageArraySize];
 
-            _reconstructedImage = new double[_2DImageArraySize, _2DImageArraySize];
+            _reconstructedImage = new double[imageArraySize, imageArraySize];
 
             Complex[,] FT2 = Calculate2DFT(_image2DArray);
             int ind = 0;
-            foreach (System.Windows.Point CoordinateLeftHalf in _coordinateLeftHalf)
+            foreach (System.Windows.Point coordinateLeftHalf in _coordinateLeftHalf)
             {
                 // The right half of the centre row mirrors its left half, so it is skipped to
                 // avoid adding the same pair twice. ind does not advance on this skip.
-                if (CoordinateLeftHalf.Y == _image2DArrayCentre && CoordinateLeftHalf.X > _image2DArrayCentre) { continue; }
+                if (coordinateLeftHalf.Y == _image2DArrayCentre && coordinateLeftHalf.X > _image2DArrayCentre) { continue; }
                 // The point reflected through the buffer centre carries the conjugate coefficient.
                 // Keeping both makes the inverse come out real.
-                CoordinateRightMatch.X = (_2DImageArraySize - CoordinateLeftHalf.X) % _2DImageArraySize;
-                CoordinateRightMatch.Y = (_2DImageArraySize - CoordinateLeftHalf.Y) % _2DImageArraySize;
+                coordinateRightMatch.X = (imageArraySize - coordinateLeftHalf.X) % imageArraySize;
+                coordinateRightMatch.Y = (imageArraySize - coordinateLeftHalf.Y) % imageArraySize;
 
-                FilteredImage[(int)CoordinateLeftHalf.X, (int)CoordinateLeftHalf.Y] = FT2[(int)CoordinateLeftHalf.X, (int)CoordinateLeftHalf.Y];
-                FilteredImage[(int)CoordinateRightMatch.X, (int)CoordinateRightMatch.Y] =
-                    FT2[(int)CoordinateRightMatch.X, (int)CoordinateRightMatch.Y];
+                FilteredImage[(int)coordinateLeftHalf.X, (int)coordinateLeftHalf.Y] = FT2[(int)coordinateLeftHalf.X, (int)coordinateLeftHalf.Y];
+                FilteredImage[(int)coordinateRightMatch.X, (int)coordinateRightMatch.Y] =
+                    FT2[(int)coordinateRightMatch.X, (int)coordinateRightMatch.Y];
 
                 Complex[,] iFT2 = Calculate2DIFT(FilteredImage);
 
@@ -117,8 +117,8 @@ namespace Shared.FFT
                 if (_frequencies[ind] > maxFrequency || _frequencies[ind]<minFrequency)
                 {
                     if (_frequencies[ind] > maxFrequency) break;
-                    FilteredImage[(int)CoordinateLeftHalf.X, (int)CoordinateLeftHalf.Y] = Complex.Zero;
-                    FilteredImage[(int)CoordinateRightMatch.X, (int)CoordinateRightMatch.Y] =
+                    FilteredImage[(int)coordinateLeftHalf.X, (int)coordinateLeftHalf.Y] = Complex.Zero;
+                    FilteredImage[(int)coordinateRightMatch.X, (int)coordinateRightMatch.Y] =
                         Complex.Zero;
                     ind++;
 
@@ -127,17 +127,17 @@ namespace Shared.FFT
 
                 // Adds only the real part. With a conjugate pair, the imaginary parts cancel up to
                 // rounding.
-                for (int i = 0; i < _2DImageArraySize; i++)
+                for (int i = 0; i < imageArraySize; i++)
                 {
-                    for (int j = 0; j < _2DImageArraySize; j++)
+                    for (int j = 0; j < imageArraySize; j++)
                     {
                         _reconstructedImage[i, j] += iFT2[i, j].Real;
                     }
                 }
                 
                 // The pair is cleared again so the next pass inverts only its own coefficients.
-                FilteredImage[(int)CoordinateLeftHalf.X, (int)CoordinateLeftHalf.Y] = Complex.Zero;
-                FilteredImage[(int)CoordinateRightMatch.X, (int)CoordinateRightMatch.Y] =
+                FilteredImage[(int)coordinateLeftHalf.X, (int)coordinateLeftHalf.Y] = Complex.Zero;
+                FilteredImage[(int)coordinateRightMatch.X, (int)coordinateRightMatch.Y] =
                     Complex.Zero;
                 ind++;
             }
@@ -145,9 +145,9 @@ namespace Shared.FFT
             // Crops the centred region back out. Get2DOutput repeats this crop.
             _2DOutputData = new double[_height, _width];
 
-            for (int i = _placey; i < _2DImageArraySize; i++)
+            for (int i = _placey; i < imageArraySize; i++)
             {
-                for (int j = _placex; j < _2DImageArraySize; j++)
+                for (int j = _placex; j < imageArraySize; j++)
                 {
                     if (j < _width + _placex && i < _height + _placey)
                     {
@@ -429,7 +429,7 @@ namespace Shared.FFT
             int height = values.GetLength(1);
             int hw = width / 2;
             int hh = height / 2;
-            Complex[,] _IFFTShifted = new Complex[height, width];
+            Complex[,] shifted = new Complex[height, width];
 
             if ((width * height) % 2 != 0)
             { // it is odd
@@ -439,7 +439,7 @@ namespace Shared.FFT
                     for (int j = 0; j < width; ++j)
                     {
                         int rj = (j + hw) % width;
-                        _IFFTShifted[ri, rj] = values[i, j];
+                        shifted[ri, rj] = values[i, j];
                     }
                 }
             }
@@ -451,23 +451,23 @@ namespace Shared.FFT
                     for (int j = 0; j < hw; ++j)
                     {
                         int rj = (j + hw) % width;
-                        _IFFTShifted[i, j] = values[ri, rj];
-                        _IFFTShifted[ri, rj] = values[i, j];
+                        shifted[i, j] = values[ri, rj];
+                        shifted[ri, rj] = values[i, j];
                     }
                 }
             }
 
 
-            Complex[,] _IFFTShifted2 = new Complex[height, width];
+            Complex[,] shifted2 = new Complex[height, width];
             for (int i = 0; i < height; ++i)
             {
                 for (int j = 0; j < width; ++j)
                 {
-                    _IFFTShifted2[i, j] = _IFFTShifted[i, j];
+                    shifted2[i, j] = shifted[i, j];
                 }
             }
 
-            return _IFFTShifted2;
+            return shifted2;
         }
 
         private Complex[,] IFFTShift(double[,] values)
@@ -476,17 +476,17 @@ namespace Shared.FFT
             int height = values.GetLength(1);
             int hw = width / 2;
             int hh = height / 2;
-            Complex[,] _IFFTShifted = new Complex[height, width];
+            Complex[,] complexValues = new Complex[height, width];
 
             for (int x = 0; x <= height - 1; x++)
             {
                 for (int y = 0; y <= width - 1; y++)
                 {
-                    _IFFTShifted[x, y] = new Complex(values[x, y], 0);
+                    complexValues[x, y] = new Complex(values[x, y], 0);
                 }
             }
 
-            return IFFTShift(_IFFTShifted);
+            return IFFTShift(complexValues);
         }
 
         private Complex[,] IFFTShift(Complex[,] values)
@@ -499,7 +499,7 @@ namespace Shared.FFT
             if (width % 2 != 0) hw += 1;
             int hh = height / 2;
             if (height % 2 != 0) hh += 1;
-            Complex[,] _IFFTShifted = new Complex[height, width];
+            Complex[,] shifted = new Complex[height, width];
 
             if ((width * height) % 2 != 0)
             { // it is odd
@@ -509,7 +509,7 @@ namespace Shared.FFT
                     for (int j = 0; j < width; ++j)
                     {
                         int rj = (j + hw) % width;
-                        _IFFTShifted[ri, rj] = values[i, j];
+                        shifted[ri, rj] = values[i, j];
                     }
                 }
             }
@@ -521,23 +521,23 @@ namespace Shared.FFT
                     for (int j = 0; j < hw; ++j)
                     {
                         int rj = (j + hw) % width;
-                        _IFFTShifted[i, j] = values[ri, rj];
-                        _IFFTShifted[ri, rj] = values[i, j];
+                        shifted[i, j] = values[ri, rj];
+                        shifted[ri, rj] = values[i, j];
                     }
                 }
             }
 
 
-            Complex[,] _IFFTShifted2 = new Complex[height, width];
+            Complex[,] shifted2 = new Complex[height, width];
             for (int i = 0; i < height; ++i)
             {
                 for (int j = 0; j < width; ++j)
                 {
-                    _IFFTShifted2[i, j] = _IFFTShifted[i, j];
+                    shifted2[i, j] = shifted[i, j];
                 }
             }
 
-            return _IFFTShifted2;
+            return shifted2;
         }
 
         private Complex[] GetComplexRotation(int numberOfBits, Direction direction)
