@@ -39,13 +39,13 @@ namespace Shared
             {
                 // Step within the current band, from 1 to 246; for example i = 75 gives 25 * 5 + 1
                 // = 126.
-                var red = i % 50 * 5 + 1;
+                var bandStep = i % 50 * 5 + 1;
                 byte r, g, b;
 
                 if (i < 50)
                 {
                     r = 1;
-                    g = (byte)red;
+                    g = (byte)bandStep;
                     b = 0xFE;
                 }
                 else if (i < 100)
@@ -53,18 +53,18 @@ namespace Shared
                     r = 1;
                     g = 0xFE;
                     // Blue falls as i rises, for example i = 75 gives 254 - 126 = 128.
-                    b = (byte)(0xFE - red);
+                    b = (byte)(0xFE - bandStep);
                 }
                 else if (i < 150)
                 {
-                    r = (byte)red;
+                    r = (byte)bandStep;
                     g = 0xFE;
                     b = 1;
                 }
                 else
                 {
                     r = 0xFE;
-                    g = (byte)(0xFE - red);
+                    g = (byte)(0xFE - bandStep);
                     b = 1;
                 }
 
@@ -123,19 +123,19 @@ namespace Shared
         {
             // The added 0.1 keeps the divisor nonzero when maxValue equals thresholdValue; with
             // 200 colors, threshold 0, max 10 and value 5 this gives (int)(200 / 10.1 * 5) = 99.
-            var imageIndex = (int)((float)(_colors.Count / ((maxValue - thresholdValue) + 0.1)) * (value - thresholdValue));
+            var colorIndex = (int)((float)(_colors.Count / ((maxValue - thresholdValue) + 0.1)) * (value - thresholdValue));
             
-            if (imageIndex < 0)
+            if (colorIndex < 0)
             {
-                imageIndex = 0;
+                colorIndex = 0;
             }
-            if (imageIndex >= _colors.Count)
+            if (colorIndex >= _colors.Count)
             {
-                imageIndex = _colors.Count - 1;
+                colorIndex = _colors.Count - 1;
             }
 
             // An empty palette throws here, because the clamp leaves an index of -1.
-            return _colors[imageIndex];
+            return _colors[colorIndex];
         }
     }
 }
