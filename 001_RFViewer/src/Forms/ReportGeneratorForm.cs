@@ -237,10 +237,10 @@ namespace RFViewer.Forms
                                         wordFile.AddPageBreak();
                                         wordFile.AddHeading("SCAN - " + treeViewNodeTag.NodeScan.Name + ":", Level: 1);
                                         ListView listView = _projectForm.ResultsListView;
-                                        RFScanForm rfScanForm2 = treeViewNodeTag.NodeForm as RFScanForm;
+                                        RFScanForm rfScanForm = treeViewNodeTag.NodeForm as RFScanForm;
                                         S11ScanForm s11ScanForm = treeViewNodeTag.NodeForm as S11ScanForm;
                                         bool isFist = true;
-                                        if (rfScanForm2 != null || s11ScanForm != null)
+                                        if (rfScanForm != null || s11ScanForm != null)
                                         {
                                             head = "";
                                             // Indeterminate counts as selected, so the group is
@@ -255,12 +255,12 @@ namespace RFViewer.Forms
                                                     // the first scan result needs no leading page break.
                                                     isFist = true;
                                                 }
-                                                else if (rfScanForm2 != null)
+                                                else if (rfScanForm != null)
                                                 {
                                                     // The scan window is maximized before copying, so
                                                     // the captured chart images are taken at full window
                                                     // size.
-                                                    rfScanForm2.WindowState = FormWindowState.Maximized;
+                                                    rfScanForm.WindowState = FormWindowState.Maximized;
                                                     if (PowerChart_checkBox.Checked)
                                                     {
                                                         isFist = false;
@@ -366,9 +366,9 @@ namespace RFViewer.Forms
                                                             wordFile.AddHeading(head, Level: 3);
                                                         }
                                                     }
-                                                    else if (rfScanForm2 != null)
+                                                    else if (rfScanForm != null)
                                                     {
-                                                        rfScanForm2.WindowState = FormWindowState.Maximized;
+                                                        rfScanForm.WindowState = FormWindowState.Maximized;
                                                         if (NearFieldAll_checkBox.CheckState != CheckState.Unchecked)
                                                         {
                                                             wordFile.AddText("");
@@ -378,13 +378,13 @@ namespace RFViewer.Forms
                                                                 head = string.Format("Figure {0} : Hx Amplitude", figNum++);
                                                                 if (_3DReport)
                                                                 {
-                                                                    rfScanForm2.CopyHxAmplitude_rfScanView3D();
+                                                                    rfScanForm.CopyHxAmplitude_rfScanView3D();
                                                                     wordFile.AddClipboard();
                                                                     wordFile.AddHeading(head, Level: 3);
                                                                 }
                                                                 if (_2DReport)
                                                                 {
-                                                                    rfScanForm2.CopyHxAmplitude_rfScanView();
+                                                                    rfScanForm.CopyHxAmplitude_rfScanView();
                                                                     wordFile.AddClipboard();
                                                                     wordFile.AddHeading(head, Level: 3);
                                                                 }
@@ -394,13 +394,13 @@ namespace RFViewer.Forms
                                                                 head = string.Format("Figure {0} : Hy Amplitude", figNum++);
                                                                 if (_3DReport)
                                                                 {
-                                                                    rfScanForm2.CopyHyAmplitude_rfScanView3D();
+                                                                    rfScanForm.CopyHyAmplitude_rfScanView3D();
                                                                     wordFile.AddClipboard();
                                                                     wordFile.AddHeading(head, Level: 3);
                                                                 }
                                                                 if (_2DReport)
                                                                 {
-                                                                    rfScanForm2.CopyHyAmplitude_rfScanView();
+                                                                    rfScanForm.CopyHyAmplitude_rfScanView();
                                                                     wordFile.AddClipboard();
                                                                     wordFile.AddHeading(head, Level: 3);
                                                                 }
@@ -410,13 +410,13 @@ namespace RFViewer.Forms
                                                                 head = string.Format("Figure {0} : Hx Phase", figNum++);
                                                                 if (_3DReport)
                                                                 {
-                                                                    rfScanForm2.CopyHxPhase_rfScanView3D();
+                                                                    rfScanForm.CopyHxPhase_rfScanView3D();
                                                                     wordFile.AddClipboard();
                                                                     wordFile.AddHeading(head, Level: 3);
                                                                 }
                                                                 if (_2DReport)
                                                                 {
-                                                                    rfScanForm2.CopyHxPhase_rfScanView();
+                                                                    rfScanForm.CopyHxPhase_rfScanView();
                                                                     wordFile.AddClipboard();
                                                                     wordFile.AddHeading(head, Level: 3);
                                                                 }
@@ -426,13 +426,13 @@ namespace RFViewer.Forms
                                                                 head = string.Format("Figure {0} : Hy Phase", figNum++);
                                                                 if (_3DReport)
                                                                 {
-                                                                    rfScanForm2.CopyHyPhase_rfScanView3D();
+                                                                    rfScanForm.CopyHyPhase_rfScanView3D();
                                                                     wordFile.AddClipboard();
                                                                     wordFile.AddHeading(head, Level: 3);
                                                                 }
                                                                 if (_2DReport)
                                                                 {
-                                                                    rfScanForm2.CopyHyPhase_rfScanView();
+                                                                    rfScanForm.CopyHyPhase_rfScanView();
                                                                     wordFile.AddClipboard();
                                                                     wordFile.AddHeading(head, Level: 3);
                                                                 }
@@ -447,13 +447,13 @@ namespace RFViewer.Forms
                                                                 head = string.Format("Figure {0} : Linear Combined", figNum++);
                                                                 if (_3DReport)
                                                                 {
-                                                                    rfScanForm2.CopyLinearCombined3D();
+                                                                    rfScanForm.CopyLinearCombined3D();
                                                                     wordFile.AddClipboard();
                                                                     wordFile.AddHeading(head, Level: 3);
                                                                 }
                                                                 if (_2DReport)
                                                                 {
-                                                                    rfScanForm2.CopyLinearCombined2D();
+                                                                    rfScanForm.CopyLinearCombined2D();
                                                                     wordFile.AddClipboard();
                                                                     wordFile.AddHeading(head, Level: 3);
                                                                 }
@@ -463,13 +463,13 @@ namespace RFViewer.Forms
                                                                 head = string.Format("Figure {0} : Linear Theta", figNum++);
                                                                 if (_3DReport)
                                                                 {
-                                                                    rfScanForm2.CopyLinearTheta3D();
+                                                                    rfScanForm.CopyLinearTheta3D();
                                                                     wordFile.AddClipboard();
                                                                     wordFile.AddHeading(head, Level: 3);
                                                                 }
                                                                 if (_2DReport)
                                                                 {
-                                                                    rfScanForm2.CopyLinearTheta2D();
+                                                                    rfScanForm.CopyLinearTheta2D();
                                                                     wordFile.AddClipboard();
                                                                     wordFile.AddHeading(head, Level: 3);
                                                                 }
@@ -479,27 +479,27 @@ namespace RFViewer.Forms
                                                                 head = string.Format("Figure {0} : Linear Phi", figNum++);
                                                                 if (_3DReport)
                                                                 {
-                                                                    rfScanForm2.CopyLinearPhi3D();
+                                                                    rfScanForm.CopyLinearPhi3D();
                                                                     wordFile.AddClipboard();
                                                                     wordFile.AddHeading(head, Level: 3);
                                                                 }
                                                                 if (_2DReport)
                                                                 {
-                                                                    rfScanForm2.CopyLinearPhi2D();
+                                                                    rfScanForm.CopyLinearPhi2D();
                                                                     wordFile.AddClipboard();
                                                                     wordFile.AddHeading(head, Level: 3);
                                                                 }
                                                             }
                                                             if (Cut1LChart_checkBox.Checked)
                                                             {
-                                                                rfScanForm2.CopyBiSectionLinear_00();
+                                                                rfScanForm.CopyBiSectionLinear_00();
                                                                 wordFile.AddClipboard();
                                                                 head = string.Format("Figure {0} : BiSection Linear 00", figNum++);
                                                                 wordFile.AddHeading(head, Level: 3);
                                                             }
                                                             if (Cut2LChart_checkBox.Checked)
                                                             {
-                                                                rfScanForm2.CopyBiSectionLinear_90();
+                                                                rfScanForm.CopyBiSectionLinear_90();
                                                                 wordFile.AddClipboard();
                                                                 head = string.Format("Figure {0} : BiSection Linear 90", figNum++);
                                                                 wordFile.AddHeading(head, Level: 3);
@@ -514,13 +514,13 @@ namespace RFViewer.Forms
                                                                 head = string.Format("Figure {0} : Circular Combined", figNum++);
                                                                 if (_3DReport)
                                                                 {
-                                                                    rfScanForm2.CopyCircularCombined3D();
+                                                                    rfScanForm.CopyCircularCombined3D();
                                                                     wordFile.AddClipboard();
                                                                     wordFile.AddHeading(head, Level: 3);
                                                                 }
                                                                 if (_2DReport)
                                                                 {
-                                                                    rfScanForm2.CopyCircularCombined2D();
+                                                                    rfScanForm.CopyCircularCombined2D();
                                                                     wordFile.AddClipboard();
                                                                     wordFile.AddHeading(head, Level: 3);
                                                                 }
@@ -530,13 +530,13 @@ namespace RFViewer.Forms
                                                                 head = string.Format("Figure {0} : RHCP", figNum++);
                                                                 if (_3DReport)
                                                                 {
-                                                                    rfScanForm2.CopyRHCP3D();
+                                                                    rfScanForm.CopyRHCP3D();
                                                                     wordFile.AddClipboard();
                                                                     wordFile.AddHeading(head, Level: 3);
                                                                 }
                                                                 if (_2DReport)
                                                                 {
-                                                                    rfScanForm2.CopyRHCP2D();
+                                                                    rfScanForm.CopyRHCP2D();
                                                                     wordFile.AddClipboard();
                                                                     wordFile.AddHeading(head, Level: 3);
                                                                 }
@@ -546,13 +546,13 @@ namespace RFViewer.Forms
                                                                 head = string.Format("Figure {0} : LHCP", figNum++);
                                                                 if (_3DReport)
                                                                 {
-                                                                    rfScanForm2.CopyLHCP3D();
+                                                                    rfScanForm.CopyLHCP3D();
                                                                     wordFile.AddClipboard();
                                                                     wordFile.AddHeading(head, Level: 3);
                                                                 }
                                                                 if (_2DReport)
                                                                 {
-                                                                    rfScanForm2.CopyLHCP2D();
+                                                                    rfScanForm.CopyLHCP2D();
                                                                     wordFile.AddClipboard();
                                                                     wordFile.AddHeading(head, Level: 3);
                                                                 }
@@ -562,27 +562,27 @@ namespace RFViewer.Forms
                                                                 head = string.Format("Figure {0} : Axial Ratio", figNum++);
                                                                 if (_3DReport)
                                                                 {
-                                                                    rfScanForm2.CopyAxialRatio3D();
+                                                                    rfScanForm.CopyAxialRatio3D();
                                                                     wordFile.AddClipboard();
                                                                     wordFile.AddHeading(head, Level: 3);
                                                                 }
                                                                 if (_2DReport)
                                                                 {
-                                                                    rfScanForm2.CopyAxialRatio2D();
+                                                                    rfScanForm.CopyAxialRatio2D();
                                                                     wordFile.AddClipboard();
                                                                     wordFile.AddHeading(head, Level: 3);
                                                                 }
                                                             }
                                                             if (Cut1CChart_checkBox.Checked)
                                                             {
-                                                                rfScanForm2.CopyBiSectionCircular_00();
+                                                                rfScanForm.CopyBiSectionCircular_00();
                                                                 wordFile.AddClipboard();
                                                                 head = string.Format("Figure {0} : BiSection Circular 00", figNum++);
                                                                 wordFile.AddHeading(head, Level: 3);
                                                             }
                                                             if (Cut2CChart_checkBox.Checked)
                                                             {
-                                                                rfScanForm2.CopyBiSectionCircular_90();
+                                                                rfScanForm.CopyBiSectionCircular_90();
                                                                 wordFile.AddClipboard();
                                                                 head = string.Format("Figure {0} : BiSection Circular 90", figNum++);
                                                                 wordFile.AddHeading(head, Level: 3);
