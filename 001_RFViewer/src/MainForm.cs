@@ -263,7 +263,7 @@ namespace RFViewer
                 {
                     // A far-field transformation running in any open project locks the shared view
                     // controls, not only the active one.
-                    farFieldTransformationInProgress |= projectForm.SetFarFieldTransformationTypeInProgress;
+                    farFieldTransformationInProgress |= projectForm.FarFieldTransformationInProgress;
 
                 }
             }
@@ -305,8 +305,8 @@ namespace RFViewer
             _mainForm.ScanSettings_ToolStripMenuItem.Enabled = _mainForm.Settings_toolStripButton.Enabled = (activeProject != null) && activeProject.ScanSelected() && !activeProject.AggregateScanSelected() && !farFieldTransformationInProgress;
             // Running needs a connected scanner, which the DaqStatus button's Enabled flag stands
             // for. It also needs a selected, non-aggregate scan that is not already running.
-            _mainForm.Run_ToolStripMenuItem.Enabled = _mainForm.RunScan_toolStripButton.Enabled = _mainForm.DaqStatus_toolStripSplitButton.Enabled && !farFieldTransformationInProgress && (activeProject != null) && activeProject.ScanSelected() && !activeProject.ScanIsRunning && !activeProject.AggregateScanSelected() && !activeProject.SetFarFieldTransformationTypeInProgress;
-            _mainForm.RunContinuously_ToolStripMenuItem.Enabled = _mainForm.RunContinously_toolStripButton.Enabled = _mainForm.DaqStatus_toolStripSplitButton.Enabled && !farFieldTransformationInProgress && (activeProject != null) && activeProject.ScanSelected() && !activeProject.ScanIsRunning && !activeProject.AggregateScanSelected() && !activeProject.SetFarFieldTransformationTypeInProgress;
+            _mainForm.Run_ToolStripMenuItem.Enabled = _mainForm.RunScan_toolStripButton.Enabled = _mainForm.DaqStatus_toolStripSplitButton.Enabled && !farFieldTransformationInProgress && (activeProject != null) && activeProject.ScanSelected() && !activeProject.ScanIsRunning && !activeProject.AggregateScanSelected() && !activeProject.FarFieldTransformationInProgress;
+            _mainForm.RunContinuously_ToolStripMenuItem.Enabled = _mainForm.RunContinously_toolStripButton.Enabled = _mainForm.DaqStatus_toolStripSplitButton.Enabled && !farFieldTransformationInProgress && (activeProject != null) && activeProject.ScanSelected() && !activeProject.ScanIsRunning && !activeProject.AggregateScanSelected() && !activeProject.FarFieldTransformationInProgress;
             _mainForm.Stop_ToolStripMenuItem.Enabled = _mainForm.Stop_toolStripButton.Enabled = (activeProject != null) && activeProject.SelectedScanIsRunning();
             _mainForm.ScanCopy_ToolStripMenuItem.Enabled = (activeProject != null) && activeProject.ScanSelected();
             // Pasting a scan is offered only onto an aggregate node, and only when the clipboard

@@ -1073,7 +1073,7 @@ namespace RFViewer
             // Only results whose refresh started stay queued; completion reselects in the event routine
             _scanResultsList.RemoveAll(results => !results.RFScanValues.ScanResults.RefreshFarField(forceRefreshNearAndFar));
 
-            // A non-empty queue makes SetFarFieldTransformationTypeInProgress disable the
+            // A non-empty queue makes FarFieldTransformationInProgress disable the
             // dependent menu items.
             MainForm.UpdateMainMenuItemsState(); // Disable all until the results are all ready again
 
@@ -2059,25 +2059,25 @@ namespace RFViewer
                     else
                     {
                         Settings_ToolStripMenuItem.Visible = true;
-                        Settings_ToolStripMenuItem.Enabled = !ScanIsRunning && !SetFarFieldTransformationTypeInProgress;
+                        Settings_ToolStripMenuItem.Enabled = !ScanIsRunning && !FarFieldTransformationInProgress;
                         RunOnce_ToolStripMenuItem.Visible = true;
-                        RunOnce_ToolStripMenuItem.Enabled = !ScanIsRunning && !SetFarFieldTransformationTypeInProgress;
+                        RunOnce_ToolStripMenuItem.Enabled = !ScanIsRunning && !FarFieldTransformationInProgress;
                         RunContinously_ToolStripMenuItem.Visible = true;
-                        RunContinously_ToolStripMenuItem.Enabled = !ScanIsRunning && !SetFarFieldTransformationTypeInProgress;
+                        RunContinously_ToolStripMenuItem.Enabled = !ScanIsRunning && !FarFieldTransformationInProgress;
                         Stop_ToolStripMenuItem.Visible = true;
-                        Stop_ToolStripMenuItem.Enabled = ScanIsRunning && !SetFarFieldTransformationTypeInProgress;
+                        Stop_ToolStripMenuItem.Enabled = ScanIsRunning && !FarFieldTransformationInProgress;
                         toolStripMenuItem2.Visible = true;
                         Copy_ToolStripMenuItem.Visible = true;
-                        Copy_ToolStripMenuItem.Enabled = !ScanIsRunning && !SetFarFieldTransformationTypeInProgress;
+                        Copy_ToolStripMenuItem.Enabled = !ScanIsRunning && !FarFieldTransformationInProgress;
                         Paste_ToolStripMenuItem.Visible = false;
                         AddWithCopiedSettings_ToolStripMenuItem.Visible = false;
                         toolStripMenuItem3.Visible = true;
                         Export_ToolStripMenuItem.Visible = true;
-                        Export_ToolStripMenuItem.Enabled = !ScanIsRunning && !SetFarFieldTransformationTypeInProgress;
+                        Export_ToolStripMenuItem.Enabled = !ScanIsRunning && !FarFieldTransformationInProgress;
                         ReportGenerator_ToolStripMenuItem.Visible = false;
                         toolStripMenuItem4.Visible = true;
                         Delete_ToolStripMenuItem.Visible = true;
-                        Delete_ToolStripMenuItem.Enabled = !ScanIsRunning && !SetFarFieldTransformationTypeInProgress;
+                        Delete_ToolStripMenuItem.Enabled = !ScanIsRunning && !FarFieldTransformationInProgress;
                     }
                     e.Cancel = false;
                     CheckLicenseType();
@@ -2608,7 +2608,7 @@ namespace RFViewer
             }
         }
 
-        public bool SetFarFieldTransformationTypeInProgress
+        public bool FarFieldTransformationInProgress
         {
             get
             {
