@@ -416,7 +416,7 @@ namespace Shared
             _name = name;
         }
 
-        public bool CommandName(ScanCommand cmd)
+        public bool MatchesName(ScanCommand cmd)
         {
             // Names compare without regard to case. A null name on either side throws.
             return cmd.CmdName.ToUpper() == _name.ToUpper();
@@ -433,7 +433,7 @@ namespace Shared
 
             // Returns the first match or null. Duplicate names resolve to the earliest entry in
             // the list.
-            return Find(scn.CommandName);
+            return Find(scn.MatchesName);
         }
     }
 

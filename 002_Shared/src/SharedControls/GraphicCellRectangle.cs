@@ -182,7 +182,7 @@ namespace SharedControls
                 _col = col;
             }
 
-            public bool CellIndex(GraphicCellRectangle cell)
+            public bool Matches(GraphicCellRectangle cell)
             {
                 return (cell.Row == _row) && (cell.Col == _col);
             }
@@ -261,7 +261,7 @@ namespace SharedControls
         public GraphicCellRectangle FindByIndex(int row, int col)
 		{
 		  var cellSearch =new CellSearch(row, col);
-		  return Find(cellSearch.CellIndex);
+		  return Find(cellSearch.Matches);
 		}
 	}
 
