@@ -56,12 +56,12 @@ namespace RFViewer
             // The level is taken from the combo index, so the items must stay in enum order with
             // values 0, 1, 2 and so on. Example: index 3 saves as level 3.
             Shared.Trace.TraceLevel traceLevel = (Shared.Trace.TraceLevel)TraceLevel_comboBox.SelectedIndex;
-            ApplicationPreferences.Set("Enable Logging", EnableLogging_checkBox.Checked);
-            ApplicationPreferences.Set("Logging Level", (int)traceLevel);
+            ApplicationPreferences.Set(ApplicationPreferences.EnableLogging, EnableLogging_checkBox.Checked);
+            ApplicationPreferences.Set(ApplicationPreferences.LoggingLevel, (int)traceLevel);
             // These keys must match those read in LoadPreferences character for character, or
             // saved values will not be found on the next load.
-            ApplicationPreferences.Set("Always set ownership of Instrument and Controller to the current running scan.", InstrumentColtrollerOwnership_checkBox.Checked);
-            ApplicationPreferences.Set("Always refresh Far-Field when smoothing change.", FarFieldResfresh_checkBox.Checked);
+            ApplicationPreferences.Set(ApplicationPreferences.AlwaysSetOwnershipForCurrentRunningScan, InstrumentColtrollerOwnership_checkBox.Checked);
+            ApplicationPreferences.Set(ApplicationPreferences.AlwaysRefreshFarFieldWhenSmoothingChange, FarFieldResfresh_checkBox.Checked);
 
             List<string> instrumentExcludeList = new List<string>();
             foreach (Object item in Excludes_listBox.Items)
@@ -70,7 +70,7 @@ namespace RFViewer
             }
             // Only the exclude list is saved. The include list is rebuilt from the instrument
             // manager each time the dialog opens.
-            ApplicationPreferences.Set("Instrument Exclude List", instrumentExcludeList);
+            ApplicationPreferences.Set(ApplicationPreferences.InstrumentExcludeList, instrumentExcludeList);
 
             ApplicationPreferences.SaveToFile();
 
@@ -88,12 +88,12 @@ namespace RFViewer
         void LoadPreferences()
         {
             bool enableLogging = false;
-            ApplicationPreferences.Get("Enable Logging", ref enableLogging);
+            ApplicationPreferences.Get(ApplicationPreferences.EnableLogging, ref enableLogging);
             EnableLogging_checkBox.Checked = enableLogging;
             // This value is kept if the stored key is missing. A stored index outside the combo
             // range throws on assignment, and the catch then falls back to 2.
             int traceLevel = 2;
-            ApplicationPreferences.Get("Logging Level", ref traceLevel);
+            ApplicationPreferences.Get(ApplicationPreferences.LoggingLevel, ref traceLevel);
             try
             {
                 TraceLevel_comboBox.SelectedIndex = traceLevel;
@@ -104,18 +104,18 @@ namespace RFViewer
             }
 
             bool ownership_typical = false;
-            ApplicationPreferences.Get("Always set ownership of Instrument and Controller to the current running scan.", ref ownership_typical);
+            ApplicationPreferences.Get(ApplicationPreferences.AlwaysSetOwnershipForCurrentRunningScan, ref ownership_typical);
             InstrumentColtrollerOwnership_checkBox.Checked = ownership_typical;
 
             bool farfieldRefreshAlways = false;
-            ApplicationPreferences.Get("Always refresh Far-Field when smoothing change.", ref farfieldRefreshAlways);
+            ApplicationPreferences.Get(ApplicationPreferences.AlwaysRefreshFarFieldWhenSmoothingChange, ref farfieldRefreshAlways);
             FarFieldResfresh_checkBox.Checked = farfieldRefreshAlways;
 
             List<string> instrumentExcludeList = new List<string>();
             // Cleared before filling, so calling this again does not add duplicates to the exclude
             // list.
             Excludes_listBox.Items.Clear();
-            ApplicationPreferences.Get("Instrument Exclude List", ref instrumentExcludeList);
+            ApplicationPreferences.Get(ApplicationPreferences.InstrumentExcludeList, ref instrumentExcludeList);
             foreach(string id in instrumentExcludeList)
             {
                 Excludes_listBox.Items.Add(id);

@@ -762,7 +762,7 @@ namespace RFViewer
                 bool refreshFarField = false;
                 // When this preference is true, the prompt is skipped and every project's far
                 // field is refreshed.
-                ApplicationPreferences.Get("Always refresh Far-Field when smoothing change.", ref refreshFarField);
+                ApplicationPreferences.Get(ApplicationPreferences.AlwaysRefreshFarFieldWhenSmoothingChange, ref refreshFarField);
                 if (!refreshFarField)
                 {
                     SharedControls.ConfirmMessageBoxForm dialogBox =
@@ -775,7 +775,7 @@ namespace RFViewer
                     // both cases the checkbox choice is saved.
                     if (dialogBox.DialogResult != DialogResult.Cancel)
                     {
-                        ApplicationPreferences.Set("Always refresh Far-Field when smoothing change.", dialogBox.DoNotCheckboxChecked);
+                        ApplicationPreferences.Set(ApplicationPreferences.AlwaysRefreshFarFieldWhenSmoothingChange, dialogBox.DoNotCheckboxChecked);
                         refreshFarField = dialogBox.DialogResult == DialogResult.Yes;
                     }
                     else
@@ -944,7 +944,7 @@ namespace RFViewer
             try
             {
                 var excludelist = new List<string>();
-                ApplicationPreferences.Get("Instrument Exclude List", ref excludelist);
+                ApplicationPreferences.Get(ApplicationPreferences.InstrumentExcludeList, ref excludelist);
                 Trace.Log("Refresh Instrument Manager", Trace.TraceLevel.Info, true);
                 await Task.Run(() => InstrumentManager.GetInstrumentManager().Refresh(OnInstrumentManagreLoadingProgressEvent, excludelist));
             }

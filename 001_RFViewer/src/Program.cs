@@ -29,8 +29,8 @@ namespace RFViewer
                 bool enableLogging = false;
                 int logginglevel = (int)Shared.Trace.TraceLevel.info;
 
-                ApplicationPreferences.Get("Enable Logging", ref enableLogging);
-                ApplicationPreferences.Get("Logging Level", ref logginglevel);
+                ApplicationPreferences.Get(ApplicationPreferences.EnableLogging, ref enableLogging);
+                ApplicationPreferences.Get(ApplicationPreferences.LoggingLevel, ref logginglevel);
 
 
                 if (enableLogging)

@@ -555,7 +555,7 @@ namespace RFViewer
                 var ownershipOfInstruments = false;
                 // A stored preference lets ownership be taken over without asking; it defaults to
                 // false when not yet saved.
-                ApplicationPreferences.Get("Always set ownership of Instrument and Controller to the current running scan.", ref ownershipOfInstruments);
+                ApplicationPreferences.Get(ApplicationPreferences.AlwaysSetOwnershipForCurrentRunningScan, ref ownershipOfInstruments);
                 if (ownershipOfInstruments)
                 {
                     if (_scan.Instrument != null && _scan.InstrumentRequired)
@@ -582,7 +582,7 @@ namespace RFViewer
                     {
                         // The dialog's checkbox value is saved only when the user agrees, so
                         // declining never turns on automatic takeover.
-                        ApplicationPreferences.Set("Always set ownership of Instrument and Controller to the current running scan.", dlg.DoNotCheckboxChecked);
+                        ApplicationPreferences.Set(ApplicationPreferences.AlwaysSetOwnershipForCurrentRunningScan, dlg.DoNotCheckboxChecked);
                         if (_scan.Instrument != null && _scan.InstrumentRequired)
                         {
                             _scan.Instrument.Owner = _scan;

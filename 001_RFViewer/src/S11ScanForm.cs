@@ -127,7 +127,7 @@ namespace RFViewer
 				bool ownerSettingChecked = false;
 				// The preference key must match the one written after the dialog, or the stored
 				// choice is never read back.
-				ApplicationPreferences.Get("Always set ownership of Instrument and Controller to the current running scan.", ref ownerSettingChecked);
+				ApplicationPreferences.Get(ApplicationPreferences.AlwaysSetOwnershipForCurrentRunningScan, ref ownerSettingChecked);
 				if (ownerSettingChecked)
 				{
 					_scan.Instrument.Owner = _scan;
@@ -141,7 +141,7 @@ namespace RFViewer
 					{
 						// The checkbox value is stored only when the user confirms; a cancel
 						// leaves the preference and the owner unchanged.
-						ApplicationPreferences.Set("Always set ownership of Instrument and Controller to the current running scan.", form.DoNotCheckboxChecked);
+						ApplicationPreferences.Set(ApplicationPreferences.AlwaysSetOwnershipForCurrentRunningScan, form.DoNotCheckboxChecked);
 						_scan.Instrument.Owner = _scan;
 					}
 				}

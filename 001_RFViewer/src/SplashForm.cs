@@ -161,7 +161,7 @@ namespace RFViewer
         public void LoadManagers()
         {
             List<string> instrumentExcludeList = new List<string>();
-            ApplicationPreferences.Get("Instrument Exclude List", ref instrumentExcludeList);
+            ApplicationPreferences.Get(ApplicationPreferences.InstrumentExcludeList, ref instrumentExcludeList);
 
             Trace.Log("Create Instrument Manager",  Trace.TraceLevel.info, true);
 
