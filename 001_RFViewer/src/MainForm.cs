@@ -23,7 +23,7 @@ namespace RFViewer
         /// matches the OFF entry at index 0, so selecting that entry in the constructor does not
         /// count as a change.
         /// </summary>
-        int _amplitudeFFTFilterFreq = 64;
+        int _amplitudeFFTFilterFreq = Shared.FFT.TwoD_FFT.DefaultMaxFrequencyIndex;
 
         DisplayUnits.Units _displayUnits;
         FarField.TransformationType _farFieldTransformationType;
@@ -67,7 +67,7 @@ namespace RFViewer
             // Read after SetAmplitudeUnits, because that call reorders the items this index refers
             // to.
             _displayUnits = (DisplayUnits.Units)Unit_toolStripComboBox.SelectedIndex;
-            _amplitudeFFTFilterFreq = 64;
+            _amplitudeFFTFilterFreq = Shared.FFT.TwoD_FFT.DefaultMaxFrequencyIndex;
             _farFieldTransformationType = FarField.TransformationType.PlaneWave;
 
             // Mono raises no MdiChildActivate when the Windows menu activates a project, so the
@@ -753,9 +753,9 @@ namespace RFViewer
         {
             int newAmplitudeFFTFilterFreq;
             if (Smoothing_toolStripComboBox.SelectedItem.ToString() == "ON")
-                newAmplitudeFFTFilterFreq = 48;
+                newAmplitudeFFTFilterFreq = Shared.FFT.TwoD_FFT.SmoothingMaxFrequencyIndex;
             else
-                newAmplitudeFFTFilterFreq = 64;
+                newAmplitudeFFTFilterFreq = Shared.FFT.TwoD_FFT.DefaultMaxFrequencyIndex;
 
             if (_amplitudeFFTFilterFreq != newAmplitudeFFTFilterFreq)
             {

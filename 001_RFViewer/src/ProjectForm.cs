@@ -36,7 +36,7 @@ namespace RFViewer
         /// Default filter frequency copied into every scan on load or creation and pushed to every
         /// open RFScanForm when the property changes.
         /// </summary>
-        private int _amplitudeFFTFilterFreq = 64;
+        private int _amplitudeFFTFilterFreq = Shared.FFT.TwoD_FFT.DefaultMaxFrequencyIndex;
         /// <summary>
         /// Results still waiting for a far-field refresh. A non-empty list means a transformation
         /// is in progress, which disables menu items; each UpdatedFarFieldResult event removes one

@@ -76,7 +76,7 @@ namespace Shared
 
         // Settings from settings (on the fly changing)
         private ScanResults _owner = null;
-        private int _amplitudeFFTFilterFreq = 64;
+        private int _amplitudeFFTFilterFreq = TwoD_FFT.DefaultMaxFrequencyIndex;
         private FarField.FarField.TransformationType _farFieldTransformationType;
         private NfToFf.ViewerFarField.TransformationType _viewerFarFieldTransformationType;
         private DisplayUnits.Units _units;

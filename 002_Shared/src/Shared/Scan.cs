@@ -81,7 +81,7 @@ namespace Shared
         private bool _continuance;              // if the scan continues an abandoned scan
 
         // temporarily added for ease configuring Luand Radiated Emissions, will be replaced with RF oriented parameters for RF scan
-        private int _amplitudeFFTFilterFreq = 64;
+        private int _amplitudeFFTFilterFreq = FFT.TwoD_FFT.DefaultMaxFrequencyIndex;
 
         public int ID
         {
