@@ -2158,8 +2158,8 @@ namespace Shared
                             // transform. Any change here must change that test too.
                             if (_maskedOutProbeIndex.Contains(index))
                             {
-                                _adjustedAmplitudeDataHx_dBuV.Values[index] = -1000;
-                                _adjustedAmplitudeDataHy_dBuV.Values[index] = -1000;
+                                _adjustedAmplitudeDataHx_dBuV.Values[index] = ScanValues.NO_VALUE;
+                                _adjustedAmplitudeDataHy_dBuV.Values[index] = ScanValues.NO_VALUE;
                             }
                         }
                     }
@@ -2481,7 +2481,7 @@ namespace Shared
             _hy_amplitude.Values = new double[_adjustedAmplitudeDataHy_dBuV.Values.Length];
             for (int i = 0; i < _adjustedAmplitudeDataHx_dBuV.Values.Length; i++)
             {
-                if (_adjustedAmplitudeDataHx_dBuV.Values[i] == -1000)
+                if (_adjustedAmplitudeDataHx_dBuV.Values[i] == ScanValues.NO_VALUE)
                 {
                     _hx_amplitude.Values[i] = 0;
                 }
@@ -2492,7 +2492,7 @@ namespace Shared
             }
             for (int i = 0; i < _adjustedAmplitudeDataHy_dBuV.Values.Length; i++)
             {
-                if (_adjustedAmplitudeDataHy_dBuV.Values[i] == -1000)
+                if (_adjustedAmplitudeDataHy_dBuV.Values[i] == ScanValues.NO_VALUE)
                 {
                     _hy_amplitude.Values[i] = 0;
                 }

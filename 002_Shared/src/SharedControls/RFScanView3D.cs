@@ -1448,7 +1448,7 @@ namespace SharedControls
 
                         // The -1000 check skips cells flagged with that value. Empty cells get
                         // Value 0, so they are still drawn.
-                        if (_dataCellInfo[cellIndex].Value != -1000)
+                        if (_dataCellInfo[cellIndex].Value != ScanValues.NO_VALUE)
                         {
                             GL.Enable(EnableCap.LineSmooth);
                             if (cellIndex < _dataCellInfo.Length)
@@ -1483,10 +1483,10 @@ namespace SharedControls
                         int thirdCellIndex = (row + 1) * _columns + column;
                         int fourthCellIndex = (row + 1) * _columns + column + 1;
 
-                        if (_dataCellInfo[firstCellIndex].Value != -1000 &&
-                            _dataCellInfo[secondCellIndex].Value != -1000 &&
-                            _dataCellInfo[thirdCellIndex].Value != -1000 &&
-                            _dataCellInfo[fourthCellIndex].Value != -1000)
+                        if (_dataCellInfo[firstCellIndex].Value != ScanValues.NO_VALUE &&
+                            _dataCellInfo[secondCellIndex].Value != ScanValues.NO_VALUE &&
+                            _dataCellInfo[thirdCellIndex].Value != ScanValues.NO_VALUE &&
+                            _dataCellInfo[fourthCellIndex].Value != ScanValues.NO_VALUE)
                         {
                             GL.Enable(EnableCap.LineSmooth);
 

@@ -536,7 +536,7 @@ namespace SharedControls
                     if (LocationFromRowColumn(i, j, ref location))
                     {
                         Rectangle rect = new(location.X, location.Y, _oneRectangle, _oneRectangle);
-                        brushRectLine.Color = (v == -1000) ? Color.Black : RFColors.ColorPalette[colorIndex];
+                        brushRectLine.Color = (v == ScanValues.NO_VALUE) ? Color.Black : RFColors.ColorPalette[colorIndex];
                         g.FillRectangle(brushRectLine, rect);
                     }
                 }
