@@ -479,11 +479,10 @@ namespace Shared.NfToFf
                     hy[n] = Complex.FromPolarCoordinates(session.hy_amplitude[n], session.hy_phase[n]);
                 } 
 
-                // This is the same -80..80 degree grid as minTh..maxTh, but written with literal
-                // numbers, so a change to those fields does not reach this cut.
-                double theta_step = 80 * Math.PI / 180 * 2 / (Ntheta - 1);
+                // This is the same -80..80 degree grid as minTh..maxTh.
+                double theta_step = maxTh * Math.PI / 180 * 2 / (Ntheta - 1);
 
-                linspace(-80 * Math.PI / 180, 80 * Math.PI / 180, theta_step, Ntheta, ref theta.Values);
+                linspace(minTh * Math.PI / 180, maxTh * Math.PI / 180, theta_step, Ntheta, ref theta.Values);
 
                 NF_FF_planar_v2(frequency, hx, hy, x, Nx, y, Ny, aut_separation_m, theta.Values, phi_cut, Ntheta, Nphi, ref Etheta_autFF, ref Ephi_autFF);
 
@@ -1888,7 +1887,7 @@ namespace Shared.NfToFf
             // or Ny equal to 1 the read goes past the end of the array.
             double dx = x[1] - x[0];
             double dy = y[1] - y[0];
-            double k = 2 * Math.PI * freq / 3e8;
+            double k = 2 * Math.PI * freq / CSPEED;
 
             Stopwatch st = new Stopwatch();
             st.Restart();
