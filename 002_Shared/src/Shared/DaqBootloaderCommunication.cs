@@ -158,7 +158,7 @@ namespace Shared
 
         public override int BufferSize()
         {
-            return 58;
+            return DaqMessage.DATA_BLOCK_SIZE;
         }
         #region Private Methods
 

@@ -403,11 +403,11 @@ namespace Shared.DaqMessages
         {
             // At most 58 bytes fit after the header; longer input throws before anything is
             // copied.
-            if (data.Length <= 58)
+            if (data.Length <= DaqMessage.DATA_BLOCK_SIZE)
             {
                 // Data is right-aligned so its last byte lands at Contents[64]; for example 16
                 // bytes start at index 49.
-                Array.Copy(data, 0, Contents, 65 - data.Length, Math.Min(data.Length, 58));
+                Array.Copy(data, 0, Contents, 65 - data.Length, Math.Min(data.Length, DaqMessage.DATA_BLOCK_SIZE));
             }
             else
             {
@@ -621,7 +621,7 @@ namespace Shared.DaqMessages
             {
                 // Equals 62, the four bytes beyond DATA_BLOCK_SIZE; a 62-byte block starting at
                 // index 3 ends at Contents[64].
-                return 58 + 4; ;
+                return DaqMessage.DATA_BLOCK_SIZE + 4; ;
             }
         }
     }
