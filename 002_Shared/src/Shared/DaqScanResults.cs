@@ -368,7 +368,7 @@ namespace Shared
                         {
                             // Power profile key: (long)(MHz * 10) * 100000 keeps one decimal, so
                             // 915.3 MHz becomes 9153 * 100000 = 915300000 Hz.
-                            long freq = ((long)((float)(powerProfileList[i + 1]) * 10)) * 100000;
+                            long freq = ((long)(powerProfileList[i + 1] * 10)) * 100000;
                             float power = powerProfileList[i + 2];
                             _vNAPowerProfile.Add(freq, power);
                         }
@@ -616,7 +616,7 @@ namespace Shared
                         // The frequency key is (long)(MHz * 10) * 100000, which keeps one decimal
                         // of MHz. For example, 2400.5 becomes 24005 * 100000 = 2400500000 Hz. This
                         // must equal _frequency exactly for lookups to hit.
-                        long key = ((long)((float)(PRAD_FrequencyList[i + 1]) * 10)) * 100000;
+                        long key = ((long)(PRAD_FrequencyList[i + 1] * 10)) * 100000;
                         float value = PRAD_FrequencyList[i + 2];
                         if (_pRADFrequencyList.TryGetValue(key, out float localValue))
                         {
@@ -647,7 +647,7 @@ namespace Shared
                         float[] powerProfileList = (float[])kvp.Value.ParamValue;
                         for (int i = 0; i < powerProfileList.Length; i += 3)
                         {
-                            long freq = ((long)((float)(powerProfileList[i + 1]) * 10)) * 100000;
+                            long freq = ((long)(powerProfileList[i + 1] * 10)) * 100000;
                             float power = powerProfileList[i + 2];
                             _pRADFrequencyList.Add(freq, power);
                         }
@@ -668,7 +668,7 @@ namespace Shared
                     // Search for any values that have changed.
                     for (int i = 0; i < VNAPowerProfile.Length; i += 3)
                     {
-                        long key = ((long)((float)(VNAPowerProfile[i + 1]) * 10)) * 100000;
+                        long key = ((long)(VNAPowerProfile[i + 1] * 10)) * 100000;
                         float value = VNAPowerProfile[i + 2];
 
                         if (_vNAPowerProfile.TryGetValue(key, out float localValue))
@@ -700,7 +700,7 @@ namespace Shared
                         float[] powerProfileList = (float[])kvp.Value.ParamValue;
                         for (int i = 0; i < powerProfileList.Length; i += 3)
                         {
-                            long freq = ((long)((float)(powerProfileList[i + 1]) * 10)) * 100000;
+                            long freq = ((long)(powerProfileList[i + 1] * 10)) * 100000;
                             float power = powerProfileList[i + 2];
                             _vNAPowerProfile.Add(freq, power);
                         }

@@ -857,7 +857,7 @@ namespace Shared
                         parameter.ParamValue = iv;
                         break;
                     case Parameter.ParamTypeDef.Float:
-                        float fv = (float)Convert.ToSingle(parameter.ParamValue);
+                        float fv = Convert.ToSingle(parameter.ParamValue);
                         parameter.ParamValue = fv;
                         break;
                     case Parameter.ParamTypeDef.Double:

@@ -1265,7 +1265,7 @@ namespace Shared
                                     
                                 case Parameter.ParamTypeDef.Float:
                                     {
-                                        float pValue = (float)Convert.ToSingle(param.ParamValue);
+                                        float pValue = Convert.ToSingle(param.ParamValue);
                                         instrumentParam.ParamValue = pValue;
                                     }
                                     break;
@@ -1515,7 +1515,7 @@ namespace Shared
                     S11ScanValues s11ScanResult = new S11ScanValues(_scanResults[_scanResults.Count - 1], _instrumentScan.Parameters);
                     _scanResults[0].Add(s11ScanResult);
                     // Value ids are 1-based and equal the count after adding.
-                    s11ScanResult.ID = (Int32) _scanResults[0].Count ;
+                    s11ScanResult.ID = _scanResults[0].Count ;
                     InformScanResultsUpdated();
                     break;
                 case ScanType.VNAPowerProfile:
@@ -1526,7 +1526,7 @@ namespace Shared
                     }
                     VNAPowerProfileScanValues vNAPowerProfileScanResult = new VNAPowerProfileScanValues(_scanResults[0], _instrumentScan.Parameters);
                     _scanResults[0].Add(vNAPowerProfileScanResult);
-                    vNAPowerProfileScanResult.ID = (Int32)_scanResults[0].Count;
+                    vNAPowerProfileScanResult.ID = _scanResults[0].Count;
                     InformScanResultsUpdated();
                     break;
                 

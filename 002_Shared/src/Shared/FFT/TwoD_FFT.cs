@@ -553,8 +553,8 @@ namespace Shared.FFT
                 // Twiddle step of pi/n. The direction sign picks forward or inverse rotation, and
                 // the powers are built by repeated multiplication.
                 double angle = Math.PI / n * (int)direction;
-                double wR = (double)Math.Cos(angle);
-                double wI = (double)Math.Sin(angle);
+                double wR = Math.Cos(angle);
+                double wI = Math.Sin(angle);
                 double t;
                 Complex[] rotation = new Complex[n];
                 

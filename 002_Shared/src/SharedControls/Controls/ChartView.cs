@@ -1034,7 +1034,7 @@ namespace SharedControls.Controls
                 {
                     float angle = i * _angleStep;
                     format.Alignment = StringAlignment.Center;
-                    float x = (RNorm(_yMax) + 1.1f * tickMarkSize.Width) * (float)(float)Math.Cos(i * _angleStep * Math.PI / 180 - NinetyDegrees) + _xc;
+                    float x = (RNorm(_yMax) + 1.1f * tickMarkSize.Width) * (float)Math.Cos(i * _angleStep * Math.PI / 180 - NinetyDegrees) + _xc;
                     float y = (RNorm(_yMax) + 1.1f * tickMarkSize.Width) * (float)Math.Sin(i * _angleStep * Math.PI / 180 - NinetyDegrees) + _yc;
 
                     g.DrawString(angle.ToString(), _axisFont, Brushes.Yellow, new PointF(x, y - tickMarkSize.Height / 2), format);
