@@ -621,7 +621,7 @@ namespace Shared.DaqMessages
             {
                 // Equals 62, the four bytes beyond DATA_BLOCK_SIZE; a 62-byte block starting at
                 // index 3 ends at Contents[64].
-                return DaqMessage.DATA_BLOCK_SIZE + 4; ;
+                return DaqMessage.DATA_BLOCK_SIZE + 4;
             }
         }
     }
