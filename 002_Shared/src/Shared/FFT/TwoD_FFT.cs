@@ -656,7 +656,7 @@ namespace Shared.FFT
                             return 3;
                         return 4;
                     }
-                    if (x <= DefaultMaxFrequencyIndex)
+                    if (x <= 64)
                     {
                         if (x <= 32)
                             return 5;
