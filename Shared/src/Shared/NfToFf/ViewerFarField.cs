@@ -628,33 +628,33 @@ namespace Shared.NfToFf
 
                 // With N = 1 this has length 0, minx and miny stay at MaxValue, and dS overflows
                 // to Infinity.
-                double[] temp = new double[N - 1];
+                double[] coord_diff = new double[N - 1];
 
                 for (int i = 0; i < N - 1; i++)
                 {
-                    temp[i] = Math.Abs(x[i + 1] - x[i]);
+                    coord_diff[i] = Math.Abs(x[i + 1] - x[i]);
                 }
 
                 for (int i = 0; i < N - 1; i++)
                 {
                     // Zero differences are skipped, so the wrap between rows (equal y, or a jump
                     // in x) does not set the cell size. Only real grid spacing counts.
-                    if ((temp[i] > 0) && (temp[i] < minx))
+                    if ((coord_diff[i] > 0) && (coord_diff[i] < minx))
                     {
-                        minx = temp[i];
+                        minx = coord_diff[i];
                     }
                 }
 
                 for (int i = 0; i < N - 1; i++)
                 {
-                    temp[i] = Math.Abs(y[i + 1] - y[i]);
+                    coord_diff[i] = Math.Abs(y[i + 1] - y[i]);
                 }
 
                 for (int i = 0; i < N - 1; i++)
                 {
-                    if ((temp[i] > 0) && (temp[i] < miny))
+                    if ((coord_diff[i] > 0) && (coord_diff[i] < miny))
                     {
-                        miny = temp[i];
+                        miny = coord_diff[i];
                     }
                 }
 
@@ -686,9 +686,9 @@ namespace Shared.NfToFf
                 double[] int_error = new double[Nmax];
 
                 double[] ext_error_y = new double[Nmax];
-                double[] PAC_NSDC = new double[Nmax];
-                double[] PAC_NSD = new double[Nmax];
-                double[] PAC_SD = new double[Nmax];
+                double[] rel_error_x_pct = new double[Nmax];
+                double[] rel_error_pct = new double[Nmax];
+                double[] rel_error_y_pct = new double[Nmax];
 
                 // Induced surface currents
                 Complex[] Ju = new Complex[0], Jv = new Complex[0];
@@ -703,8 +703,8 @@ namespace Shared.NfToFf
                 Complex[] HyEst = new Complex[N];
                 Complex[] r1 = new Complex[N];
                 Complex[] r2 = new Complex[N];
-                Complex[] rant1 = new Complex[N];
-                Complex[] rant2 = new Complex[N];
+                Complex[] r1_prev = new Complex[N];
+                Complex[] r2_prev = new Complex[N];
                 Complex[] p1 = new Complex[0], p2 = new Complex[0];
 
                 if (M > 0)
@@ -743,9 +743,9 @@ namespace Shared.NfToFf
                     ext_error[n] = 0;
                     int_error[n] = 0;
                     ext_error_y[n] = 0;
-                    PAC_NSDC[n] = 0;
-                    PAC_NSD[n] = 0;
-                    PAC_SD[n] = 0;
+                    rel_error_x_pct[n] = 0;
+                    rel_error_pct[n] = 0;
+                    rel_error_y_pct[n] = 0;
                 }
 
                 for (int n = 0; n < N; n++)
@@ -804,10 +804,10 @@ namespace Shared.NfToFf
                         Complex Jx21 = new Complex(factor_J * cy1 * soma.Real, factor_J * cy1 * soma.Imaginary);
                         Complex Jx22 = new Complex(factor_J * cy2 * soma.Real, factor_J * cy2 * soma.Imaginary);
 
-                        double coeficiente_real = Jx11.Real * Jx11.Real + Jx11.Imaginary * Jx11.Imaginary + Jx12.Real * Jx12.Real + Jx12.Imaginary * Jx12.Imaginary;
-                        double coeficiente_imag = Jx21.Real * Jx21.Real + Jx21.Imaginary * Jx21.Imaginary + Jx22.Real * Jx22.Real + Jx22.Imaginary * Jx22.Imaginary;
+                        double hx_kernel_norm_sq = Jx11.Real * Jx11.Real + Jx11.Imaginary * Jx11.Imaginary + Jx12.Real * Jx12.Real + Jx12.Imaginary * Jx12.Imaginary;
+                        double hy_kernel_norm_sq = Jx21.Real * Jx21.Real + Jx21.Imaginary * Jx21.Imaginary + Jx22.Real * Jx22.Real + Jx22.Imaginary * Jx22.Imaginary;
 
-                        soma1 = new Complex(soma1.Real + coeficiente_real, soma1.Imaginary + coeficiente_imag);
+                        soma1 = new Complex(soma1.Real + hx_kernel_norm_sq, soma1.Imaginary + hy_kernel_norm_sq);
 
                         soma2 = new Complex(0, 0);
                         soma3 = new Complex(0, 0);
@@ -972,8 +972,8 @@ namespace Shared.NfToFf
                     // The previous residual is kept for the direction update after r moves on.
                     for (int n = 0; n < N; n++)
                     {
-                        rant1[n] = new Complex(r1[n].Real, r1[n].Imaginary);
-                        rant2[n] = new Complex(r2[n].Real, r2[n].Imaginary);
+                        r1_prev[n] = new Complex(r1[n].Real, r1[n].Imaginary);
+                        r2_prev[n] = new Complex(r2[n].Real, r2[n].Imaginary);
                     }
 
                     for (int n = 0; n < N ; n++)
@@ -1073,16 +1073,16 @@ namespace Shared.NfToFf
 
                             hom = new Complex(real, imag);
 
-                            c_prod(Jx11, rant1[i], ref soma2);
-                            c_prod(Jx21, rant2[i], ref soma3);
+                            c_prod(Jx11, r1_prev[i], ref soma2);
+                            c_prod(Jx21, r2_prev[i], ref soma3);
 
                             real = soma1.Real + soma2.Real + soma3.Real;
                             imag = soma1.Imaginary + soma2.Imaginary + soma3.Imaginary;
 
                             soma1 = new Complex(real, imag);
 
-                            c_prod(Jx12, rant1[i], ref soma2);
-                            c_prod(Jx22, rant2[i], ref soma3);
+                            c_prod(Jx12, r1_prev[i], ref soma2);
+                            c_prod(Jx22, r2_prev[i], ref soma3);
 
                             real = soma4.Real + soma2.Real + soma3.Real;
                             imag = soma4.Imaginary + soma2.Imaginary + soma3.Imaginary;
@@ -1138,21 +1138,21 @@ namespace Shared.NfToFf
                     ext_error[k] = Math.Sqrt(var_1 / N);
                     // The relative residual is in percent. A zero measured field makes var_2 zero
                     // and the ratio Infinity or NaN.
-                    PAC_NSDC[k] = 100 * Math.Sqrt(var_1 / var_2);
+                    rel_error_x_pct[k] = 100 * Math.Sqrt(var_1 / var_2);
 
-                    double var_3 = 0;
-                    double var_4 = 0;
+                    double r2_norm_sq = 0;
+                    double hy_norm_sq = 0;
                     for (int n = 0; n < N; n++)
                     {
-                        var_3 = var_3 + r2[n].Real * r2[n].Real + r2[n].Imaginary * r2[n].Imaginary;
-                        var_4 = var_4 + hy[n].Real * hy[n].Real + hy[n].Imaginary * hy[n].Imaginary;
+                        r2_norm_sq = r2_norm_sq + r2[n].Real * r2[n].Real + r2[n].Imaginary * r2[n].Imaginary;
+                        hy_norm_sq = hy_norm_sq + hy[n].Real * hy[n].Real + hy[n].Imaginary * hy[n].Imaginary;
                     }
 
-                    ext_error_y[k] = Math.Sqrt(var_3 / N);
-                    PAC_SD[k] = 100 * Math.Sqrt(var_3 / var_4);
+                    ext_error_y[k] = Math.Sqrt(r2_norm_sq / N);
+                    rel_error_y_pct[k] = 100 * Math.Sqrt(r2_norm_sq / hy_norm_sq);
 
-                    int_error[k] = Math.Sqrt((var_1 + var_3) / (2 * N));
-                    PAC_NSD[k] = 100 * Math.Sqrt((var_1 + var_3) / (var_2 + var_4));
+                    int_error[k] = Math.Sqrt((var_1 + r2_norm_sq) / (2 * N));
+                    rel_error_pct[k] = 100 * Math.Sqrt((var_1 + r2_norm_sq) / (var_2 + hy_norm_sq));
 
                     // Currents are rebuilt every iteration, so Jx and Jy hold the last iterate
                     // whichever break is taken.
@@ -1164,11 +1164,11 @@ namespace Shared.NfToFf
 
                     // Stops when the combined relative residual falls to 0.1 % or lower, or, from
                     // the third iteration on, when it improves by 0.01 points or less.
-                    if (PAC_NSD[k] <= error_min_ext)
+                    if (rel_error_pct[k] <= error_min_ext)
                     {
                         break;
                     }
-                    else if ((k > 1) && (PAC_NSD[k-1] - PAC_NSD[k] <= error_step_ext))
+                    else if ((k > 1) && (rel_error_pct[k-1] - rel_error_pct[k] <= error_step_ext))
                     {
                         break;
                     }
@@ -1235,44 +1235,44 @@ namespace Shared.NfToFf
                 // every add. This is a major cost for large grids.
                 Parallel.For(0, Ntheta * Nphi, n =>
                 {
-                    Complex x_cp, y_cp;
+                    Complex J_theta, J_phi;
 
                     for (int i = 0; i < M; i++)
                     {
-                        x_cp = new Complex(Jx[i].Real * Math.Cos(theta[n]) * Math.Cos(phi[n]) + Jy[i].Real * Math.Cos(theta[n]) * Math.Sin(phi[n]),
+                        J_theta = new Complex(Jx[i].Real * Math.Cos(theta[n]) * Math.Cos(phi[n]) + Jy[i].Real * Math.Cos(theta[n]) * Math.Sin(phi[n]),
                                            Jx[i].Imaginary * Math.Cos(theta[n]) * Math.Cos(phi[n]) + Jy[i].Imaginary * Math.Cos(theta[n]) * Math.Sin(phi[n]));
 
-                        y_cp = new Complex(-Jx[i].Real * Math.Sin(phi[n]) + Jy[i].Real * Math.Cos(phi[n]),
+                        J_phi = new Complex(-Jx[i].Real * Math.Sin(phi[n]) + Jy[i].Real * Math.Cos(phi[n]),
                                            -Jx[i].Imaginary * Math.Sin(phi[n]) + Jy[i].Imaginary * Math.Cos(phi[n]));
 
                         // The far-field phase path is r'·r-hat. With zprima = 0 only the x and y
                         // terms count.
                         double distanceFieldProbe = xprima[i] * Math.Sin(theta[n]) * Math.Cos(phi[n]) + yprima[i] * Math.Sin(theta[n]) * Math.Sin(phi[n]) + zprima[i] * Math.Cos(theta[n]);
 
-                        Complex x04, x13;
-                        x04 = new Complex(Math.Cos(betaField * distanceFieldProbe) * dSup[i], Math.Sin(betaField * distanceFieldProbe) * dSup[i]);
+                        Complex phase_term, field_term;
+                        phase_term = new Complex(Math.Cos(betaField * distanceFieldProbe) * dSup[i], Math.Sin(betaField * distanceFieldProbe) * dSup[i]);
 
-                        x13 = new Complex(0, 0);
-                        c_prod(x_cp, x04, ref x13);
+                        field_term = new Complex(0, 0);
+                        c_prod(J_theta, phase_term, ref field_term);
 
                         semaphore.WaitOne();
-                        Eth[n] = new Complex(Eth[n].Real + x13.Real, Eth[n].Imaginary);
-                        Eth[n] = new Complex(Eth[n].Real, Eth[n].Imaginary + x13.Imaginary);
+                        Eth[n] = new Complex(Eth[n].Real + field_term.Real, Eth[n].Imaginary);
+                        Eth[n] = new Complex(Eth[n].Real, Eth[n].Imaginary + field_term.Imaginary);
                         semaphore.Release();
 
-                        x04 = new Complex(Math.Cos(betaField * distanceFieldProbe) * dSup[i], Math.Sin(betaField * distanceFieldProbe) * dSup[i]);
-                        c_prod(y_cp, x04, ref x13);
+                        phase_term = new Complex(Math.Cos(betaField * distanceFieldProbe) * dSup[i], Math.Sin(betaField * distanceFieldProbe) * dSup[i]);
+                        c_prod(J_phi, phase_term, ref field_term);
                         
                         semaphore.WaitOne();
-                        Eph[n] = new Complex(Eph[n].Real + x13.Real, Eph[n].Imaginary);
-                        Eph[n] = new Complex(Eph[n].Real, Eph[n].Imaginary + x13.Imaginary);
+                        Eph[n] = new Complex(Eph[n].Real + field_term.Real, Eph[n].Imaginary);
+                        Eph[n] = new Complex(Eph[n].Real, Eph[n].Imaginary + field_term.Imaginary);
                         semaphore.Release();
                     }
                 });
 
-                double dGama;
+                double intensity_sum;
 
-                dGama = 0;
+                intensity_sum = 0;
                 // Tw = -j*eta*beta*exp(-j*beta*Rff)/(4*pi*Rff) is the far-field Green's factor,
                 // with the eta value 120*pi.
                 Complex Tw = new Complex(376.99111843077515 * betaField * Math.Sin(betaField * Rff) / (4 * Math.PI * Rff),
@@ -1294,14 +1294,14 @@ namespace Shared.NfToFf
 
                     // |E|^2 |sin(theta)| is summed over all grid points, including both phi edges,
                     // unlike calc_directivity.
-                    dGama = dGama + (product1.Real * product1.Real + product1.Imaginary * product1.Imaginary
+                    intensity_sum = intensity_sum + (product1.Real * product1.Real + product1.Imaginary * product1.Imaginary
                         + (product2.Real * product2.Real + product2.Imaginary * product2.Imaginary)) * Math.Abs(Math.Sin(theta[n]));
                 }
 
                 // Integral1 is the power in W: sum of U dtheta dphi, with steps in radians and U =
                 // |E|^2 Rff^2 / (2*eta).
-                dGama = dGama * (Rff * Rff) / (2 * 376.99111843077515);
-                double Integral1 = dGama * thetaStep * (Math.PI / 180) * phiStep * (Math.PI / 180);
+                intensity_sum = intensity_sum * (Rff * Rff) / (2 * 376.99111843077515);
+                double Integral1 = intensity_sum * thetaStep * (Math.PI / 180) * phiStep * (Math.PI / 180);
                 // Times 1000 converts W to mW for dBm.
                 TRP_dBm = (10 * Math.Log10(Integral1 * 1000));
 
@@ -1355,10 +1355,10 @@ namespace Shared.NfToFf
             // |S11| = 10^(S11_dB/20), squared below for the reflected power, as in the PW variant.
             double S11 = Math.Pow(10, S11_dB / 20);
             double Pin = Math.Pow(10, ((Pin_dBm - 30) / 10));
-            double Pot = Math.Pow(10, ((TRP_dBm - 30) / 10)); // TRP already accounts for the reflections at the port
+            double Ptrp = Math.Pow(10, ((TRP_dBm - 30) / 10)); // TRP already accounts for the reflections at the port
             double Pacc = Pin * (1 - Math.Abs(S11) * Math.Abs(S11));
-            radiation_efficiency = Pot / Pacc;
-            antenna_efficiency = Pot / Pin;
+            radiation_efficiency = Ptrp / Pacc;
+            antenna_efficiency = Ptrp / Pin;
             // Double.MinValue is the start value, so an empty range (Nth*Nph = 0) leaves MAXD at 0
             // and both gains at -Infinity.
             double Dimax = Double.MinValue;
@@ -1432,9 +1432,9 @@ namespace Shared.NfToFf
                 // are all zero, the fields are zero, and every value is -Infinity dB.
                 int M = session.Ny * session.Nx;
 
-                double r_est;
-                Complex Exy;
-                Complex x18, Vj2, Vj3;
+                double distanceFieldProbe;
+                Complex field_term;
+                Complex J_theta, J_phi, phase_term;
 
                 Complex[] e_y_phi_x, e_y_phi_y;
 
@@ -1462,26 +1462,26 @@ namespace Shared.NfToFf
                 {
                     for (int m = 0; m < M; ++m)
                     {
-                        x18 = new Complex(Jx[m].Real * Math.Cos(theta_cut.Values[n]) * Math.Cos(phi_cut) + Jy[m].Real * Math.Cos(theta_cut.Values[n]) * Math.Sin(phi_cut),
+                        J_theta = new Complex(Jx[m].Real * Math.Cos(theta_cut.Values[n]) * Math.Cos(phi_cut) + Jy[m].Real * Math.Cos(theta_cut.Values[n]) * Math.Sin(phi_cut),
                                                 Jx[m].Imaginary  * Math.Cos(theta_cut.Values[n]) * Math.Cos(phi_cut) + Jy[m].Imaginary * Math.Cos(theta_cut.Values[n]) * Math.Sin(phi_cut));
 
-                        Vj2 = new Complex(-Jx[m].Real * Math.Sin(phi_cut) + Jy[m].Real * Math.Cos(phi_cut),
+                        J_phi = new Complex(-Jx[m].Real * Math.Sin(phi_cut) + Jy[m].Real * Math.Cos(phi_cut),
                                                 -Jx[m].Imaginary * Math.Sin(phi_cut) + Jy[m].Imaginary * Math.Cos(phi_cut));
 
-                        r_est = xprima[m] * Math.Sin(theta_cut.Values[n]) * Math.Cos(phi_cut) + yprima[m] * Math.Sin(theta_cut.Values[n]) * Math.Sin(phi_cut) + zprima[m] * Math.Cos(theta_cut.Values[n]);
+                        distanceFieldProbe = xprima[m] * Math.Sin(theta_cut.Values[n]) * Math.Cos(phi_cut) + yprima[m] * Math.Sin(theta_cut.Values[n]) * Math.Sin(phi_cut) + zprima[m] * Math.Cos(theta_cut.Values[n]);
 
-                        Vj3 = new Complex(Math.Cos(betaField * r_est) * dSup[m], Math.Sin(betaField * r_est) * dSup[m]);
-                        Exy = new Complex(0, 0);
-                        c_prod(x18, Vj3, ref Exy);
+                        phase_term = new Complex(Math.Cos(betaField * distanceFieldProbe) * dSup[m], Math.Sin(betaField * distanceFieldProbe) * dSup[m]);
+                        field_term = new Complex(0, 0);
+                        c_prod(J_theta, phase_term, ref field_term);
 
-                        e_y_phi_x[n] = new Complex(e_y_phi_x[n].Real + Exy.Real, e_y_phi_x[n].Imaginary);
-                        e_y_phi_x[n] = new Complex(e_y_phi_x[n].Real, e_y_phi_x[n].Imaginary + Exy.Imaginary);
+                        e_y_phi_x[n] = new Complex(e_y_phi_x[n].Real + field_term.Real, e_y_phi_x[n].Imaginary);
+                        e_y_phi_x[n] = new Complex(e_y_phi_x[n].Real, e_y_phi_x[n].Imaginary + field_term.Imaginary);
 
-                        Vj3 = new Complex(Math.Cos(betaField * r_est) * dSup[m], Math.Sin(betaField * r_est) * dSup[m]);
-                        c_prod(Vj2, Vj3, ref Exy);
+                        phase_term = new Complex(Math.Cos(betaField * distanceFieldProbe) * dSup[m], Math.Sin(betaField * distanceFieldProbe) * dSup[m]);
+                        c_prod(J_phi, phase_term, ref field_term);
 
-                        e_y_phi_y[n] = new Complex(e_y_phi_y[n].Real + Exy.Real, e_y_phi_y[n].Imaginary);
-                        e_y_phi_y[n] = new Complex(e_y_phi_y[n].Real, e_y_phi_y[n].Imaginary + Exy.Imaginary);
+                        e_y_phi_y[n] = new Complex(e_y_phi_y[n].Real + field_term.Real, e_y_phi_y[n].Imaginary);
+                        e_y_phi_y[n] = new Complex(e_y_phi_y[n].Real, e_y_phi_y[n].Imaginary + field_term.Imaginary);
                     }
                 }
 
@@ -1889,8 +1889,8 @@ namespace Shared.NfToFf
             double dy = y[1] - y[0];
             double k = 2 * Math.PI * freq / CSPEED;
 
-            Stopwatch st = new Stopwatch();
-            st.Restart();
+            Stopwatch stopwatch = new Stopwatch();
+            stopwatch.Restart();
 
             // Each Parallel.For iteration writes only to the m*Nphi+n slots of these arrays, so no
             // lock is needed. The caller's ref arrays are replaced only after all threads finish.
@@ -1972,9 +1972,9 @@ namespace Shared.NfToFf
                     // exp(j k z0 cos(theta)) moves the aperture phase reference from the scan
                     // plane at z0 back to z = 0. cos(theta) is also the obliquity weight applied
                     // to both integrals.
-                    Complex carreg_z1 = new Complex(0, k * z0 * Math.Cos(dipole_theta));
-                    int_x = Complex.Multiply(new Complex((int_x.Real * dx / 2.0) * (dy / 2.0) * Math.Cos(dipole_theta), (int_x.Imaginary * dx / 2.0) * (dy / 2.0) * Math.Cos(dipole_theta)), Complex.Exp(carreg_z1));
-                    int_y = Complex.Multiply(new Complex((int_y.Real * dx / 2.0) * (dy / 2.0) * Math.Cos(dipole_theta), (int_y.Imaginary * dx / 2.0) * (dy / 2.0) * Math.Cos(dipole_theta)), Complex.Exp(carreg_z1));
+                    Complex z0_phase_exponent = new Complex(0, k * z0 * Math.Cos(dipole_theta));
+                    int_x = Complex.Multiply(new Complex((int_x.Real * dx / 2.0) * (dy / 2.0) * Math.Cos(dipole_theta), (int_x.Imaginary * dx / 2.0) * (dy / 2.0) * Math.Cos(dipole_theta)), Complex.Exp(z0_phase_exponent));
+                    int_y = Complex.Multiply(new Complex((int_y.Real * dx / 2.0) * (dy / 2.0) * Math.Cos(dipole_theta), (int_y.Imaginary * dx / 2.0) * (dy / 2.0) * Math.Cos(dipole_theta)), Complex.Exp(z0_phase_exponent));
 
                     // Compute tangential field components from infinitesimal magnetic dipole oriented in x:
                     double spatial_dipole_X_theta = 0;
@@ -1989,7 +1989,7 @@ namespace Shared.NfToFf
                     magnetic_dipole_y(dipole_theta, -dipole_phi, ref spatial_dipole_Y_theta, ref spatial_dipole_Y_phi);
 
                     // theta-component of the radiated electric fields & phi-component of the radiated electric field:
-                    double mag_A = (spatial_dipole_X_theta * (-spatial_dipole_Y_phi) -
+                    double det_A = (spatial_dipole_X_theta * (-spatial_dipole_Y_phi) -
                         (-spatial_dipole_X_phi) * spatial_dipole_Y_theta);
 
                     Complex integral_theta = new Complex(int_x.Real * (-spatial_dipole_Y_phi) -
@@ -2000,17 +2000,17 @@ namespace Shared.NfToFf
                     Complex integral_phi = new Complex(spatial_dipole_X_theta * int_y.Real - spatial_dipole_Y_theta * int_x.Real,
                         spatial_dipole_X_theta * int_y.Imaginary - spatial_dipole_Y_theta * int_x.Imaginary);
 
-                    /* Apply to "mag_A" to obtain Etheta and Ephi: */
-                    localEtheta_aut[m * Nphi + n] = new Complex(integral_theta.Real / mag_A * K, integral_theta.Imaginary / mag_A * K);
-                    localEphi_aut[m * Nphi + n] = new Complex(integral_phi.Real / mag_A * K, integral_phi.Imaginary / mag_A * K);
+                    /* Apply to "det_A" to obtain Etheta and Ephi: */
+                    localEtheta_aut[m * Nphi + n] = new Complex(integral_theta.Real / det_A * K, integral_theta.Imaginary / det_A * K);
+                    localEphi_aut[m * Nphi + n] = new Complex(integral_phi.Real / det_A * K, integral_phi.Imaginary / det_A * K);
 				}
             });
 
             Etheta_aut = localEtheta_aut;
             Ephi_aut =  localEphi_aut;
-            st.Stop();
+            stopwatch.Stop();
             // Get the elapsed time as a TimeSpan value.
-            TimeSpan ts = st.Elapsed;
+            TimeSpan ts = stopwatch.Elapsed;
 
             // Format and display the TimeSpan value.
             string elapsedTime = String.Format("{0:00}:{1:00}:{2:00}.{3:00}",
