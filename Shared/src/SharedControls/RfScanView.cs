@@ -557,28 +557,28 @@ namespace SharedControls
             {
                 for (int j = 0; j < _columns; j++)
                 {
-                    int index_01 = i;
-                    int index_02 = j;
-                    int index_1 = i;
-                    int index_12 = j + 1;
-                    int index_2 = i + 1;
-                    int index_21 = j;
+                    int rowA = i;
+                    int colA = j;
+                    int rowB = i;
+                    int colB = j + 1;
+                    int rowC = i + 1;
+                    int colC = j;
 
-                    int index22_i = i + 1;
-                    int index2_j = j + 1;
+                    int rowD = i + 1;
+                    int colD = j + 1;
 
-                    if ((index_12 < _columns) && (index_2 < _rows))
-                        if (_data.Values[_columns * index_01 + index_02] != -1E+4 || _data.Values[_columns * index_1 + index_12] != 1E+4 || _data.Values[_columns * index_2 + index_21] != 1E+4 || _data.Values[_columns * index22_i + index2_j] != 1E+4)
+                    if ((colB < _columns) && (rowC < _rows))
+                        if (_data.Values[_columns * rowA + colA] != -1E+4 || _data.Values[_columns * rowB + colB] != 1E+4 || _data.Values[_columns * rowC + colC] != 1E+4 || _data.Values[_columns * rowD + colD] != 1E+4)
                         {
                             Rectangle cell_rect_01 = new(), cell_rect_1 = new(), cell_rect_2 = new(), cell_rect_22 = new();
-                            RectangleFromRowColumn(index_01, index_02, ref cell_rect_01);
-                            RectangleFromRowColumn(index_1, index_12, ref cell_rect_1);
-                            RectangleFromRowColumn(index_2, index_21, ref cell_rect_2);
-                            RectangleFromRowColumn(index22_i, index2_j, ref cell_rect_22);
+                            RectangleFromRowColumn(rowA, colA, ref cell_rect_01);
+                            RectangleFromRowColumn(rowB, colB, ref cell_rect_1);
+                            RectangleFromRowColumn(rowC, colC, ref cell_rect_2);
+                            RectangleFromRowColumn(rowD, colD, ref cell_rect_22);
                             int topleftCorrect = 0;
 
                             Point cellA = new();
-                            if (index_02 == 0 - topleftCorrect)
+                            if (colA == 0 - topleftCorrect)
                             {
                                 cellA.X = cell_rect_01.Left;
                             }
@@ -589,7 +589,7 @@ namespace SharedControls
                                 float cell_01_center = (cell_01_left + cell_01_right) / 2;
                                 cellA.X = (int)cell_01_center;
                             }
-                            if (index_01 == 0 - topleftCorrect)
+                            if (rowA == 0 - topleftCorrect)
                             {
                                 cellA.Y = cell_rect_01.Top;
                             }
@@ -602,7 +602,7 @@ namespace SharedControls
                             }
 
                             Point cellB = new();
-                            if (index_12 == _columns - 1 + topleftCorrect)
+                            if (colB == _columns - 1 + topleftCorrect)
                             {
                                 cellB.X = cell_rect_1.Right;
                             }
@@ -613,7 +613,7 @@ namespace SharedControls
                                 float cell_1_center = (cell_1_left + cell_1_right) / 2;
                                 cellB.X = (int)cell_1_center;
                             }
-                            if (index_1 == 0 - topleftCorrect)
+                            if (rowB == 0 - topleftCorrect)
                             {
                                 cellB.Y = cell_rect_1.Top;
                             }
@@ -626,7 +626,7 @@ namespace SharedControls
                             }
 
                             Point cellC = new();
-                            if (index_21 == 0 - topleftCorrect)
+                            if (colC == 0 - topleftCorrect)
                             {
                                 cellC.X = cell_rect_2.Left;
                             }
@@ -637,7 +637,7 @@ namespace SharedControls
                                 float cell_2_center = (cell_2_left + cell_2_right) / 2;
                                 cellC.X = (int)cell_2_center;
                             }
-                            if (index_2 == _rows - 1 + topleftCorrect)
+                            if (rowC == _rows - 1 + topleftCorrect)
                             {
                                 cellC.Y = cell_rect_2.Bottom;
                             }
@@ -650,7 +650,7 @@ namespace SharedControls
                             }
 
                             Point cellD = new();
-                            if (index2_j == _columns - 1 + topleftCorrect)
+                            if (colD == _columns - 1 + topleftCorrect)
                             {
                                 cellD.X = cell_rect_22.Right;
                             }
@@ -661,7 +661,7 @@ namespace SharedControls
                                 float cell_22_center = (cell_22_left + cell_22_right) / 2;
                                 cellD.X = (int)cell_22_center;
                             }
-                            if (index22_i == _rows - 1 + topleftCorrect)
+                            if (rowD == _rows - 1 + topleftCorrect)
                             {
                                 cellD.Y = cell_rect_22.Bottom;
                             }
@@ -673,10 +673,10 @@ namespace SharedControls
                                 cellD.Y = (int)cell_22_center;
                             }
                             Region region = new Region(new Rectangle(cell_rect_01.Left, cell_rect_01.Top, cell_rect_22.Right, cell_rect_22.Bottom));
-                            int colorIndexOfCellA = Colorindex(_data.Values[index_01 * _columns + index_02]);
-                            int colorIndexOfCellB = Colorindex(_data.Values[index_1 * _columns + index_12]);
-                            int colorIndexOfCellC = Colorindex(_data.Values[index_2 * _columns + index_21]);
-                            int colorIndexOfCellD = Colorindex(_data.Values[index22_i * _columns + index2_j]);
+                            int colorIndexOfCellA = Colorindex(_data.Values[rowA * _columns + colA]);
+                            int colorIndexOfCellB = Colorindex(_data.Values[rowB * _columns + colB]);
+                            int colorIndexOfCellC = Colorindex(_data.Values[rowC * _columns + colC]);
+                            int colorIndexOfCellD = Colorindex(_data.Values[rowD * _columns + colD]);
                             // A colour count of 200 is the clamp limit used inside the cell blend.
                             // It must not exceed the palette length, or the palette lookup fails.
                             DrawInterpolationCell(g, 200, cellA, colorIndexOfCellA, cellB, colorIndexOfCellB, cellC, colorIndexOfCellC, cellD, colorIndexOfCellD, region);
