@@ -575,10 +575,9 @@ namespace SharedControls
                             RectangleFromRowColumn(rowB, colB, ref cell_rect_1);
                             RectangleFromRowColumn(rowC, colC, ref cell_rect_2);
                             RectangleFromRowColumn(rowD, colD, ref cell_rect_22);
-                            int topleftCorrect = 0;
 
                             Point cellA = new();
-                            if (colA == 0 - topleftCorrect)
+                            if (colA == 0)
                             {
                                 cellA.X = cell_rect_01.Left;
                             }
@@ -589,7 +588,7 @@ namespace SharedControls
                                 float cell_01_center = (cell_01_left + cell_01_right) / 2;
                                 cellA.X = (int)cell_01_center;
                             }
-                            if (rowA == 0 - topleftCorrect)
+                            if (rowA == 0)
                             {
                                 cellA.Y = cell_rect_01.Top;
                             }
@@ -602,7 +601,7 @@ namespace SharedControls
                             }
 
                             Point cellB = new();
-                            if (colB == _columns - 1 + topleftCorrect)
+                            if (colB == _columns - 1)
                             {
                                 cellB.X = cell_rect_1.Right;
                             }
@@ -613,7 +612,7 @@ namespace SharedControls
                                 float cell_1_center = (cell_1_left + cell_1_right) / 2;
                                 cellB.X = (int)cell_1_center;
                             }
-                            if (rowB == 0 - topleftCorrect)
+                            if (rowB == 0)
                             {
                                 cellB.Y = cell_rect_1.Top;
                             }
@@ -626,7 +625,7 @@ namespace SharedControls
                             }
 
                             Point cellC = new();
-                            if (colC == 0 - topleftCorrect)
+                            if (colC == 0)
                             {
                                 cellC.X = cell_rect_2.Left;
                             }
@@ -637,7 +636,7 @@ namespace SharedControls
                                 float cell_2_center = (cell_2_left + cell_2_right) / 2;
                                 cellC.X = (int)cell_2_center;
                             }
-                            if (rowC == _rows - 1 + topleftCorrect)
+                            if (rowC == _rows - 1)
                             {
                                 cellC.Y = cell_rect_2.Bottom;
                             }
@@ -650,7 +649,7 @@ namespace SharedControls
                             }
 
                             Point cellD = new();
-                            if (colD == _columns - 1 + topleftCorrect)
+                            if (colD == _columns - 1)
                             {
                                 cellD.X = cell_rect_22.Right;
                             }
@@ -661,7 +660,7 @@ namespace SharedControls
                                 float cell_22_center = (cell_22_left + cell_22_right) / 2;
                                 cellD.X = (int)cell_22_center;
                             }
-                            if (rowD == _rows - 1 + topleftCorrect)
+                            if (rowD == _rows - 1)
                             {
                                 cellD.Y = cell_rect_22.Bottom;
                             }
