@@ -261,11 +261,7 @@ namespace Shared
                         serialPort.Write(sendStatusMsg.Buffer, 0, sendStatusMsg.Buffer.Length);
                         // The reply is read back into the ping's own buffer. ReceiveOk then checks
                         // that buffer. Reads repeat until the buffer is full.
-                        int received = 0;
-                        while (received < sendStatusMsg.Buffer.Length)
-                        {
-                            received += serialPort.Read(sendStatusMsg.Buffer, received, sendStatusMsg.Buffer.Length - received);
-                        }
+                        ReadExact(serialPort.Read, sendStatusMsg.Buffer, 0, sendStatusMsg.Buffer.Length);
 
                         if (sendStatusMsg.ReceiveOk())
                         {
@@ -390,11 +386,7 @@ namespace Shared
 
                         StatusMsg sendStatusMsg = new StatusMsg(StatusMsg.StatusType.CONTROLLER_PING);
                         serialPort.Write(sendStatusMsg.Buffer, 0, sendStatusMsg.Buffer.Length);
-                        int received = 0;
-                        while (received < sendStatusMsg.Buffer.Length)
-                        {
-                            received += serialPort.Read(sendStatusMsg.Buffer, received, sendStatusMsg.Buffer.Length - received);
-                        }
+                        ReadExact(serialPort.Read, sendStatusMsg.Buffer, 0, sendStatusMsg.Buffer.Length);
 
                         if (sendStatusMsg.ReceiveOk())
                         {
@@ -616,7 +608,7 @@ namespace Shared
                     if (_tcpClient.GetStream().DataAvailable)
                     {
                         // Reads repeat until all 3 header bytes have arrived.
-                        status = ReadExact(_tcpClient.GetStream(), buffer, 0, 3);
+                        status = ReadExact(_tcpClient.GetStream().Read, buffer, 0, 3);
                     }
 
                     if (status)
@@ -628,7 +620,7 @@ namespace Shared
 
                         int tail = total - 3;
                         
-                        status = ReadExact(_tcpClient.GetStream(), buffer, 3, tail);
+                        status = ReadExact(_tcpClient.GetStream().Read, buffer, 3, tail);
 
                         if (status)
                         {
@@ -645,11 +637,15 @@ namespace Shared
             return status;
         }
 
-        private bool ReadExact(NetworkStream stream, byte[] buffer, int offset, int count)
+        /// <summary>
+        /// Calls read (a serial port's or a network stream's Read) until count bytes have arrived;
+        /// false when the link closes first.
+        /// </summary>
+        private static bool ReadExact(Func<byte[], int, int, int> read, byte[] buffer, int offset, int count)
         {
             while (count > 0)
             {
-                int n = stream.Read(buffer, offset, count);
+                int n = read(buffer, offset, count);
                 if (n <= 0)
                 {
                     return false;
