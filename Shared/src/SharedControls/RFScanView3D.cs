@@ -875,6 +875,15 @@ namespace SharedControls
             GLRender();
         }
 
+        /// <summary>
+        /// The value's place between the minimum (0) and the maximum (1) of the scale; 0 when the
+        /// two are equal.
+        /// </summary>
+        private float Normalized(double value)
+        {
+            return _maxDataValue == _minDataValue ? 0f : (float)((value - _minDataValue) / (_maxDataValue - _minDataValue));
+        }
+
         private void RenderRectangle(Color lineColor,
                               Vector3 v1, Vector3 v2, Vector3 v3, Vector3 v4, int currentCutindex = -1)
         {
@@ -1053,7 +1062,7 @@ namespace SharedControls
                         phi = _cuts1.Values[i];
 
                         int colorIndex = Colorindex(_data1.Values[dataIndex]);
-                        double length = (_maxDataValue == _minDataValue ? 0f : (float)((_data1.Values[dataIndex] - _minDataValue) / (_maxDataValue - _minDataValue))) * 0.8f;
+                        double length = Normalized(_data1.Values[dataIndex]) * 0.8f;
 
                         float x, y, z;
                         // Spherical to Cartesian conversion. Here theta is the angle from +Z and
@@ -1179,7 +1188,7 @@ namespace SharedControls
                         double phi;
                         phi = _cuts2.Values[i];
                         int colorIndex = Colorindex(_data2.Values[dataIndex]);
-                        double length = (_maxDataValue == _minDataValue ? 0f : (float)((_data2.Values[dataIndex] - _minDataValue) / (_maxDataValue - _minDataValue))) * 0.8f;
+                        double length = Normalized(_data2.Values[dataIndex]) * 0.8f;
 
                         float x, y, z;
                         x = (float)(length * Math.Sin((theta * Math.PI) / 180) * Math.Cos((phi * Math.PI) / 180));
@@ -1423,7 +1432,7 @@ namespace SharedControls
                         // Cell height is the value normalised to 0..1 above the grid plane at
                         // _zValue. A value at min sits on the plane and a value at max sits one
                         // unit above it.
-                        _dataCellInfo[cellIndex].Center.Z = (_maxDataValue == _minDataValue ? 0f : (float)((_dataCellInfo[cellIndex].Value - _minDataValue) / (_maxDataValue - _minDataValue))) + _zValue;
+                        _dataCellInfo[cellIndex].Center.Z = Normalized(_dataCellInfo[cellIndex].Value) + _zValue;
 
                         _dataCellInfo[cellIndex].A.Z = _dataCellInfo[cellIndex].Center.Z;
                         _dataCellInfo[cellIndex].B.Z = _dataCellInfo[cellIndex].Center.Z;
