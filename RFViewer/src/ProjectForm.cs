@@ -678,6 +678,9 @@ namespace RFViewer
                     // Merge updates the existing parameter set; it does not replace it.
                     treeViewNodeTag.NodeScan.Parameters.Merge(parameters);
                     treeViewNodeTag.NodeScan.Instrument = instrument;
+                    treeViewNodeTag.NodeScan.PowerMeter = powerMeter;
+                    // As for a new scan, a DAQ set after the scanner type gives its board's type.
+                    treeViewNodeTag.NodeScan.ScannerType = scannerType;
                     treeViewNodeTag.NodeScan.Daq = daq;
                     selectednode.Text = treeViewNodeTag.NodeScan.Name;
 
@@ -685,6 +688,7 @@ namespace RFViewer
                     {
                         case Scan.ScanType.SweepFrequency:
                         case Scan.ScanType.FixedFrequency:
+                        case Scan.ScanType.Golden:
 
                             if (treeViewNodeTag.NodeForm == null)
                             {
@@ -1738,7 +1742,8 @@ namespace RFViewer
 
         /// <summary>
         /// A scan with results is reselected to rebuild its list and view. An aggregate with fewer
-        /// than two inputs is ignored. Otherwise an RFScanForm is created if missing and shown.
+        /// than two inputs is ignored. Otherwise the scan's view (an S11ScanForm for an S11 scan,
+        /// else an RFScanForm) is created if missing and shown.
         /// </summary>
         private void NodeMouseDoubleClick(object? sender, TreeNodeMouseClickEventArgs e)
         {
@@ -1761,10 +1766,17 @@ namespace RFViewer
                     }
                 }
 
-                if (treeViewNodeTag.NodeForm == null)
+                if (treeViewNodeTag.NodeForm == null && scan != null && scan.TypeOfScan == Scan.ScanType.S11)
                 {
-                    // An S11 scan with no results and no form gets an RFScanForm here, unlike the
-                    // S11ScanForm used elsewhere.
+                    treeViewNodeTag.NodeForm = new S11ScanForm(treeViewNodeTag)
+                    {
+                        TopLevel = false,
+                        Parent = ProjectFormClient_panel,
+                    };
+                    ((S11ScanForm)treeViewNodeTag.NodeForm).InstrumentUpdateEvent += OnInstrumentUpdateEvent;
+                }
+                else if (treeViewNodeTag.NodeForm == null)
+                {
                     treeViewNodeTag.NodeForm = new RFScanForm(treeViewNodeTag)
                     {
                         TopLevel = false,
@@ -1773,8 +1785,12 @@ namespace RFViewer
                         FarFieldTransformationType = _farFieldTransformationType,
                     };
                 }
-                ((RFScanForm)treeViewNodeTag.NodeForm).DisplayUnits = _displayUnits;
-                ((RFScanForm)treeViewNodeTag.NodeForm).InstrumentUpdateEvent += OnInstrumentUpdateEvent;
+                // An S11 scan's view takes no display units and was hooked when it was made.
+                if (treeViewNodeTag.NodeForm is RFScanForm rfScanForm)
+                {
+                    rfScanForm.DisplayUnits = _displayUnits;
+                    rfScanForm.InstrumentUpdateEvent += OnInstrumentUpdateEvent;
+                }
                 treeViewNodeTag.NodeForm.BringToFront();
                 treeViewNodeTag.NodeForm.Top = 0;
                 treeViewNodeTag.NodeForm.Left = 0;
@@ -2427,9 +2443,8 @@ namespace RFViewer
                                 float x = res.ID;
                                 if (scan.TypeOfScan == Scan.ScanType.SweepFrequency)
                                 {
-                                    // Integer division by 1000000 truncates before the cast. For
-                                    // example, 2450500000 Hz gives x = 2450, not 2450.5.
-                                    x = (float)(rfValues.Frequency / 1000000);
+                                    // In MHz, keeping the fraction: 2450500000 Hz gives 2450.5.
+                                    x = rfValues.Frequency / 1000000f;
                                     if (x > xfreqMax) xfreqMax = x;
                                     if (x < xfreqMin) xfreqMin = x;
                                 }
@@ -2534,8 +2549,8 @@ namespace RFViewer
 
         /// <summary>
         /// Scan views raise this from worker threads, so it is marshalled to the UI thread with a
-        /// blocking Invoke. The event is always handled against the currently selected node, not
-        /// the sender.
+        /// blocking Invoke. The list and charts show the selected node, so they take only the
+        /// events of that node's view; a run's completion is taken from any view.
         /// </summary>
         private void OnInstrumentUpdateEvent(object? sender, EventArgs e)
         {
@@ -2546,7 +2561,15 @@ namespace RFViewer
             else
             {
                 TreeViewNodeTag treeViewNodeTag = Project_treeView.SelectedNode.Tag as TreeViewNodeTag;
-                if (treeViewNodeTag != null)
+                if (treeViewNodeTag == null || treeViewNodeTag.NodeForm != sender)
+                {
+                    if (((ScanEventArgs)e).EventType == ScanEventArgs.ScanEventType.ScanCompleted)
+                    {
+                        _scanIsRunning = false;
+                        MainForm.UpdateMainMenuItemsState();
+                    }
+                }
+                else
                 {
                     if (treeViewNodeTag.NodeForm is RFScanForm)
                     {

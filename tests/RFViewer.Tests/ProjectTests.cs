@@ -326,6 +326,40 @@ namespace RFViewer.Tests
             }
         }
 
+        /// <summary>
+        /// An S11 scan saved before it ran gets its S11 view at the first double-click, keeps it at
+        /// the next, and runs from it.
+        /// </summary>
+        [Fact]
+        public void J20_DoubleClickingAnS11ScanWithoutResultsGivesItsS11ViewWhichRuns()
+        {
+            using (var session = new Session())
+            {
+                var saved = new EMProject("P6S11", EMNodeType.Project, DisplayUnits.Units.dBuAm, 64, Shared.FarField.FarField.TransformationType.PlaneWave);
+                Instrument vna = InstrumentManager.GetInstrumentManager().InstrumentList.First(i => i.XmlInstrumentMode == "VNA");
+                saved.AddNewScan(EMNodeType.S11, "S11", "s11 scan", Parameters("FrequencyList", "LongArray", "2400000000,2450000000"), vna, null, null, Scanner.ScannerType.None);
+                string path = TempFile("P6S11.erf");
+                saved.Save(path);
+                ProjectForm project = session.Open(path);
+                session.Select(project, "P6S11/S11");
+                TreeNode node = session.Node(project, "P6S11/S11");
+                TreeViewNodeTag tag = (TreeViewNodeTag)node.Tag;
+                var doubleClick = new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0);
+                MethodInfo onDoubleClick = typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance);
+
+                session.Ui(() => onDoubleClick.Invoke(project.ProjectTreeView, new object[] { doubleClick }));
+                Form view = session.Ui(() => tag.NodeForm);
+                Assert.IsType<S11ScanForm>(view);
+                session.Ui(() => onDoubleClick.Invoke(project.ProjectTreeView, new object[] { doubleClick }));
+                Assert.Same(view, session.Ui(() => tag.NodeForm));
+
+                session.Menu("Scan", "Run Once");
+                // The analyzer was last owned by the scan saved above.
+                ProgramHarness.Click("OK");
+                Until(() => tag.NodeScan.ScanResults.Count == 1 && !tag.NodeScan.IsAlive && session.Rows(project).Length == 2);
+            }
+        }
+
         [Fact]
         public void J21_TheListHeaderMenuHidesAndShowsAColumn()
         {

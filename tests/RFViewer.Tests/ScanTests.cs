@@ -47,6 +47,9 @@ namespace RFViewer.Tests
                     Assert.Equal("2400000000", row.Cells[1].Value);
                     row.Cells[1].Value = "2500000000";
                     form.ScanName = "Edited";
+                    Field<ComboBox>(form, "PowerMeter_comboBox").SelectedIndex = 0;
+                    Field<ComboBox>(form, "Daq_comboBox").SelectedIndex = 0;
+                    Field<ComboBox>(form, "ScannerType_comboBox").SelectedItem = Scanner.ScannerType.EMScanner;
                 });
                 ProgramHarness.Click("OK");
 
@@ -54,6 +57,8 @@ namespace RFViewer.Tests
                 Assert.Same(setFrequency, scan.Parameters[Parameter.SetFrequency]);
                 Assert.Equal(2500000000L, setFrequency.ParamValue);
                 Assert.Equal("Edited", session.Ui(() => session.Tree.SelectedNode.Text));
+                Assert.Null(scan.PowerMeter);
+                Assert.Equal(Scanner.ScannerType.EMScanner, scan.ScannerType);
             }
         }
 
@@ -116,6 +121,48 @@ namespace RFViewer.Tests
         }
 
         [Fact]
+        public void RunOnce_S11_WithTheProjectSelected_EndsTheRunSoTheProjectCloses()
+        {
+            using (Session session = Start())
+            {
+                Scan scan = session.AddScan(session.Project, "AddS11Scan_ToolStripMenuItem");
+                scan.InstrumentUpdateEvent += (s, e) =>
+                {
+                    if (((ScanEventArgs)e).EventType == ScanEventArgs.ScanEventType.ScanResultsUpdated)
+                        session.Ui(() => session.Tree.SelectedNode = session.Tree.Nodes[0]);
+                };
+
+                session.Click(session.Main, "Run_ToolStripMenuItem");
+                Until(() => !scan.IsAlive && scan.ScanResults.Count == 1);
+                Thread.Sleep(500);
+
+                Assert.False(session.Ui(() => session.Project.ScanIsRunning));
+            }
+        }
+
+        [Fact]
+        public void RunOnce_S11_OutsideTheChartsUsualBand_ListsEachPointAndScalesTheChartToIt()
+        {
+            using (Session session = Start())
+            {
+                Scan scan = session.AddScan(session.Project, "AddS11Scan_ToolStripMenuItem");
+                ListView list = Field<ListView>(session.Project, "ScansResults_listView");
+                scan.Parameters[Parameter.FrequencyList].ParamValue = new[] { 10500000000L, 11000000000L };
+                session.Click(session.Main, "Run_ToolStripMenuItem");
+                Until(() => !scan.IsAlive && scan.ScanResults.Count == 1 && session.Ui(() => list.Items.Count) == 2);
+
+                Control chart = Field<Control>(session.Ui(() => ((TreeViewNodeTag)session.Tree.SelectedNode.Tag).NodeForm), "VSWR_chartView");
+                Assert.Equal(10500f, session.Ui(() => Field<float>(chart, "_xMin")));
+
+                // Far below resonance the analyzer reads a full reflection, a magnitude of 1.
+                scan.Parameters[Parameter.FrequencyList].ParamValue = new[] { 10000000L };
+                session.Click(session.Main, "Run_ToolStripMenuItem");
+                Until(() => !scan.IsAlive && scan.ScanResults.Count == 1 && scan.ScanResults[0].Count == 1 && session.Ui(() => list.Items.Count) == 1);
+                Assert.Equal(0, ((S11ScanValues)scan.ScanResults[0][0]).DBAmplitude);
+            }
+        }
+
+        [Fact]
         public void RunOnce_RF_IsRefusedWithoutLicence_AndTheScanBehindItFillsListAndMaps()
         {
             using (Session session = Start())
@@ -128,12 +175,15 @@ namespace RFViewer.Tests
                 Assert.False(scan.IsAlive);
                 Assert.Empty(scan.ScanResults);
 
+                scan.Parameters[Parameter.FrequencyList].ParamValue = new[] { 2400000000L, 2400500000L, 2500000000L };
                 RFScanForm view = StartBehindTheLicenceCheck(session, scan, false);
                 ListView list = Field<ListView>(session.Project, "ScansResults_listView");
                 Until(() => !scan.IsAlive && session.Ui(() => list.Items.Count) == 3);
 
                 Assert.Equal(new[] { 1, 2, 3 }, scan.ScanResults.Select(r => r.ID));
                 Assert.Equal(3, Field<int>(view, "_currentDisplyedResultId"));
+                var power = Field<SharedControls.Controls.ChartView.ChartInfo>(session.Project, "_chartInfoPRAD");
+                Assert.Equal(new[] { 2400f, 2400.5f, 2500f }, session.Ui(() => Enumerable.Range(0, power.Count).Select(i => power[i].XY.X).ToArray()));
             }
         }
 

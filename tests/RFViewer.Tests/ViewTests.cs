@@ -315,7 +315,7 @@ namespace RFViewer.Tests
                 double trp = 0;
                 Assert.True(FarField.OpenSession(type, ref handle));
                 Assert.True(FarField.SetSessionInfo(type, handle, (ushort)columns, (ushort)rows, scanner.XSpacing, scanner.YSpacing, scanner.Separation));
-                FarField.SetNearField(type, handle, 2450000000, in hx, in zero, in zero, in zero);
+                Assert.True(FarField.SetNearField(type, handle, 2450000000, in hx, in zero, in zero, in zero));
                 Assert.True(FarField.GetFarField(type, handle, 81, 91, ref di, ref a, ref b, ref c2, ref d, ref e, ref g, ref h, ref theta, ref phi, ref trp));
                 FarField.CloseSession(type, ref handle);
                 Transforms[type] = di.Values;

@@ -777,8 +777,12 @@ namespace Shared
                         _dBMagnitude = (decimal) dBMagnitude;
                     }
                     // VSWR is (1+|G|)/(1-|G|) on the same linear magnitude, so 0.5 gives 1.5/0.5 =
-                    // 3 and 0.1 gives about 1.22.
-                    _vswr = (1 + Math.Abs(ampFromMagnitude)) / (1 - Math.Abs(ampFromMagnitude));
+                    // 3 and 0.1 gives about 1.22. A full reflection (|G| = 1) has no finite VSWR
+                    // and, like an infinite dB value, leaves it unset.
+                    if (Math.Abs(ampFromMagnitude) != 1)
+                    {
+                        _vswr = (1 + Math.Abs(ampFromMagnitude)) / (1 - Math.Abs(ampFromMagnitude));
+                    }
                 }
             }
         }

@@ -172,13 +172,14 @@ namespace Shared.ControllerMessages
             bool result = false;
             if (_type == StatusType.IMMUNITY_SCAN_STATUS)
             {
-                switch (_msgBuffer[MessageDataStartPosition + 1])
+                // The byte after the echoed status type holds the scan state.
+                switch (_msgBuffer[MessageDataStartPosition + 2])
                 {
                     case (byte)CommandStatus.COMMAND_IMMUNITY_INPROGRESS:
-                        // Indices 5..7 are the three bytes after the status byte.
-                        progress = _msgBuffer[5];
-                        currentRow = _msgBuffer[6];
-                        currentColumn = _msgBuffer[7];
+                        // Indices 6..8 are the three bytes after the state byte.
+                        progress = _msgBuffer[6];
+                        currentRow = _msgBuffer[7];
+                        currentColumn = _msgBuffer[8];
                         result = true;
                         break;
                     case (byte)CommandStatus.COMMAND_IMMUNITY_DONE:

@@ -4,39 +4,31 @@ using Shared.NfToFf;
 namespace Shared.FarField
 {
     /// <summary>
-    /// Plane-wave decomposition engine: passes each call to ViewerFarField. Its cut takes phi in
-    /// degrees.
+    /// Plane-wave decomposition engine: passes each call to ViewerFarField.
     /// </summary>
     internal sealed class FarFieldPW : FarFieldEngine<FarFieldPW>
     {
         protected override ViewerFarField.TransformationType Type => ViewerFarField.TransformationType.PlaneDecomposition;
-
-        protected override double CutPhi(float phi_rad) => phi_rad * 180 / Math.PI;
     }
 
     /// <summary>
-    /// Source-reconstruction engine: passes each call to ViewerFarField. Its cut takes phi in
-    /// radians.
+    /// Source-reconstruction engine: passes each call to ViewerFarField.
     /// </summary>
     internal sealed class FarFieldSRM : FarFieldEngine<FarFieldSRM>
     {
         protected override ViewerFarField.TransformationType Type => ViewerFarField.TransformationType.SourceReconstruction;
-
-        protected override double CutPhi(float phi_rad) => phi_rad;
     }
 
     /// <summary>
     /// The calls and conversions both engines share. nffOpen gives non-zero on success, the others 0. The
-    /// facade takes the axial ratio linear and the angles in radians, while ViewerFarField hands
-    /// them back in dB and degrees, so those are turned back here.
+    /// facade takes the axial ratio linear and the angles in radians, while ViewerFarField takes
+    /// and hands back the angles in degrees and the axial ratio in dB, so those are turned here.
     /// </summary>
     internal abstract class FarFieldEngine<TEngine> where TEngine : FarFieldEngine<TEngine>, new()
     {
         private static readonly TEngine Engine = new TEngine();
 
         protected abstract ViewerFarField.TransformationType Type { get; }
-
-        protected abstract double CutPhi(float phi_rad);
 
         public static int nffOpen(out long handle)
         {
@@ -82,7 +74,7 @@ namespace Shared.FarField
             ValuesArray di = new ValuesArray(), diTheta = new ValuesArray(), diPhi = new ValuesArray(), diRhcp = new ValuesArray(), diLhcp = new ValuesArray();
             ValuesArray ar = new ValuesArray(), gam = new ValuesArray(), hand = new ValuesArray(), th = new ValuesArray();
 
-            bool ok = ViewerFarField.GetFarFieldLinearPolarizationBiSection((ulong)handle, Engine.Type, Ntheta, Engine.CutPhi(phi_rad), TRP, ref di, ref diTheta, ref diPhi, ref diRhcp, ref diLhcp, ref ar, ref gam, ref hand, ref th);
+            bool ok = ViewerFarField.GetFarFieldLinearPolarizationBiSection((ulong)handle, Engine.Type, Ntheta, phi_rad * 180 / Math.PI, TRP, ref di, ref diTheta, ref diPhi, ref diRhcp, ref diLhcp, ref ar, ref gam, ref hand, ref th);
             CopyResults(di, diTheta, diPhi, diRhcp, diLhcp, ar, gam, hand, th, Di_dB, Di_theta_dB, Di_phi_dB, Di_rhcp_dB, Di_lhcp_dB, AR, gamma, handness, theta);
             return ok ? 0 : 1;
         }

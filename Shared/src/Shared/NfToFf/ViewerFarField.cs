@@ -175,9 +175,8 @@ namespace Shared.NfToFf
                 session.hx_phase = hx_phase.Values;
                 session.hy_phase = hy_phase.Values;
                 session.frequency = frequency;
+                return true;
             }
-            // This returns false even after storing the data, so callers cannot use the result to
-            // tell success from an unknown session.
             return false;
         }
 
@@ -1312,11 +1311,13 @@ namespace Shared.NfToFf
                     Eteta_teta = ((Eth[n].Real * Eth[n].Real + Eth[n].Imaginary * Eth[n].Imaginary) * (Rff * Rff)) / (2 * 376.99111843077515);
                     Ephi_teta = ((Eph[n].Real * Eph[n].Real + Eph[n].Imaginary * Eph[n].Imaginary) * (Rff * Rff)) / (2 * 376.99111843077515);
 
-                    // The float cast drops precision, and UpdateMinMax is not called for these
-                    // three arrays.
+                    // The float cast drops precision.
                     Di_dB.Values[n] = (float)(10 * Math.Log10((4 * Math.PI * (Eteta_teta + Ephi_teta)) / Integral1));
+                    Di_dB.UpdateMinMax(Di_dB.Values[n]);
                     Di_theta_dB.Values[n] = (float)(10 * Math.Log10((4 * Math.PI * (Eteta_teta)) / Integral1));
+                    Di_theta_dB.UpdateMinMax(Di_theta_dB.Values[n]);
                     Di_phi_dB.Values[n] = (float)(10 * Math.Log10((4 * Math.PI * (Ephi_teta)) / Integral1));
+                    Di_phi_dB.UpdateMinMax(Di_phi_dB.Values[n]);
                 }
 
                 for (int n = 0; n < Ntheta * Nphi; n ++)
@@ -1382,7 +1383,7 @@ namespace Shared.NfToFf
             eirp_dBm = gain_dB + Pin_dBm;
             return true;
         }
-        public static bool GetFarFieldLinearPolarizationBiSectionSRM(ulong sessionID, ushort Ntheta, double phi_cut, double TRP_dBm,
+        public static bool GetFarFieldLinearPolarizationBiSectionSRM(ulong sessionID, ushort Ntheta, double phi, double TRP_dBm,
             ref ValuesArray Di_dB_cut, ref ValuesArray Di_theta_dB_cut, ref ValuesArray Di_phi_dB_cut, ref ValuesArray Di_rhcp_dB_cut, ref ValuesArray Di_lhcp_dB_cut,
             ref ValuesArray AR, ref ValuesArray gamma, ref ValuesArray handness, ref ValuesArray theta_cut)
         {
@@ -1416,8 +1417,9 @@ namespace Shared.NfToFf
                 Jx = session.Jx;
                 Jy = session.Jy;
 
-                // phi_cut is in radians. Values outside the 0..180 degree window are rejected
-                // after the outputs have already been reset.
+                // phi comes in degrees, as for the plane-wave cut. Values outside the 0..180
+                // degree window are rejected after the outputs have already been reset.
+                double phi_cut = phi * Math.PI / 180;
                 if (phi_cut > maxPh * Math.PI / 180) 
                 {
                     return false;

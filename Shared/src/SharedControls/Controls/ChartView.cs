@@ -71,8 +71,8 @@ namespace SharedControls.Controls
             #region public function
             #region Reset
             /// <summary>
-            /// The sentinel values make the first added point set all four bounds. Data outside
-            /// ±10000 still works, because any first value replaces the sentinel.
+            /// The sentinel values stand for an empty series; the first added point sets all four
+            /// bounds, so data outside ±10000 works too.
             /// </summary>
             public void Reset()
             {
@@ -131,13 +131,13 @@ namespace SharedControls.Controls
             public void Add(ChartPoint chartPoint)
             {
                 _data.Add(chartPoint);
-                if(_xMin > chartPoint.XY.X)
+                if(_data.Count == 1 || _xMin > chartPoint.XY.X)
                     _xMin = chartPoint.XY.X;
-                if(_xMax < chartPoint.XY.X)
+                if(_data.Count == 1 || _xMax < chartPoint.XY.X)
                     _xMax = chartPoint.XY.X;
-                if (_yMin > chartPoint.XY.Y)
+                if (_data.Count == 1 || _yMin > chartPoint.XY.Y)
                     _yMin = chartPoint.XY.Y;
-                if (_yMax < chartPoint.XY.Y)
+                if (_data.Count == 1 || _yMax < chartPoint.XY.Y)
                     _yMax = chartPoint.XY.Y;
 
             }
@@ -659,7 +659,7 @@ namespace SharedControls.Controls
         #region public funcitons
         #region Clear
         /// <summary>
-        /// Returns the ranges to their sentinels so that the next Add sets them from its own data.
+        /// Returns the ranges to their sentinels; the next Add sets the X range from its own data.
         /// The zoom limits are left as they were.
         /// </summary>
         public void Clear()
@@ -694,9 +694,9 @@ namespace SharedControls.Controls
                 chartInfo.Add(new ChartInfo.ChartPoint(chartInfo[0].XY.X + 1, chartInfo[0].XY.Y));
             }
 
-            if (_xMax < chartInfo.XMax)
+            if (_data.Count == 1 || _xMax < chartInfo.XMax)
                 _xMax = _xZoomMax = chartInfo.XMax;
-            if (_xMin > chartInfo.XMin)
+            if (_data.Count == 1 || _xMin > chartInfo.XMin)
                 _xMin = _xZoomMin = chartInfo.XMin;
             // The top of the range is padded by a fifth of the series maximum and rounded up.
             // Example: YMax 42 gives ceil(42 + 8.4) = 51; YMax -10 gives ceil(-10 + 2) = -8.

@@ -326,10 +326,16 @@ namespace SharedControls.Forms
 		{
 			var openFileDialog1 = new OpenFileDialog();
 
-			// FileInfo throws on an empty or malformed path, so this needs a usable path in
-			// _configurationFileName.
-			openFileDialog1.InitialDirectory = new FileInfo(_configurationFileName).Directory.FullName;
-			openFileDialog1.FileName = new FileInfo(_configurationFileName).Name;
+			// FileInfo throws on an empty or malformed path; the dialog then opens at its own
+			// start folder.
+			try
+			{
+				openFileDialog1.InitialDirectory = new FileInfo(_configurationFileName).Directory.FullName;
+				openFileDialog1.FileName = new FileInfo(_configurationFileName).Name;
+			}
+			catch (Exception)
+			{
+			}
 
 			openFileDialog1.Filter = "dat files (*.dat)|*.dat|All files (*.*)|*.*";
 
